@@ -1,0 +1,23 @@
+using Alnetix.Graphics;
+using Alnetix.World.GameObjects.Weapons;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+namespace Alnetix.World.Particles {
+	class TrailingBulletParticle : DynamicParticle {
+		private const int MAX_LIFE = 3000;
+
+		private Bullet mBullet;
+
+		public TrailingBulletParticle(Bullet bullet, float offset, Color color, float size) {
+			mBullet = bullet;
+			// Update does nothing, so the sprite keeps the bullet's position and velocity from
+			// construction. Removal has to be flagged elsewhere.
+			this.PointSprite = new VertexDynamicPointSprite(bullet.Position, color, size, mBullet.LinearVelocity, offset, -1f, 2);
+		}
+
+		public sealed override void Update() {
+
+		}
+	}
+}
