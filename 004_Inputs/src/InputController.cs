@@ -36,7 +36,9 @@ namespace Inputs
         QUICK_SAVE,
         QUICK_LOAD,
         LEFT_BUTTON,
-        RIGHT_BUTTON
+        RIGHT_BUTTON,
+        ACCEPT,
+        NumInputs
     }
 
     public delegate void InputDetectedHandler(InputType type, InputSource source);

@@ -28,9 +28,9 @@ namespace VelraRix
       KeyDown += KeyConfigWindow_KeyDown;
       // This starts with a real binding so the click handlers can uncheck AddButton. A default
       // struct would have a null button there.
-      mListeningButtonInfo = mKeysBindings[Inputs.InputType.Escape];
+      mListeningButtonInfo = mKeysBindings[Inputs.InputType.PAUSE_MENU];
 
-      Height = (Enum.GetValues(typeof(Inputs.InputType)).Length - 2) * 22 + 80;
+      Height = (Enum.GetValues(typeof(Inputs.InputType)).Length - 1) * 22 + 80;
       mSave_btn.Top = Height - 60;
       mCancel_btn.Top = Height - 60;
 

@@ -21,19 +21,20 @@ namespace VelraRix.Configs
             {
                 BindingInfo[(int)type] = new KeysBindingInfo(type);
             }
-            SetKeyBinding(InputType.LEFT, Keys.A, Keys.Left);
-            SetKeyBinding(InputType.RIGHT, Keys.D, Keys.Right);
-            SetKeyBinding(InputType.UP, Keys.W, Keys.Up);
-            SetKeyBinding(InputType.DOWN, Keys.S, Keys.Down);
-            SetKeyBinding(InputType.JUMP, Keys.R);
-            SetKeyBinding(InputType.ATOMIZE, Keys.Tab);
-            SetKeyBinding(InputType.ATOMIZE_UNDO, Keys.LeftControl);
-            SetKeyBinding(InputType.HARDWARE, Keys.Escape);
-            SetKeyBinding(InputType.PAUSE, Keys.LeftShift, Keys.RightShift);
-            SetKeyBinding(InputType.KILL, Keys.Space);
-            SetKeyBinding(InputType.NEXT_LIVE, Keys.F12);
-            SetKeyBinding(InputType.UPDATE_CAMERA, Keys.F5);
-            SetKeyBinding(InputType.RESET_CAMERA, Keys.F6);
+            SetKeyBinding(InputType.STRAFE_LEFT, Keys.A, Keys.Left);
+            SetKeyBinding(InputType.STRAFE_RIGHT, Keys.D, Keys.Right);
+            SetKeyBinding(InputType.MOVE_FORWARD, Keys.W, Keys.Up);
+            SetKeyBinding(InputType.MOVE_BACKWARD, Keys.S, Keys.Down);
+            SetKeyBinding(InputType.SHIFT_DIMENSION, Keys.R);
+            SetKeyBinding(InputType.NEXT_TARGET, Keys.Tab);
+            SetKeyBinding(InputType.NEAREST_TARGET, Keys.LeftControl);
+            SetKeyBinding(InputType.PAUSE_MENU, Keys.Escape);
+            SetKeyBinding(InputType.CORE_MENU, Keys.LeftShift, Keys.RightShift);
+            SetKeyBinding(InputType.STOP, Keys.Space);
+            SetKeyBinding(InputType.SCREEN_SHOT, Keys.F12);
+            SetKeyBinding(InputType.QUICK_SAVE, Keys.F5);
+            SetKeyBinding(InputType.QUICK_LOAD, Keys.F6);
+            SetKeyBinding(InputType.ACCEPT, Keys.Enter);
         }
         public void ReloadKeysConfig()
         {
