@@ -90,7 +90,7 @@ namespace Alnetix
         private static void EnsureExists(string contentDir, string assetName, byte[] resourceData)
         {
             // Check for baseDirectory/Content/assetName
-            string baseContentDir = Application.StartupPath + "\\Content\\" + contentDir;
+            string baseContentDir = (Application.StartupPath + "/Content/" + contentDir).Replace('\\', '/');
             // An existing file is left as is. Data is only written when the file is absent.
             if (!File.Exists(baseContentDir + assetName))
             {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Alnetix.Graphics;
-using Alnetix.Network;
 using Alnetix.Sound;
 using Alnetix.UI;
 using Alnetix.UI.Screens;
@@ -170,7 +169,7 @@ namespace Alnetix
 
         private void InputController_DiscreteInputPressed(InputType type, InputSource source)
         {
-            if (type == InputType.TakeScreenShot)
+            if (type == InputType.SCREEN_SHOT)
             {
                 mTakeScreenShot = true;
             }

@@ -26,7 +26,7 @@ namespace Alnetix
             }
 
             // Config only need to show up if Configs.StartupConfig opted for it
-            if (Configs.StartupConfig.CurrentConfig.ShowDialog)
+            if (VelraRix.Configs.StartupConfig.CurrentConfig.ShowDialog)
             {
                 ConfigWindow configForm = new ConfigWindow();
                 // Any result other than OK, including closing the window, ends the program without

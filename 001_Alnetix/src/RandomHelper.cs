@@ -75,7 +75,7 @@ namespace Alnetix
         /// </summary>
         /// <param name="r">radius</param>
         /// <returns>orbit object</returns>
-        public static Clusters.Orbit RandomOrbit(float r, Vector3 ctr)
+        public static World.Clusters.Orbit RandomOrbit(float r, Vector3 ctr)
         {
             // The cluster sits at distance r from ctr, and axis points from the cluster back to
             // the center.
@@ -85,7 +85,7 @@ namespace Alnetix
                 up = RandomNormalizedVector3();
             // Subtracting the projection onto axis leaves up perpendicular to the orbit axis.
             up = Vector3.Normalize(up - axis * Vector3.Dot(up, axis));
-            Clusters.Orbit toReturn = new Clusters.Orbit(cluster, ctr, up, r);
+            World.Clusters.Orbit toReturn = new World.Clusters.Orbit(cluster, ctr, up, r);
             return toReturn;
         }
 

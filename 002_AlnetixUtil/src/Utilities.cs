@@ -13,9 +13,9 @@ namespace AlnetixUtil
 
         static Utilities()
         {
-            // Paths end in a backslash so file names can be appended directly.
-            gDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Zenvaria\\Alnetix\\";
-            gSavedGamePath = gDataPath + "Saved Games\\";
+            // Paths end in a slash so file names can be appended directly.
+            gDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "/Zenvaria/Alnetix/";
+            gSavedGamePath = gDataPath + "Saved Games/";
 
             // Runs once, before first use of either path, so callers can assume both folders
             // exist.

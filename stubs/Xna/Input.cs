@@ -1,7 +1,8 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Input): keyboard and mouse state.
 // Keyboard.GetState asks the system for the keys held right now (GetAsyncKeyState on Windows, the X server's
 // key map elsewhere), so it sees keys held in any window of the program from the first press on. A message filter
-// also notes the key messages the program's windows receive, so a short tap is reported by at least one GetState.
+// also notes the key and mouse button messages the program's windows receive, so a short tap or click is reported
+// by at least one GetState.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -44,7 +45,7 @@ namespace Microsoft.Xna.Framework.Input
 		private static Filter gFilter;
 		private static readonly HashSet<Keys> gHeld = new HashSet<Keys>(), gSeen = new HashSet<Keys>();
 
-		/// <summary>Notes WM_KEYDOWN/WM_SYSKEYDOWN and WM_KEYUP/WM_SYSKEYUP of every window of the program.</summary>
+		/// <summary>Notes key down/up and mouse button down (incl. double-click) messages of every window of the program.</summary>
 		private class Filter : WF.IMessageFilter
 		{
 			public bool PreFilterMessage(ref WF.Message m)
@@ -56,11 +57,17 @@ namespace Microsoft.Xna.Framework.Input
 				}
 				else if (m.Msg == 0x101 || m.Msg == 0x105)
 					gHeld.Remove((Keys)(int)m.WParam);
+				else if (m.Msg == 0x201 || m.Msg == 0x203)
+					Mouse.gClicked |= WF.MouseButtons.Left;
+				else if (m.Msg == 0x204 || m.Msg == 0x206)
+					Mouse.gClicked |= WF.MouseButtons.Right;
+				else if (m.Msg == 0x207 || m.Msg == 0x209)
+					Mouse.gClicked |= WF.MouseButtons.Middle;
 				return false;
 			}
 		}
 
-		/// <summary>Starts noting key messages (Game.Run calls it; else the first GetState does).</summary>
+		/// <summary>Starts noting key and button messages (Game.Run calls it; else the first GetState does).</summary>
 		internal static void Hook()
 		{
 			if (gFilter == null)
@@ -76,6 +83,21 @@ namespace Microsoft.Xna.Framework.Input
 		[DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
 		[DllImport("libX11")] private static extern int XQueryKeymap(IntPtr display, byte[] keys);
 		[DllImport("libX11")] private static extern IntPtr XKeycodeToKeysym(IntPtr display, byte keycode, int index);
+		[DllImport("libX11")] private static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+		[DllImport("libX11")] private static extern int XFlush(IntPtr display);
+
+		/// <summary>Gives the window the X input focus, as a window manager does for a new window (none may run).</summary>
+		internal static void Focus(WF.Control window)
+		{
+			if (gWindows)
+				return;
+			if (gCodeToKey == null)
+				OpenX();
+			if (gDisplay == IntPtr.Zero)
+				return;
+			XSetInputFocus(gDisplay, window.Handle, 1, IntPtr.Zero);
+			XFlush(gDisplay);
+		}
 
 		public static KeyboardState GetState()
 		{
@@ -179,13 +201,17 @@ namespace Microsoft.Xna.Framework.Input
 		internal static WF.Control gWindow;
 		/// <summary>Wheel total since start, summed from the game window's MouseWheel events.</summary>
 		internal static int gWheel;
+		/// <summary>Buttons pressed since the last GetState, so a short click is seen as pressed once.</summary>
+		internal static WF.MouseButtons gClicked;
 
 		public static MouseState GetState()
 		{
 			System.Drawing.Point p = WF.Cursor.Position;
 			if (gWindow != null && !gWindow.IsDisposed)
 				p = gWindow.PointToClient(p);
-			WF.MouseButtons b = WF.Control.MouseButtons;
+			Keyboard.Hook();
+			WF.MouseButtons b = WF.Control.MouseButtons | gClicked;
+			gClicked = WF.MouseButtons.None;
 			MouseState s = new MouseState();
 			s.X = p.X;
 			s.Y = p.Y;

@@ -10,17 +10,16 @@ namespace Microsoft.Xna.Framework
 		public float X, Y;
 
 		public Vector2(float x, float y) { X = x; Y = y; }
-		public Vector2(float v) { X = v; Y = v; }
 
 		public static Vector2 Zero { get { return new Vector2(); } }
-		public static Vector2 One { get { return new Vector2(1f); } }
+		public static Vector2 One { get { return new Vector2(1, 1); } }
+		public static Vector2 UnitY { get { return new Vector2(0, 1); } }
 
 		public float Length() { return (float)Math.Sqrt(X * X + Y * Y); }
 		public float LengthSquared() { return X * X + Y * Y; }
 		public void Normalize() { this = Normalize(this); }
 		public static Vector2 Normalize(Vector2 v) { return v / v.Length(); }
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).Length(); }
-		public static float Dot(Vector2 a, Vector2 b) { return a.X * b.X + a.Y * b.Y; }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * t; }
 		public static Vector2 SmoothStep(Vector2 a, Vector2 b, float t) { return Lerp(a, b, MathHelper.SmoothStep(0f, 1f, t)); }
 
@@ -33,11 +32,9 @@ namespace Microsoft.Xna.Framework
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.X + b.X, a.Y + b.Y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.X - b.X, a.Y - b.Y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.X, -a.Y); }
-		public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.X * b.X, a.Y * b.Y); }
 		public static Vector2 operator *(Vector2 a, float f) { return new Vector2(a.X * f, a.Y * f); }
 		public static Vector2 operator *(float f, Vector2 a) { return a * f; }
 		public static Vector2 operator /(Vector2 a, float f) { return new Vector2(a.X / f, a.Y / f); }
-		public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.X / b.X, a.Y / b.Y); }
 		public static bool operator ==(Vector2 a, Vector2 b) { return a.X == b.X && a.Y == b.Y; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector2 && (Vector2)o == this; }
@@ -51,11 +48,9 @@ namespace Microsoft.Xna.Framework
 		public float X, Y, Z;
 
 		public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
-		public Vector3(float v) { X = Y = Z = v; }
 		public Vector3(Vector2 v, float z) { X = v.X; Y = v.Y; Z = z; }
 
 		public static Vector3 Zero { get { return new Vector3(); } }
-		public static Vector3 One { get { return new Vector3(1f); } }
 		public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
 		public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
@@ -82,11 +77,6 @@ namespace Microsoft.Xna.Framework
 				v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + m.M43);
 		}
 
-		public static Vector3 TransformNormal(Vector3 v, Matrix m)
-		{
-			return new Vector3(v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31, v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32, v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33);
-		}
-
 		/// <summary>Rotates v by q (q v q*).</summary>
 		public static Vector3 Transform(Vector3 v, Quaternion q)
 		{
@@ -98,25 +88,14 @@ namespace Microsoft.Xna.Framework
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.X, -a.Y, -a.Z); }
-		public static Vector3 operator *(Vector3 a, Vector3 b) { return new Vector3(a.X * b.X, a.Y * b.Y, a.Z * b.Z); }
 		public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.X * f, a.Y * f, a.Z * f); }
 		public static Vector3 operator *(float f, Vector3 a) { return a * f; }
 		public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.X / f, a.Y / f, a.Z / f); }
-		public static Vector3 operator /(Vector3 a, Vector3 b) { return new Vector3(a.X / b.X, a.Y / b.Y, a.Z / b.Z); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector3 && (Vector3)o == this; }
 		public override int GetHashCode() { return X.GetHashCode() ^ Y.GetHashCode() * 31 ^ Z.GetHashCode() * 961; }
 		public override string ToString() { return "{X:" + X + " Y:" + Y + " Z:" + Z + "}"; }
-	}
-
-	[Serializable]
-	public struct Vector4
-	{
-		public float X, Y, Z, W;
-
-		public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
-		public Vector4(Vector3 v, float w) { X = v.X; Y = v.Y; Z = v.Z; W = w; }
 	}
 
 	[Serializable]
@@ -129,10 +108,8 @@ namespace Microsoft.Xna.Framework
 
 		public static Quaternion Identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-		public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z + W * W); }
-		public void Normalize() { this = Normalize(this); }
-		public static Quaternion Normalize(Quaternion q) { float l = 1f / q.Length(); return new Quaternion(q.X * l, q.Y * l, q.Z * l, q.W * l); }
-		public static float Dot(Quaternion a, Quaternion b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z + a.W * b.W; }
+		private static Quaternion Normalize(Quaternion q) { float l = 1f / (float)Math.Sqrt(Dot(q, q)); return new Quaternion(q.X * l, q.Y * l, q.Z * l, q.W * l); }
+		private static float Dot(Quaternion a, Quaternion b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z + a.W * b.W; }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -169,27 +146,11 @@ namespace Microsoft.Xna.Framework
 			return Normalize(new Quaternion(a.X + (b.X - a.X) * t, a.Y + (b.Y - a.Y) * t, a.Z + (b.Z - a.Z) * t, a.W + (b.W - a.W) * t));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			float d = Dot(a, b), s = 1f;
-			if (d < 0) { d = -d; s = -1f; }
-			if (d > 0.9999f)
-				return Lerp(a, b, t);
-			float th = (float)Math.Acos(d), sn = (float)Math.Sin(th);
-			float ka = (float)Math.Sin((1 - t) * th) / sn, kb = s * (float)Math.Sin(t * th) / sn;
-			return new Quaternion(a.X * ka + b.X * kb, a.Y * ka + b.Y * kb, a.Z * ka + b.Z * kb, a.W * ka + b.W * kb);
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(a.W * b.X + a.X * b.W + a.Y * b.Z - a.Z * b.Y, a.W * b.Y - a.X * b.Z + a.Y * b.W + a.Z * b.X,
 				a.W * b.Z + a.X * b.Y - a.Y * b.X + a.Z * b.W, a.W * b.W - a.X * b.X - a.Y * b.Y - a.Z * b.Z);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z && a.W == b.W; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Quaternion && (Quaternion)o == this; }
-		public override int GetHashCode() { return X.GetHashCode() ^ Y.GetHashCode() * 31 ^ Z.GetHashCode() * 961 ^ W.GetHashCode() * 29791; }
 	}
 
 	/// <summary>4x4 matrix for row vectors (v * M); the translation is in M41..M43.</summary>
@@ -207,37 +168,11 @@ namespace Microsoft.Xna.Framework
 
 		public static Matrix Identity { get { return new Matrix(1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1); } }
 
-		public Vector3 Right { get { return new Vector3(M11, M12, M13); } set { M11 = value.X; M12 = value.Y; M13 = value.Z; } }
-		public Vector3 Left { get { return -Right; } }
-		public Vector3 Up { get { return new Vector3(M21, M22, M23); } set { M21 = value.X; M22 = value.Y; M23 = value.Z; } }
-		public Vector3 Down { get { return -Up; } }
-		public Vector3 Backward { get { return new Vector3(M31, M32, M33); } set { M31 = value.X; M32 = value.Y; M33 = value.Z; } }
-		public Vector3 Forward { get { return -Backward; } set { Backward = -value; } }
 		public Vector3 Translation { get { return new Vector3(M41, M42, M43); } set { M41 = value.X; M42 = value.Y; M43 = value.Z; } }
 
 		public static Matrix CreateTranslation(float x, float y, float z) { Matrix m = Identity; m.M41 = x; m.M42 = y; m.M43 = z; return m; }
 		public static Matrix CreateTranslation(Vector3 v) { return CreateTranslation(v.X, v.Y, v.Z); }
-		public static Matrix CreateScale(float x, float y, float z) { Matrix m = Identity; m.M11 = x; m.M22 = y; m.M33 = z; return m; }
-		public static Matrix CreateScale(float s) { return CreateScale(s, s, s); }
-		public static Matrix CreateScale(Vector3 v) { return CreateScale(v.X, v.Y, v.Z); }
-
-		public static Matrix CreateRotationX(float a)
-		{
-			float c = (float)Math.Cos(a), s = (float)Math.Sin(a);
-			return new Matrix(1, 0, 0, 0, 0, c, s, 0, 0, -s, c, 0, 0, 0, 0, 1);
-		}
-
-		public static Matrix CreateRotationY(float a)
-		{
-			float c = (float)Math.Cos(a), s = (float)Math.Sin(a);
-			return new Matrix(c, 0, -s, 0, 0, 1, 0, 0, s, 0, c, 0, 0, 0, 0, 1);
-		}
-
-		public static Matrix CreateRotationZ(float a)
-		{
-			float c = (float)Math.Cos(a), s = (float)Math.Sin(a);
-			return new Matrix(c, s, 0, 0, -s, c, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1);
-		}
+		public static Matrix CreateScale(float s) { Matrix m = Identity; m.M11 = m.M22 = m.M33 = s; return m; }
 
 		public static Matrix CreateFromQuaternion(Quaternion q)
 		{
@@ -245,8 +180,6 @@ namespace Microsoft.Xna.Framework
 			return new Matrix(1 - 2 * (yy + zz), 2 * (xy + zw), 2 * (xz - yw), 0, 2 * (xy - zw), 1 - 2 * (xx + zz), 2 * (yz + xw), 0,
 				2 * (xz + yw), 2 * (yz - xw), 1 - 2 * (xx + yy), 0, 0, 0, 0, 1);
 		}
-
-		public static Matrix CreateFromAxisAngle(Vector3 axis, float angle) { return CreateFromQuaternion(Quaternion.CreateFromAxisAngle(axis, angle)); }
 
 		public static Matrix CreateLookAt(Vector3 position, Vector3 target, Vector3 up)
 		{
@@ -307,8 +240,6 @@ namespace Microsoft.Xna.Framework
 					r[i * 4 + j] = a[i * 4] * b[j] + a[i * 4 + 1] * b[4 + j] + a[i * 4 + 2] * b[8 + j] + a[i * 4 + 3] * b[12 + j];
 			return FromArray(r);
 		}
-
-		public static Matrix Multiply(Matrix a, Matrix b) { return a * b; }
 	}
 
 	[Serializable]
@@ -319,11 +250,6 @@ namespace Microsoft.Xna.Framework
 		public Point(int x, int y) { X = x; Y = y; }
 
 		public static Point Zero { get { return new Point(); } }
-
-		public static bool operator ==(Point a, Point b) { return a.X == b.X && a.Y == b.Y; }
-		public static bool operator !=(Point a, Point b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Point && (Point)o == this; }
-		public override int GetHashCode() { return X ^ Y * 31; }
 	}
 
 	[Serializable]
@@ -338,17 +264,9 @@ namespace Microsoft.Xna.Framework
 		public int Right { get { return X + Width; } }
 		public int Top { get { return Y; } }
 		public int Bottom { get { return Y + Height; } }
-		public Point Location { get { return new Point(X, Y); } set { X = value.X; Y = value.Y; } }
-		public Point Center { get { return new Point(X + Width / 2, Y + Height / 2); } }
-		public bool IsEmpty { get { return X == 0 && Y == 0 && Width == 0 && Height == 0; } }
 
-		public bool Contains(int x, int y) { return x >= X && x < X + Width && y >= Y && y < Y + Height; }
-		public bool Contains(Point p) { return Contains(p.X, p.Y); }
-		public bool Contains(Rectangle r) { return r.X >= X && r.Y >= Y && r.Right <= Right && r.Bottom <= Bottom; }
-		public bool Intersects(Rectangle r) { return r.X < Right && X < r.Right && r.Y < Bottom && Y < r.Bottom; }
+		public bool Contains(Point p) { return p.X >= X && p.X < Right && p.Y >= Y && p.Y < Bottom; }
 		public void Offset(int dx, int dy) { X += dx; Y += dy; }
-		public void Offset(Point p) { Offset(p.X, p.Y); }
-		public void Inflate(int dx, int dy) { X -= dx; Y -= dy; Width += 2 * dx; Height += 2 * dy; }
 
 		public static bool operator ==(Rectangle a, Rectangle b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
 		public static bool operator !=(Rectangle a, Rectangle b) { return !(a == b); }
@@ -393,14 +311,5 @@ namespace Microsoft.Xna.Framework
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * t; }
 		public static float SmoothStep(float a, float b, float t) { t = Clamp(t, 0f, 1f); return Lerp(a, b, t * t * (3 - 2 * t)); }
 		public static float ToRadians(float deg) { return deg * (Pi / 180f); }
-		public static float ToDegrees(float rad) { return rad * (180f / Pi); }
-
-		public static float WrapAngle(float a)
-		{
-			a = (float)Math.IEEERemainder(a, Math.PI * 2);
-			if (a <= -Pi) a += TwoPi;
-			else if (a > Pi) a -= TwoPi;
-			return a;
-		}
 	}
 }

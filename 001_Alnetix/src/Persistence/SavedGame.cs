@@ -8,6 +8,7 @@ using AlnetixUtil;
 using Alnetix.World.GameObjects;
 using Alnetix.World.Configurations;
 using Alnetix.UI.Controls;
+using Alnetix.World.Generators;
 
 namespace Alnetix.Persistence
 {

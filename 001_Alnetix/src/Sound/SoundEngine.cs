@@ -86,13 +86,13 @@ namespace Alnetix.Sound
             // Every enum value gets a key, possibly with an empty list, so the Play lookups never
             // miss a key. Each folder is named after the value.
             foreach (UISoundEffect effect in Enum.GetValues(typeof(UISoundEffect)))
-                uiSoundEffects.Add(effect, GetSoundFiles(@"Content\SFX\UI\" + effect.ToString()));
+                uiSoundEffects.Add(effect, GetSoundFiles(@"Content/SFX/UI/" + effect.ToString()));
             foreach (GameSoundEffect effect in Enum.GetValues(typeof(GameSoundEffect)))
-                gameSoundEffects.Add(effect, GetSoundFiles(@"Content\SFX\Game\" + effect.ToString()));
+                gameSoundEffects.Add(effect, GetSoundFiles(@"Content/SFX/Game/" + effect.ToString()));
             foreach (WeaponType weapon in Enum.GetValues(typeof(WeaponType)))
-                weaponSoundEffects.Add(weapon, GetSoundFiles(@"Content\SFX\Weapons\" + weapon.ToString()));
+                weaponSoundEffects.Add(weapon, GetSoundFiles(@"Content/SFX/Weapons/" + weapon.ToString()));
             foreach (BGMType bgm in Enum.GetValues(typeof(BGMType)))
-                backgroundMusic.Add(bgm, GetSoundFiles(@"Content\BGM\" + bgm.ToString()));
+                backgroundMusic.Add(bgm, GetSoundFiles(@"Content/BGM/" + bgm.ToString()));
 
             bgmEngine.AddSoundSourceFromMemory(DefaultContent.RagtimeWarfare, RTWSoundFilename);
             bgmRescheduler = new BgmRescheduler();
@@ -206,7 +206,8 @@ namespace Alnetix.Sound
         }
         
         /// <summary>
-        /// Each overload returns null when its category has no files or sounds are turned off.
+        /// Each overload returns null when its category has no files, sounds are turned off or the
+        /// file fails to play.
         /// </summary>
         public static ISound Play(GameSoundEffect effect)
         {
@@ -248,7 +249,7 @@ namespace Alnetix.Sound
         {
             if (!StartupConfig.CurrentConfig.PlaySounds) return null;
             var sound = sfxEngine.Play2D(file);
-            playingSfx.Add(sound);
+            if (sound != null) playingSfx.Add(sound);
             return sound;
         }
 
@@ -256,6 +257,7 @@ namespace Alnetix.Sound
         {
             if (!StartupConfig.CurrentConfig.PlaySounds) return null;
             var sound = sfxEngine.Play3D(file, position.X, position.Y, position.Z);
+            if (sound == null) return null;
             playingSfx.Add(sound);
             // Velocity feeds irrKlang's doppler effect for positional sounds.
             sound.Velocity = new Vector3D(velocity.X, velocity.Y, velocity.Z);
@@ -324,10 +326,11 @@ namespace Alnetix.Sound
         public static void ResumeBgm()
         {
             if (!bgmPaused) return;
-            // If nothing is playing, a new track is started first so there is something to resume.
+            // If nothing is playing, a new track is started first; with music off or no file there
+            // is none, and nothing is left paused.
             if (playingBgm.Count == 0) PlayBgm(prevBgmType);
-            var lastBgm = playingBgm[playingBgm.Count - 1];
-            bgmPaused = lastBgm.Paused = false;
+            bgmPaused = false;
+            if (playingBgm.Count > 0) playingBgm[playingBgm.Count - 1].Paused = false;
         }
 
         public static BGMType CurrentBgmType

@@ -27,15 +27,15 @@ namespace Alnetix.World
         {
             // The static constructor fills the map once, before the first call to GetModelColor.
             gColorMap = new Dictionary<ConfigType, Color>();
-            gColorMap.Add(ConfigType.Regular, Color.Red);
-            gColorMap.Add(ConfigType.Tritactic, new Color(255, 128, 0));
-            gColorMap.Add(ConfigType.Dectron, Color.Yellow);
-            gColorMap.Add(ConfigType.Pentalink, new Color(0, 255, 0));
-            gColorMap.Add(ConfigType.Hexagone, new Color(0, 250, 250));
-            gColorMap.Add(ConfigType.Heptanium, Color.Blue);
-            gColorMap.Add(ConfigType.Octane, new Color(255, 0, 255));
-            // Default maps to white, the colour used for the default core.
-            gColorMap.Add(ConfigType.Default, Color.White);
+            gColorMap.Add(ConfigType.Attack, Color.Red);
+            gColorMap.Add(ConfigType.Agility, new Color(255, 128, 0));
+            gColorMap.Add(ConfigType.Speed, Color.Yellow);
+            gColorMap.Add(ConfigType.Gravity, new Color(0, 255, 0));
+            gColorMap.Add(ConfigType.Capacity, new Color(0, 250, 250));
+            gColorMap.Add(ConfigType.Defense, Color.Blue);
+            gColorMap.Add(ConfigType.Stealth, new Color(255, 0, 255));
+            // Special maps to white, the colour used for the default core.
+            gColorMap.Add(ConfigType.Special, Color.White);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace Alnetix.World
         /// which the static constructor fills before any instance exists.
         /// </summary>
         private Color[] mFacesColor = new Color[DIMENSION_DATA.Length - 1];
-        private ConfigType mPrimaryType = ConfigType.NONE;
+        private ConfigType mPrimaryType = ConfigType.Special;
         private int mShiftingTimer;
         private bool mIsShiftingDimension;
         private AtomCollection mRemainingEnergy;
@@ -259,7 +259,7 @@ namespace Alnetix.World
 
             // The primary type is set directly only the first time. Afterwards it changes only
             // when a shift finishes in Update.
-            if (this.mPrimaryType == ConfigType.NONE)
+            if (this.mPrimaryType == ConfigType.Special)
             {
                 this.mPrimaryType = this.mNewPrimaryType;
             }

@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 using Alnetix.World.Generators;
 using Alnetix.World.Particles;
 using Alnetix.World.Controllers.AI;
@@ -13,7 +12,7 @@ using Alnetix.World.GameObjects;
 using Alnetix.World.Inventories;
 using Alnetix.Persistence;
 using Alnetix.UI.Controls;
-using Alnetix.Graphics.EffectsFactory;
+using static Alnetix.Graphics.EffectsFactory;
 using AlnetixUtil;
 using VelraRix.Configs;
 using Inputs;
@@ -95,7 +94,7 @@ namespace Alnetix.World
             ModelFactory.Initialize();
 
             // Load the Dimension
-            this.gDimension = new Dimension(this.DifficultyLevel, savedGame);
+            this.gDimension = new Dimension(DifficultyLevel, savedGame);
             // A new game starts in a random dimension; a loaded game resumes the saved one.
             this.gDimension.LoadDimension(savedGame == null ? 
                 RandomHelper.Random(this.gDimension.DimensionCount)  :
@@ -116,7 +115,7 @@ namespace Alnetix.World
 
             // Start depth is (5 - difficulty) * -2000 - 2000; a difficulty value of 1 gives z =
             // -10000, a value of 3 gives -6000.
-            ControllerObject mainShip = new ControllerObject(ConfigType.Carbon, new Vector3(100, -100, (5 - (int)this.gDifficulty) * -2000 - 2000), 50, true, false);
+            ControllerObject mainShip = new ControllerObject(ConfigType.Special, new Vector3(100, -100, (5 - (int)this.gDifficulty) * -2000 - 2000), 50, true, false);
             ConfigTypeHelper.ForEachAtom(delegate(ConfigType configType)
             {
                 mainShip.SetBaseStat(configType, 3);

@@ -65,7 +65,7 @@ namespace Alnetix.World
             {
                 OmegaParticle particle = new OmegaParticle(
                     player.Position,
-                    RandomHelper.RandomVector3(500f),
+                    RandomHelper.RandomVector3(500),
                     Color.Lerp(player.DiffuseColor, Color.White, RandomHelper.Random(100) / 200f),
                     RandomHelper.RandomFloat(.001f, .01f));
 
@@ -100,7 +100,7 @@ namespace Alnetix.World
                     for (int j = RandomHelper.Random(2, 10), i = 0; i < j; i++)
                     {
                         GameWorld.ParticlesEngine.AddExplosionParticle(
-                            t.Position + RandomHelper.RandomVector3(2f),
+                            t.Position + RandomHelper.RandomVector3(2),
                             RandomHelper.Random(10, 30));
                     }
                 }

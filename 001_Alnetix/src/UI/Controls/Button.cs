@@ -237,7 +237,7 @@ namespace Alnetix.UI.Controls
                 isHot = true;
                 // A button entered while the left mouse button is held shows as pressed, and
                 // releasing over it raises Click.
-                isPressed = trackingMouseDown = InputController.GetMouseButtonState(MouseButton.Left);
+                isPressed = trackingMouseDown = InputController.GetMouseButtonState(MouseButton.LEFT_BUTTON);
                 OnEnter();
             }
             else
@@ -271,7 +271,7 @@ namespace Alnetix.UI.Controls
 
         public sealed override bool DiscreteInputPressed(InputType type, InputSource source)
         {
-            if (source == InputSource.Mouse && type == InputType.MouseButtonDown)
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON)
             {
                 trackingMouseDown = true;
                 isPressed = true;
@@ -282,8 +282,8 @@ namespace Alnetix.UI.Controls
 
         public sealed override bool DiscreteInputReleased(InputType type, InputSource source)
         {
-            // The release is matched on the same MouseButtonDown type as the press.
-            if (source == InputSource.Mouse && type == InputType.MouseButtonDown)
+            // The release is matched on the same LEFT_BUTTON type as the press.
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON)
             {
                 isPressed = false;
                 

@@ -137,14 +137,14 @@ namespace Alnetix.UI.Controls
         protected virtual void OnCheckedChanged()
         {
             // The sound plays and handlers run after isChecked already holds the new value.
-            SoundEngine.Play(isChecked ? UISoundEffect.Check : UISoundEffect.Uncheck);
+            SoundEngine.Play(isChecked ? UISoundEffect.ToggledOn : UISoundEffect.ToggledOff);
             if (this.CheckedChanged != null)
                 this.CheckedChanged(this, this.isChecked);
         }
 
         public override sealed bool DiscreteInputPressed(InputType type, InputSource source)
         {
-            if (source == InputSource.Mouse && type == InputType.Mouse_LeftButton)
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON)
             {
                 this.trackingMouseDown = true;
                 this.isPressed = true;
@@ -155,7 +155,7 @@ namespace Alnetix.UI.Controls
 
         public override sealed bool DiscreteInputReleased(InputType type, InputSource source)
         {
-            if (source == InputSource.Mouse && type == InputType.Mouse_LeftButton)
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON)
             {
                 this.isPressed = false;
 

@@ -250,7 +250,7 @@ namespace Alnetix.UI.Controls
 		/// <summary>
 		/// Adds a control to the form and returns the control.
 		/// </summary>
-		public Control Add(Control c)
+		public T Add<T>(T c) where T : Control
 		{
 			// Sets the parent and offset at once, so the child is positioned before its first
 			// draw.

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using AlnetixUtil;
-using Alnetix.UI.Text;
 using Alnetix.World.GameObjects;
 using Alnetix.Sound;
 using Alnetix.Graphics;
@@ -62,7 +61,7 @@ namespace Alnetix.UI.Controls
             List<Profile> profileList = inventory.Profiles;
 
             // Eight slots, one per ConfigType value 0 to 7, cast directly below.
-            // ConfigType.Default must fall in that range as well.
+            // ConfigType.Special must fall in that range as well.
             cameras = new Camera[8];
             profiles = new Profile[8];
             particleManagers = new DynamicParticlesManager[8];
@@ -70,7 +69,7 @@ namespace Alnetix.UI.Controls
             // Used when the current active profile is trying to show itself
             Profile defaultCore = profileList.Find(delegate(Profile profile)
             {
-                return profile.ControllerCore.ConfigType == AlnetixUtil.ConfigType.Default;
+                return profile.ControllerCore.ConfigType == AlnetixUtil.ConfigType.Special;
             });
 
             for (int i = 0; i < 8; i ++)
@@ -158,7 +157,7 @@ namespace Alnetix.UI.Controls
         public override sealed bool DiscreteInputPressed(InputType type, InputSource source)
         {
             // Uses mouse left to select the core
-            if (source == InputSource.Mouse && type == InputType.MouseDiscrete_Left)
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON)
             {
                 // A click with nothing under the cursor is still reported as handled.
                 if (selectedProfile < 0 || profiles[selectedProfile] == null)
@@ -173,7 +172,7 @@ namespace Alnetix.UI.Controls
                 
                 // If its default, just assign
                 // Else, need to also switch the profile in the profile array
-                if (oldConfigType == ConfigType.Default)
+                if (oldConfigType == ConfigType.Special)
                 {
                     // Default only gets assigned once, throughout the program will never be touched
                     profiles[selectedProfile] = oldProfile;
@@ -185,10 +184,10 @@ namespace Alnetix.UI.Controls
                     RefreshParticlesManager((int)oldConfigType, profiles[(int)oldConfigType].ControllerCore);
                 }
                 // Default will be set for the active
-                profiles[(int)ConfigType.Default] = newProfile;
+                profiles[(int)ConfigType.Special] = newProfile;
 
                 RefreshParticlesManager(selectedProfile, profiles[selectedProfile].ControllerCore);
-                RefreshParticlesManager((int)ConfigType.Default, profiles[(int)ConfigType.Default].ControllerCore);
+                RefreshParticlesManager((int)ConfigType.Special, profiles[(int)ConfigType.Special].ControllerCore);
 
                 // Switch the profile of the selected index to the new profile and swap the core
                 OnProfileSelected(oldProfile, newProfile);

@@ -12,8 +12,6 @@ namespace Alnetix.UI.Controls
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
 
-    using PlayerIndex = Microsoft.Xna.Framework.PlayerIndex;
-    using Alnetix.Graphics.Text;
     using Alnetix.Graphics;
     using System.Collections.Generic;
 
@@ -118,15 +116,15 @@ namespace Alnetix.UI.Controls
         public static void Initialize()
         {
             TUTORIAL_MESSAGES[0] = string.Format(TUTORIAL_MESSAGES[0],
-                InputController.GetMappedKey(InputType.KB_Key_Forward), InputController.GetMappedKey(InputType.KB_Key_Backward));
+                InputController.GetMappedKey(InputType.MOVE_FORWARD), InputController.GetMappedKey(InputType.MOVE_BACKWARD));
             TUTORIAL_MESSAGES[1] = string.Format(TUTORIAL_MESSAGES[1],
-                InputController.GetMappedKey(InputType.KB_Key_StrafeLeft), InputController.GetMappedKey(InputType.KB_Key_StrafeRight));
+                InputController.GetMappedKey(InputType.STRAFE_LEFT), InputController.GetMappedKey(InputType.STRAFE_RIGHT));
             TUTORIAL_MESSAGES[3] = string.Format(TUTORIAL_MESSAGES[3],
-                InputController.GetMappedKey(InputType.KB_Key_Stop));
+                InputController.GetMappedKey(InputType.STOP));
             TUTORIAL_MESSAGES[6] = string.Format(TUTORIAL_MESSAGES[6],
-                InputController.GetMappedKey(InputType.KB_Key_NextTarget));
+                InputController.GetMappedKey(InputType.NEXT_TARGET));
             TUTORIAL_MESSAGES[13] = string.Format(TUTORIAL_MESSAGES[13],
-                InputController.GetMappedKey(InputType.KB_Key_Interact));
+                InputController.GetMappedKey(InputType.SHIFT_DIMENSION));
         }
 
         private TutorialState State
@@ -190,43 +188,43 @@ namespace Alnetix.UI.Controls
             switch (mState)
             {
                 case TutorialState.ForwardBackward:
-                    if (type == InputType.KB_Key_Forward || type == InputType.KB_Key_Backward)
+                    if (type == InputType.MOVE_FORWARD || type == InputType.MOVE_BACKWARD)
                     {
                         AddWellDoneMessage(TutorialState.SideStrafe);
                     }
                     break;
                 case TutorialState.SideStrafe:
-                    if (type == InputType.KB_Key_StrafeLeft || type == InputType.KB_Key_StrafeRight)
+                    if (type == InputType.STRAFE_LEFT || type == InputType.STRAFE_RIGHT)
                     {
                         AddWellDoneMessage(TutorialState.MoveReticle);
                     }
                     break;
                 case TutorialState.Stopping:
-                    if (type == InputType.KB_Key_Stop)
+                    if (type == InputType.STOP)
                     {
                         AddWellDoneMessage(TutorialState.EnergyCollecting);
                     }
                     break;
                 case TutorialState.Firing:
-                    if (type == InputType.KB_Key_Fire)
+                    if (type == InputType.RIGHT_BUTTON)
                     {
                         AddWellDoneMessage(TutorialState.Targeting);
                     }
                     break;
                 case TutorialState.Targeting:
-                    if (type == InputType.KB_Key_NextTarget)
+                    if (type == InputType.NEXT_TARGET)
                     {
                         AddWellDoneMessage(TutorialState.Attacking);
                     }
                     break;
                 case TutorialState.PickupAtom:
-                    if (type == InputType.KB_Key_Bomb)
+                    if (type == InputType.CORE_MENU)
                     {
                         AddWellDoneMessage(TutorialState.ExplainReality);
                     }
                     break;
                 case TutorialState.ShiftDimension:
-                    if (type == InputType.KB_Key_Interact)
+                    if (type == InputType.SHIFT_DIMENSION)
                     {
                         AddWellDoneMessage(TutorialState.Congratuation);
                     }
@@ -245,7 +243,7 @@ namespace Alnetix.UI.Controls
             {
                 // This step advances on releasing the left mouse button, not on pressing it.
                 case TutorialState.MoveReticle:
-                    if (type == InputType.Mouse_LeftButton)
+                    if (type == InputType.LEFT_BUTTON)
                     {
                         AddWellDoneMessage(TutorialState.Stopping);
                     }

@@ -106,7 +106,7 @@ namespace Alnetix.UI.Controls
 			int col = selectedCell.Y;
 			// The model is dereferenced unchecked. Tracking only starts on a cell that has a
 			// model.
-			if (mouseButton == InputType.MouseLeft && inventory.IsEnabled(row, col) && inventory.CanCreate(row, col))
+			if (mouseButton == InputType.LEFT_BUTTON && inventory.IsEnabled(row, col) && inventory.CanCreate(row, col))
 			{
 				Rectangle bounds = inventoryBounds[row, col];
 				// Event bounds are relative to Offset, unlike GetItemBounds, which returns
@@ -229,7 +229,7 @@ namespace Alnetix.UI.Controls
 		{
 			// Left and right clicks are always consumed, even outside the grid or on an empty
 			// cell, so children never receive them.
-			if (source == InputSource.Mouse && (type == InputType.MouseLeft || type == InputType.MouseRight))
+			if (source == InputSource.MOUSE && (type == InputType.LEFT_BUTTON || type == InputType.RIGHT_BUTTON))
 			{
 				if (mousePos.X >= Bounds.Left && mousePos.X <= Bounds.Right && mousePos.Y >= Bounds.Top && mousePos.Y <= Bounds.Bottom)
 				{
@@ -264,7 +264,7 @@ namespace Alnetix.UI.Controls
 		{
 			// Removal fires on right-button release, and only if the press started on a cell with
 			// a model.
-			if (trackingMouseDown && mouseButton == InputType.MouseRight && type == InputType.MouseRight)
+			if (trackingMouseDown && mouseButton == InputType.RIGHT_BUTTON && type == InputType.RIGHT_BUTTON)
 				OnClusterRemoved();
 
 			trackingMouseDown = false;
@@ -274,7 +274,7 @@ namespace Alnetix.UI.Controls
 
 		public sealed override bool InputPressedTwice(InputType type, InputSource source)
 		{
-			if (type == InputType.MouseLeft)
+			if (type == InputType.LEFT_BUTTON)
 			{
 				// Commits the cell selected last, without rechecking it against the cursor.
 				OnClusterCommitted();

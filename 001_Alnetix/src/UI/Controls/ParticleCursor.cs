@@ -55,7 +55,7 @@ namespace Alnetix.UI.Controls
         /// <param name="source">The source of the input.</param>
         public void InputController_DiscreteInputPressed(InputType type, InputSource source)
         {
-            if (CursorType != CursorType.Arrow || source != InputSource.MOUSE || type != InputType.LMB)
+            if (CursorType != CursorType.Arrow || source != InputSource.MOUSE || type != InputType.LEFT_BUTTON)
                 return;
 
             // A 0.20-radian step gives 32 particles moving outward in a ring at speed 2.

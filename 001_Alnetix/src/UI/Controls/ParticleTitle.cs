@@ -4,14 +4,12 @@ using System.Linq;
 
 using Alnetix.Graphics;
 using Alnetix.Sound;
-using Alnetix.Sound.Sequences;
 using Alnetix.UI.Particles;
 using Alnetix.UI.Screens;
 using Alnetix.World;
 using VelraRix;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Media;
 using Inputs;
 using AlnetixUtil;
 

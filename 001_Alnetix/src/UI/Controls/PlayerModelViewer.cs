@@ -1,6 +1,4 @@
 using Alnetix.Graphics;
-using Alnetix.Graphics.Effects;
-using Alnetix.UI.Effects;
 using Alnetix.World;
 using Alnetix.World.Clusters;
 using Alnetix.World.Controllers;
@@ -89,10 +87,10 @@ namespace Alnetix.UI.Controls
 			{
 				// The colour is recomputed only for a new non-null cluster. It comes from the
 				// primitive index with the largest count. Ties keep the first index, and if all
-				// counts are zero it stays Aer. The Atoms order must match ConfigType.
+				// counts are zero it stays Special. The Atoms order must match ConfigType.
 				if (selectedCluster != value && value != null)
 				{
-					ConfigType mainType = ConfigType.Aer;
+					ConfigType mainType = ConfigType.Special;
 					int mainQ = 0;
 					int count = 0;
 					foreach (int q in value.ClusterConfig.RequiredPrimitives.Atoms)
@@ -153,7 +151,7 @@ namespace Alnetix.UI.Controls
 			mouseSelector.Reset();
 			// Dragging with the middle button rotates the model, so picking pauses while it is
 			// held.
-			if (!InputController.GetMouseButtonState(MouseButton.Middle) && ShouldSelect)
+			if (!InputController.GetMouseButtonState(MouseButton.MIDDLE_BUTTON) && ShouldSelect)
 			{
 				GameWorld.Player.PlayerObject.MouseSelectorVisit(mouseSelector);
 				SelectedCluster = mouseSelector.Target as AtomCluster;
@@ -234,10 +232,10 @@ namespace Alnetix.UI.Controls
 
 		public sealed override bool DiscreteInputPressed(InputType type, InputSource source)
 		{
-			if (source == InputSource.Keyboard)
+			if (source == InputSource.KEYBOARD)
 			{
-				// Accept is consumed even when no cluster is targeted.
-				if (type == InputType.Accept)
+				// ACCEPT is consumed even when no cluster is targeted.
+				if (type == InputType.ACCEPT)
 				{
 					if (mouseSelector.Target is AtomCluster)
 					{
@@ -252,7 +250,7 @@ namespace Alnetix.UI.Controls
 
 		private void InputController_MousePositionChanged(Vector2 currPos, Vector2 posDelta)
 		{
-			if (InputController.GetMouseButtonState(MouseButton.Middle))
+			if (InputController.GetMouseButtonState(MouseButton.MIDDLE_BUTTON))
 			{
 				// 200 pixels of mouse movement rotate the model one radian.
 				Yaw -= posDelta.X / 200f;

@@ -120,7 +120,7 @@ namespace Alnetix.UI.Controls
 
             // A default manager exists from the start so Update, Draw and Dispose have one before
             // any slice is hovered.
-            particlesManager = ParticlesEngine.CreateDynamicParticlesManager(basicParticleType : DynamicParticleType.SimpleLerp);
+            particlesManager = ParticlesEngine.CreateDynamicParticlesManager(DynamicParticleType.SimpleLerp);
         }
 
         protected sealed override void Dispose(bool isDisposing)
@@ -306,7 +306,7 @@ namespace Alnetix.UI.Controls
 
             // The manager takes its particle type from the first core particle, so CoreParticles
             // must not be empty.
-            particlesManager = ParticlesEngine.CreateDynamicParticlesManager(basicParticleType: controllerCore.CoreParticles[0].DynamicParticleType);
+            particlesManager = ParticlesEngine.CreateDynamicParticlesManager(controllerCore.CoreParticles[0].DynamicParticleType);
 
             foreach (CoreParticle p in controllerCore.CoreParticles)
             {
@@ -367,7 +367,7 @@ namespace Alnetix.UI.Controls
 
         public sealed override bool DiscreteInputPressed(Inputs.InputType type, Inputs.InputSource source)
         {
-            if (type == Inputs.InputType.MenuSelect)
+            if (type == Inputs.InputType.LEFT_BUTTON)
             {
                 // A click outside the ring leaves selectedSlice unchanged.
                 int oldSelectedSlice = this.selectedSlice;

@@ -104,8 +104,8 @@ namespace Alnetix.UI.Controls {
 		bool triggeredDragStart, trackingMouseDown;
 		InputType mouseButton;
 		public sealed override bool DiscreteInputPressed ( InputType type, InputSource source ) {
-			if ( source == InputSource.Mouse ) {
-				if ( type == InputType.MouseLeft || type == InputType.MouseRight ) {
+			if ( source == InputSource.MOUSE ) {
+				if ( type == InputType.LEFT_BUTTON || type == InputType.RIGHT_BUTTON ) {
 					// A 12 px strip starting 5 px into the control, left of the first cell at 28
 					// px, turns on easter egg 5 once, and the cells are then rebuilt from the
 					// inventory. This is tested before itemBounds, so clicks outside the cells
@@ -142,7 +142,7 @@ namespace Alnetix.UI.Controls {
 		public sealed override bool DiscreteInputReleased ( InputType type, InputSource source ) {
 			// Removal needs both the press and the release on the right button. Any release ends
 			// tracking.
-			if ( trackingMouseDown && mouseButton == InputType.MouseRight && type == InputType.MouseRight ) {
+			if ( trackingMouseDown && mouseButton == InputType.RIGHT_BUTTON && type == InputType.RIGHT_BUTTON ) {
 				OnSpecialItemRemoved ( );
 			}
 			trackingMouseDown = false;
@@ -153,7 +153,7 @@ namespace Alnetix.UI.Controls {
 		public sealed override bool InputPressedTwice ( InputType type, InputSource source ) {
 			// A left double click commits and ends press tracking, so later moves raise no
 			// DragStart for that press.
-			if ( type == InputType.MouseLeft )
+			if ( type == InputType.LEFT_BUTTON )
 				OnSpecialItemCommitted ( );
 			else
 				return base.InputPressedTwice ( type, source );
@@ -168,7 +168,7 @@ namespace Alnetix.UI.Controls {
 			Inventory playerInventory = GameWorld.Player.Inventory;
 			// Only a left-button drag of a discovered, creatable special starts a drag. Its model
 			// slot is non-null when IsEnabledSpecial held at the last rebuild.
-			if ( mouseButton == InputType.MouseLeft && playerInventory.IsEnabledSpecial ( selectedItem ) && playerInventory.CanCreateSpecial(selectedItem) ) {
+			if ( mouseButton == InputType.LEFT_BUTTON && playerInventory.IsEnabledSpecial ( selectedItem ) && playerInventory.CanCreateSpecial(selectedItem) ) {
 				Rectangle itemBound = specialItemBounds[selectedItem];
 				// Listeners get the cell bounds shifted back by Offset.
 				itemBound.Offset ( -(int) Offset.X, -(int) Offset.Y );

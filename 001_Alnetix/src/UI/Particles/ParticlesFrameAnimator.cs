@@ -114,7 +114,7 @@ namespace Alnetix.UI.Particles {
         public void AddImageFrame(string typesetFile, Vector2 offset, float scale, Color color) {
             try{
 
-                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap("Content\\Typeset\\" + typesetFile)) {
+                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap("Content/Typeset/" + typesetFile)) {
 
                 List<Vertex> vertices = new List<Vertex>();
 

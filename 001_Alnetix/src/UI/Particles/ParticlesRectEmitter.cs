@@ -1,6 +1,6 @@
 using System;
-using Alnetix.Graphics.Particles;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Alnetix.UI.Particles {
     /// <summary>

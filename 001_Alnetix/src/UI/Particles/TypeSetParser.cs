@@ -8,7 +8,7 @@ namespace Alnetix.UI.Particles
 {
     class TypeSetParser
     {
-        private const string TYPESET_DIRECTORY = "Content\\Typeset\\";
+        private const string TYPESET_DIRECTORY = "Content/Typeset/";
 
         /// <summary>
         /// Reads a typeset file and adds a position for every dot in it.

@@ -2,7 +2,6 @@ using System;
 
 using Alnetix.Graphics;
 using Alnetix.Sound;
-using Alnetix.Sound.Sequences;
 using Inputs;
 using Alnetix.UI.Particles;
 using Microsoft.Xna.Framework;
@@ -112,9 +111,9 @@ namespace Alnetix.UI.Screens
 
         public override void DiscreteInputPressed(InputType type, InputSource source)
         {
-            // && binds tighter than ||, so this fires on a left mouse release from the mouse, or
-            // on Exit from any source.
-            if (source == InputSource.Mouse && type == InputType.MouseLeftUp || type == InputType.Exit)
+            // && binds tighter than ||, so this fires on a left mouse press from the mouse, or
+            // on PAUSE_MENU from any source.
+            if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON || type == InputType.PAUSE_MENU)
             {
                 Vector2 minPos = new Vector2(UIEngine.ViewportWidthOverTwoF - 300, UIEngine.ViewportHeightOverTwoF - 75);
                 // 60 by 66 scaled by 2.5 gives a 150 by 165 pixel area, starting at the same

@@ -463,12 +463,12 @@ namespace Alnetix.UI.Screens
             InputType type, InputSource source)
         {
             // Escape exits on press. Back exits on release in DiscreteInputReleased.
-            if (type == InputType.ESC)
+            if (type == InputType.PAUSE_MENU)
             {
                 SoundEngine.Play(UISoundEffect.Click);
                 ExitScreen();
             }
-            else if (type == InputType.ESC)
+            else if (type == InputType.PAUSE_MENU)
             {
                 UIEngine.AddScreen(new PauseMenu());
             }
@@ -479,13 +479,13 @@ namespace Alnetix.UI.Screens
         public sealed override void DiscreteInputReleased(
             InputType type, InputSource source)
         {
-            if (type == InputType.Back)
+            if (type == InputType.PAUSE_MENU)
             {
                 SoundEngine.Play(UISoundEffect.Click);
 
                 ExitScreen();
             }
-            else if (source == InputSource.Mouse && type == InputType.Left && isDragging)
+            else if (source == InputSource.MOUSE && type == InputType.LEFT_BUTTON && isDragging)
             {
                 // Restores the position before deletion. The commit or unselect below works on the
                 // cluster, not the viewer.

@@ -1,6 +1,5 @@
 using System;
 using Alnetix.UI.Controls;
-using Alnetix.UI.Effects;
 using AlnetixUtil;
 using Config;
 using Inputs;

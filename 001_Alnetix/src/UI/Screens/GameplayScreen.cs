@@ -4,7 +4,6 @@ using Alnetix.UI.Controls;
 using Alnetix.World.Configurations;
 using Alnetix.World.Controllers;
 using Alnetix.World.GameObjects;
-using Alnetix.World.Helpers;
 using Alnetix.World.Inventories;
 using VelraRix.Configs;
 using AlnetixUtil;
@@ -12,14 +11,9 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Inputs;
 using Alnetix.World;
-using Alnetix.UI.PartGens;
 using Alnetix.Persistence;
-using Alnetix.Multiplay.Client;
-using Alnetix.World.Effects;
-using Alnetix.UI.Loadouts;
 using Alnetix.Sound;
 
 namespace Alnetix.UI.Screens
@@ -370,12 +364,12 @@ namespace Alnetix.UI.Screens
             if (!GameWorld.IsAcceptingInput)
                 return;
 
-            if (type == InputType.IncreaseThrust && source == InputSource.KeyboardMouse)
+            if (type == InputType.LEFT_BUTTON)
             {
                 this.waitToMoveTime = -1;
                 GameWorld.Player.IsFreeFlight = false;
             }
-            else if (type == InputType.ProfileWheel)
+            else if (type == InputType.CORE_MENU)
             {
                 cursorType = CursorType.Reticle;
                 pieMenu.Visible = false;
@@ -405,12 +399,12 @@ namespace Alnetix.UI.Screens
 
             if (!GameWorld.IsAcceptingInput)
                 return;
-            if (type == InputType.Save)
+            if (type == InputType.QUICK_SAVE)
             {
                 GameWorld.SaveGame();
                 ShowNotification("Game saved!");
             }
-            else if (type == InputType.Reset)
+            else if (type == InputType.QUICK_LOAD)
             {
                 // Every screen, this one included, is removed, and the slot is loaded again from
                 // storage. The early return keeps this input away from the world that was just
@@ -430,7 +424,7 @@ namespace Alnetix.UI.Screens
                     UIEngine.AddScreen(new MainMenu());
                 return;
             }
-            else if (source == InputSource.GamePad && type == InputType.Back)
+            else if (type == InputType.PAUSE_MENU)
             {
                 GameWorld.Player.IsFreeFlight = false;
                 pieMenu.Visible = false;
@@ -439,9 +433,9 @@ namespace Alnetix.UI.Screens
                 UIEngine.AddScreen(new PauseMenu());
                 return;
             }
-            else if (source == InputSource.KeyboardMouse && type == InputType.IncreaseThrust && !pieMenu.Visible)
+            else if (type == InputType.LEFT_BUTTON && !pieMenu.Visible)
                 waitToMoveTime = 8;
-            else if (type == InputType.ProfileWheel)
+            else if (type == InputType.CORE_MENU)
             {
                 GameWorld.Player.IsFreeFlight = false;
                 oldMousePos = InputController.MousePos;

@@ -4,8 +4,6 @@ namespace Alnetix.UI.Screens
     using System.Collections.Generic;
 
     using Alnetix.Graphics;
-    using Alnetix.Graphics.TextureCache;
-    using Alnetix.Graphics.Text;
     using Alnetix.UI.Controls;
     using Alnetix.World;
     using Alnetix.World.GameObjects;
@@ -16,8 +14,6 @@ namespace Alnetix.UI.Screens
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
 
-    using ModelEffect = Alnetix.World.Effect.ModelEffect;
-    using Color8Bit = Alnetix.World.PackedVector.Color8Bit;
     using Alnetix.Sound;
     using Alnetix.Persistence;
 

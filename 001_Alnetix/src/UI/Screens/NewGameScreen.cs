@@ -1,8 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Alnetix.Inputs;
-using Alnetix.Serialization;
+using Inputs;
 using Alnetix.Sound;
 using Alnetix.UI.Controls;
 using Alnetix.World;

@@ -1,5 +1,5 @@
 using System;
-using Alnetix.VelraRix.Configs;
+using VelraRix.Configs;
 using Alnetix.Sound;
 using Alnetix.UI.Controls;
 using Inputs;
@@ -85,7 +85,7 @@ namespace Alnetix.UI.Screens {
 		}
 
 		public sealed override void DiscreteInputPressed(InputType type, InputSource source) {
-			if (source == InputSource.Keyboard && type == InputType.KeyEnter) {
+			if (source == InputSource.KEYBOARD && type == InputType.ACCEPT) {
 				// Enter acts as OK. The sender is null here, and the handler does not use it.
 				this.btnOK_Click(null, type, source);
 				return;

@@ -152,7 +152,7 @@ namespace Alnetix.UI.Screens
         {
             // Only the keyboard Pause input closes the menu here; the same input from any other
             // source goes to the base handler.
-            if (source == InputSource.Keyboard && type == InputType.Pause)
+            if (source == InputSource.KEYBOARD && type == InputType.PAUSE_MENU)
             {
                 ExitScreen();
             }

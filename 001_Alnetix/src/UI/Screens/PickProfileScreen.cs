@@ -336,7 +336,7 @@
           public override void DiscreteInputPressed(InputType type, Inputs.InputSource source) {
               // Back starts closing the screen and is still forwarded to the controls through the
               // base call.
-              if (type == InputType.Back)
+              if (type == InputType.PAUSE_MENU)
                   ExitScreen();
 
               base.DiscreteInputPressed(type, source);

@@ -2,6 +2,12 @@
   using Alnetix.UI.Controls;
   using Microsoft.Xna.Framework;
   using Inputs;
+  using System.Runtime.CompilerServices;
+  using AlnetixUtil;
+  using Microsoft.Xna.Framework.Content;
+  using Microsoft.Xna.Framework.Graphics;
+  using Microsoft.Xna.Framework.Input;
+  using Alnetix.Sound;
 
   namespace Alnetix.UI.Screens {
       /// <summary>
@@ -69,7 +75,7 @@
           public override void DiscreteInputPressed(InputType type, Inputs.InputSource source) {
               // Back answers Cancel when Cancel is offered and No otherwise. The handlers ignore
               // sender, so null is passed. Back is not forwarded to the controls.
-              if (type == InputType.Back) {
+              if (type == InputType.PAUSE_MENU) {
                   if (style == DialogStyle.YesNoCancel)
                       this.btnCancel_Click(null, type, source);
                   else
@@ -79,4 +85,25 @@
                   base.DiscreteInputPressed(type, source);
           }
       }
+
+    enum DialogResult
+    {
+        /// <summary>
+        /// Cancel = 0 makes it the default result.
+        /// </summary>
+        Cancel = 0,
+        Yes = 1,
+        No = 2
+    }
+    enum DialogStyle
+    {
+        /// <summary>
+        /// YesNo = 0 is the default style.
+        /// </summary>
+        YesNo = 0,
+        YesNoCancel = 1
+    }
+
+    delegate void ScreenClosedEventHandler(Screen screen);
+    delegate void ScreenClosingEventHandler(Screen screen);
   }

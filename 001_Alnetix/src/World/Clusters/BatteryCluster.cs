@@ -20,7 +20,7 @@ namespace Alnetix.World.Clusters
         }
 
         public BatteryCluster(ControllerObject c, int num)
-            : this(c, new AtomCollection(AlnetixUtil.ConfigType.Battery, num))
+            : this(c, new AtomCollection(AlnetixUtil.ConfigType.Capacity, num))
         {
         }
 

@@ -30,7 +30,7 @@ namespace Alnetix.World.Clusters {
         }
 
         public EngineCluster(ControllerObject c, int num) :
-            this( c, new AtomCollection(ConfigType.Hydrogen, num)) {
+            this( c, new AtomCollection(ConfigType.Speed, num)) {
         }
 
         public override sealed void Update() {

@@ -38,7 +38,7 @@ namespace Alnetix.World.Clusters
         /// Constructor
         /// </summary>
         public GunCluster(ControllerObject c, int numGuns) 
-            : this(c, new AtomCollection(AlnetixUtil.ConfigType.Regular, numGuns))
+            : this(c, new AtomCollection(AlnetixUtil.ConfigType.Attack, numGuns))
         { }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Alnetix.World.Clusters
             orbitDist = .5f;
             scanTimer = 0;
         }
-        public ShieldCluster(ControllerObject c, int num) : this(c, new AtomCollection(ConfigType.Pulse, num)) { }
+        public ShieldCluster(ControllerObject c, int num) : this(c, new AtomCollection(ConfigType.Defense, num)) { }
 
         #endregion
         #region managed resources

@@ -13,7 +13,7 @@ namespace Alnetix.World.Clusters
         }
 
         public ThrusterCluster(ControllerObject c, int num)
-            : this(c, new AtomCollection(ConfigType.THRUST, num))
+            : this(c, new AtomCollection(ConfigType.Agility, num))
         {
 
         }

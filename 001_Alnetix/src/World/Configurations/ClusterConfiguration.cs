@@ -60,19 +60,19 @@ namespace Alnetix.World.Configurations
 
             switch (ClusterType)
             {
-                case AlnetixUtil.ClusterType.Gun:
+                case AlnetixUtil.ClusterType.GunCluster:
                     retval = new GunCluster(parent, RequiredPrimitives);
                     break;
-                case AlnetixUtil.ClusterType.Thruster:
+                case AlnetixUtil.ClusterType.ThrusterCluster:
                     retval = new ThrusterCluster(parent, RequiredPrimitives);
                     break;
-                case AlnetixUtil.ClusterType.Engine:
+                case AlnetixUtil.ClusterType.EngineCluster:
                     retval = new EngineCluster(parent, RequiredPrimitives);
                     break;
-                case AlnetixUtil.ClusterType.Shield:
+                case AlnetixUtil.ClusterType.ShieldCluster:
                     retval = new ShieldCluster(parent, RequiredPrimitives);
                     break;
-                case AlnetixUtil.ClusterType.Battery:
+                case AlnetixUtil.ClusterType.BatteryCluster:
                     retval = new BatteryCluster(parent, RequiredPrimitives);
                     break;
                 // Any ClusterType without its own case builds an OrbitingCluster on a random orbit

@@ -2,34 +2,21 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Audio;
 using Alnetix.World.Configurations;
 using Alnetix.World.Inventories;
 using Alnetix.UI;
 using Inputs;
 using Alnetix.World.GameObjects;
 using Alnetix.Graphics;
-using Alnetix.Graphics.GameObjects.Particles;
-using Alnetix.Graphics.Renderers;
 using Alnetix.Sound;
-using Alnetix.Graphics.GameObjects;
-using Alnetix.Core;
 using VelraRix.Configs;
-using Alnetix.World.UI;
 using Alnetix.World.Clusters;
-using Alnetix.World.GameObjects.Effects;
 using Alnetix.World.Controllers;
 using AlnetixUtil;
 using Alnetix.UI.Screens;
 
 namespace Alnetix.World.Controllers
 {
-	delegate void ProfileReplacedEventHandler(Profile removedProfile, Profile replacedProfile);
-	delegate void ClusterUpdatedEventHandler(ClusterConfiguration config);
-	delegate void ProfileUpdatedEventHandler(Profile profile);
-	delegate void PlayerEventHandler();
-	delegate void PlayerEventMessageHandle(String message);
-
 	class Player : IDisposable
 	{
 		private ControllerObject mPlayerObject;
@@ -216,7 +203,7 @@ namespace Alnetix.World.Controllers
 
 			switch (type)
 			{
-				case InputType.ActionOne:
+				case InputType.RIGHT_BUTTON:
 					this.mPlayerObject.Fire(GameWorld.MouseSelector.TargetDirection);
 
 					if (!StartupConfig.CurrentConfig.GetEasterEggEnabled(6))
@@ -238,19 +225,19 @@ namespace Alnetix.World.Controllers
 					}
 					break;
 
-				case InputType.MoveLeft:
+				case InputType.STRAFE_LEFT:
 					this.mPlayerObject.MoveLeft();
 					break;
 
-				case InputType.MoveRight:
+				case InputType.STRAFE_RIGHT:
 					this.mPlayerObject.MoveRight();
 					break;
 
-				case InputType.MoveForward:
+				case InputType.MOVE_FORWARD:
 					this.mPlayerObject.MoveForward();
 					break;
 
-				case InputType.MoveBackward:
+				case InputType.MOVE_BACKWARD:
 					this.mPlayerObject.MoveBackward();
 					break;
 			}
@@ -270,7 +257,7 @@ namespace Alnetix.World.Controllers
 
 			switch (type)
 			{
-				case InputType.RotatePlayer:
+				case InputType.LEFT_BUTTON:
 					this.mMouseDelta = InputController.MouseDeltaFromCenter;
 					if (GameWorld.MouseSelector.Target != null)
 					{
@@ -278,21 +265,21 @@ namespace Alnetix.World.Controllers
 					}
 					break;
 
-				case InputType.ActionTwo:
+				case InputType.STOP:
 					this.mPlayerObject.Stop();
 					break;
 
-				case InputType.SwitchDimesion:
+				case InputType.SHIFT_DIMENSION:
 					GameWorld.Dimension.ShiftDimension();
 					break;
 
-				case InputType.ActionThree:
+				case InputType.NEAREST_TARGET:
 					this.PlayerObject.Target = GameWorld.MouseSelector.Target != null ?
 												GameWorld.MouseSelector.Target as ControllerObject :
 												this.PlayerObject.NearestTarget();
 					break;
 
-				case InputType.ActionFour:
+				case InputType.NEXT_TARGET:
 					this.PlayerObject.Target = GameWorld.AIManager.NextTarget;
 					break;
 			}
@@ -319,14 +306,14 @@ namespace Alnetix.World.Controllers
 
 			switch (type)
 			{
-				case InputType.MoveForward:
+				case InputType.MOVE_FORWARD:
 					canBoost = true;
 					// Boost speed is fifty times normal speed, set directly rather than built up
 					// by thrust. A speed of 2 gives a velocity of 100 along the facing.
 					this.mPlayerObject.MainActor.LinearVelocity = this.mPlayerObject.ForwardDirection * this.mPlayerObject.Speed * 50;
 					break;
 
-				case InputType.MoveBackward:
+				case InputType.MOVE_BACKWARD:
 					canBoost = true;
 					this.mPlayerObject.MainActor.LinearVelocity = -this.mPlayerObject.ForwardDirection * this.mPlayerObject.Speed * 50;
 					break;
@@ -366,12 +353,12 @@ namespace Alnetix.World.Controllers
 
 			switch (type)
 			{
-				case InputType.MoveLeft:
+				case InputType.STRAFE_LEFT:
 					// Releasing either side key stops all lateral movement.
 					this.mPlayerObject.StopLateral();
 					break;
 
-				case InputType.MoveRight:
+				case InputType.STRAFE_RIGHT:
 					this.mPlayerObject.StopLateral();
 					break;
 			}
@@ -389,7 +376,7 @@ namespace Alnetix.World.Controllers
 				return;
 			}
 
-			// Outside free flight, mMouseDelta is refreshed only by RotatePlayer.
+			// Outside free flight, mMouseDelta is refreshed only by LEFT_BUTTON.
 			if (IsFreeFlight)
 			{
 				this.mMouseDelta = InputController.MouseDeltaFromCenter;

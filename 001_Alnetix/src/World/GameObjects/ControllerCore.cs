@@ -47,7 +47,7 @@ namespace Alnetix.World.GameObjects {
 				gLoaderMap[(int)ConfigType.Capacity] = LoadCapacityCore;
 				gLoaderMap[(int)ConfigType.Defense]  = LoadDefenseCore;
 				gLoaderMap[(int)ConfigType.Stealth]  = LoadStealthCore;
-				gLoaderMap[(int)ConfigType.Default]  = LoadDefaultCore;
+				gLoaderMap[(int)ConfigType.Special]  = LoadDefaultCore;
 
 				ConfigTypeHelper.ForEachAtom(configType => {
 					ConfigStats stat = new ConfigStats();
@@ -64,7 +64,7 @@ namespace Alnetix.World.GameObjects {
 				ConfigTypeHelper.ForEachAtom(type => {
 					defaultConfigStat[type] = 3f;
 				});
-				gConfigStats[(int)ConfigType.Default] = defaultConfigStat;
+				gConfigStats[(int)ConfigType.Special] = defaultConfigStat;
 			}
 
             public ControllerCore(ControllerObject controller, float coreRadius)
@@ -86,7 +86,7 @@ namespace Alnetix.World.GameObjects {
 		#region Static Initializers
 
 			private static void LoadDefaultCore(List<CoreParticle> coreParticles, ControllerObject controller, float coreRadius) {
-				Color modelColor = ColorMap.GetModelColor(ConfigType.Default);
+				Color modelColor = ColorMap.GetModelColor(ConfigType.Special);
 				for(int i = 0; i < 200; ++i) {
 					Vector3 pos = RandomHelper.RandomNormalizedVector3(coreRadius);
 					coreParticles.Add(CoreParticle.CreateDefaultCoreParticle(controller, pos, modelColor, RandomHelper.Random(500, 800)));

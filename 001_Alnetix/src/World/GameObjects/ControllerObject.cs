@@ -13,7 +13,6 @@ using Alnetix.World.Controllers.AI;
 using Alnetix.World.Configurations;
 using Alnetix.World.Configurations.ConfigImpl;
 using Alnetix.World.Configurations.Effects;
-using Alnetix.World.Configurations.Shields;
 using Alnetix.World.GameObjects.Weapons;
 using Alnetix.World.Inventories;
 using Alnetix.World.Particles;
@@ -990,10 +989,10 @@ namespace Alnetix.World.GameObjects
             int energies = mEnergies;
 
             Atom a;
-            // A non-Element molecule may drop an Atom of its own ConfigType in place of one energy
+            // A non-Special molecule may drop an Atom of its own ConfigType in place of one energy
             // particle. Every item spawned subtracts one from Dimension.RemainingEnergy. For
             // example, mEnergies 5 with an atom drop gives 4 particles and 5 subtracted in total.
-            if (ConfigType != ConfigType.Element &&
+            if (ConfigType != ConfigType.Special &&
                 RandomHelper.Random(10) < 1)
             {
                 a = new Atom(null, ConfigType, Position);

@@ -207,7 +207,7 @@ namespace Alnetix.World.GameObjects
                 if (noWeaponSoundCooldown == 0)
                 {
                     noWeaponSoundCooldown = 60;
-                    SoundEngine.Play(WeaponType.DumbfireRocket);
+                    SoundEngine.Play(WeaponType.None);
                 }
                 return;
             }

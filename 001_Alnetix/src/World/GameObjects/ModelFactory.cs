@@ -39,10 +39,10 @@ namespace Alnetix.World.GameObjects
                 gModelMap.Add(configType, renderModel);
             });
 
-            // Unknown maps to null, so GetModel(ConfigType.Unknown) returns null. The drawable
+            // Special has no atom model, so GetModel(ConfigType.Special) returns null. The drawable
             // model for unknown configs is UnknownConfigModel. Calling Initialize twice without
             // Uninitialize throws on the duplicate keys.
-            gModelMap.Add(ConfigType.Unknown, null);
+            gModelMap.Add(ConfigType.Special, null);
 
             // Cube model description
             gBulletShapeDesc = ModelFactory.GetTriangleCubeDesc(0.5f);

@@ -3,7 +3,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using AlnetixUtil;
 using Alnetix.World.GameObjects;
-using Alnetix.World.DataStructures;
+using Alnetix.World.Controllers;
 
 namespace Alnetix.World.Generators
 {

@@ -2,6 +2,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using AlnetixUtil;
+using Alnetix.World.GameObjects;
 #endregion
 
 namespace Alnetix.World.Generators

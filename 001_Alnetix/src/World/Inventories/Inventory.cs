@@ -56,7 +56,7 @@ namespace Alnetix.World.Inventories
             #endregion
 
             //true if startup config enables debugging
-            bool lEnableDebug = Config.Configs.VelraRix.Configs.StartupConfig.CurrentConfig.DebuggingMode;
+            bool lEnableDebug = VelraRix.Configs.StartupConfig.CurrentConfig.DebuggingMode;
 
             #region initialize inventory
             for (int lRow = 0; lRow < lConfigTypeCount; lRow++)
@@ -111,13 +111,13 @@ namespace Alnetix.World.Inventories
 
                         switch (lConfigType)
                         {
-                            case ConfigType.Front: mAtomItems[lAtomCounter].Description = "Increases offensive power."; break;
-                            case ConfigType.Frontside: mAtomItems[lAtomCounter].Description = "Increases rotation and side-strafing speed."; break;
-                            case ConfigType.Back: mAtomItems[lAtomCounter].Description = "Increases forward and backward speed."; break;
-                            case ConfigType.Backside: mAtomItems[lAtomCounter].Description = "Increases attraction range and energy regeneration speed."; break;
-                            case ConfigType.MinusY: mAtomItems[lAtomCounter].Description = "Increases maximum energy capacity."; break;
-                            case ConfigType.PlusY: mAtomItems[lAtomCounter].Description = "Increases defensive power."; break;
-                            case ConfigType.Phase: mAtomItems[lAtomCounter].Description = "Increases chances of avoiding detection by enemies."; break;
+                            case ConfigType.Attack: mAtomItems[lAtomCounter].Description = "Increases offensive power."; break;
+                            case ConfigType.Agility: mAtomItems[lAtomCounter].Description = "Increases rotation and side-strafing speed."; break;
+                            case ConfigType.Speed: mAtomItems[lAtomCounter].Description = "Increases forward and backward speed."; break;
+                            case ConfigType.Gravity: mAtomItems[lAtomCounter].Description = "Increases attraction range and energy regeneration speed."; break;
+                            case ConfigType.Capacity: mAtomItems[lAtomCounter].Description = "Increases maximum energy capacity."; break;
+                            case ConfigType.Defense: mAtomItems[lAtomCounter].Description = "Increases defensive power."; break;
+                            case ConfigType.Stealth: mAtomItems[lAtomCounter].Description = "Increases chances of avoiding detection by enemies."; break;
                         }
 
                         mAtomItems[lAtomCounter].Enabled = true;
@@ -154,7 +154,7 @@ namespace Alnetix.World.Inventories
 
 
             //set active profile simulated with Player.PlayerObject.Config.Core
-            lPlayer.Stats.LoadCoreStats(ControllerCore.GetStats(ConfigType.MinusX));
+            lPlayer.Stats.LoadCoreStats(ControllerCore.GetStats(ConfigType.Special));
             // The active profile goes into the list as well, so Dispose releases it with the
             // others.
             mActiveProfile = new Profile(lPlayer.ParticlesManager.ControllerCore);
@@ -270,7 +270,7 @@ namespace Alnetix.World.Inventories
             mPrimitivesCollected[type]++;
 
             //if the player has collected enough pieces of every type, enable easter egg
-            if (!Config.Configs.VelraRix.Configs.StartupConfig.CurrentConfig.GetEasterEggEnabled(4))
+            if (!VelraRix.Configs.StartupConfig.CurrentConfig.GetEasterEggEnabled(4))
             {
                 bool lEnable = true;
                 ConfigTypeHelper.ForEachAtom(
@@ -285,7 +285,7 @@ namespace Alnetix.World.Inventories
                 
                 if (lEnable)
                 {
-                    Config.Configs.VelraRix.Configs.StartupConfig.CurrentConfig.SetEasterEggEnabled(4, true);
+                    VelraRix.Configs.StartupConfig.CurrentConfig.SetEasterEggEnabled(4, true);
                 }
             }
         }
@@ -491,7 +491,7 @@ namespace Alnetix.World.Inventories
             {
                 // Items with a weapon type get the generic gun configuration, and all others get
                 // the base configuration.
-                if (itemDesc.WeaponType != WeaponType.NOT_GUN)
+                if (itemDesc.WeaponType != WeaponType.None)
                     clusterConfig = new GunConfig();
                 else
                     clusterConfig = new ClusterConfiguration();

@@ -4,7 +4,6 @@ using AlnetixUtil;
 using Alnetix.Graphics;
 
 using StillDesign.PhysX;
-using StillDesign.PhysX.MathPrimitives;
 
 namespace Alnetix.World.Particles
 {

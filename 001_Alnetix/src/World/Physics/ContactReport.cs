@@ -36,7 +36,7 @@ namespace Alnetix.World.Physics
             // ignored.
             gContactHandler = new ContactEventHandler[(int)CollisionGroup.NumGroups, (int)CollisionGroup.NumGroups];
             gContactHandler[(int)CollisionGroup.Core, (int)CollisionGroup.Bullet] = CoreBulletCollision;
-            gContactHandler[(int)CollisionGroup.Forcefield, (int)CollisionGroup.InnerCore] = EnterForceFieldCollision;
+            gContactHandler[(int)CollisionGroup.Free, (int)CollisionGroup.Gravity] = EnterForceFieldCollision;
             gContactHandler[(int)CollisionGroup.Core, (int)CollisionGroup.Free] = CoreFreeCollision;
             gContactHandler[(int)CollisionGroup.Core, (int)CollisionGroup.Gravity] = CoreGravFieldCollision;
         }
@@ -80,10 +80,10 @@ namespace Alnetix.World.Physics
         }
 
         /// <summary>
-        /// Handles contact between forcefield collision and innercore collision groups
+        /// Handles a free object entering a gravity field, which draws it to the field's core
         /// </summary>
-        /// <param name="a">Handled as a FORCEFIELD</param>
-        /// <param name="b">Handled as an INNERCORE</param>
+        /// <param name="a">Handled as a FREE/IAttractable</param>
+        /// <param name="b">Handled as a GRAVITYFIELD, whose UserData is its ControllerObject</param>
         /// <param name="events">Not used</param>
         static void EnterForceFieldCollision(Actor a, Actor b, ContactPairFlag events)
         {

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Alnetix.World.GameObjects;
-using Alnetix.World.GameObjects.Impacts;
 using Alnetix.World.GameObjects.Weapons;
 using Alnetix.World.Particles;
 using Alnetix.Graphics;

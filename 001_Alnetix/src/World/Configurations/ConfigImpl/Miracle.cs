@@ -1,11 +1,9 @@
-using Alnetix.Graphics.Effects;
 using Alnetix.World.Configurations.Effects;
-using Alnetix.World.Effects;
 using Alnetix.World.GameObjects;
 using Alnetix.World.Particles;
 using Inputs;
 using Microsoft.Xna.Framework;
-using ClusterType = Alnetix.World.Clusters.ClusterType;
+using ClusterType = AlnetixUtil.ClusterType;
 
 namespace Alnetix.World.Configurations.ConfigImpl
 {

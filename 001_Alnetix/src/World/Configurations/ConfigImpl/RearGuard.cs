@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
 using Alnetix.Graphics;
@@ -10,7 +9,6 @@ using Alnetix.World;
 using Alnetix.World.GameObjects.Weapons;
 using Alnetix.World.GameObjects;
 using Alnetix.World.Configurations.Effects;
-using Alnetix.World.Configurations.Slots;
 
 
 namespace Alnetix.World.Configurations.ConfigImpl

@@ -3,7 +3,6 @@
   using Microsoft.Xna.Framework.Graphics;
   using Alnetix.World.GameObjects;
   using Microsoft.Xna.Framework;
-  using Alnetix.World.GameObjects.Characters;
   using Alnetix.Sound;
 
   namespace Alnetix.World.Configurations.ConfigImpl {

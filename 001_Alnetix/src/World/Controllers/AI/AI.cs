@@ -232,10 +232,10 @@ namespace Alnetix.World.Controllers.AI
                     case Objective.ObjectiveType.Attack:
                         switch (this.Molecule.ConfigType)
                         {
-                            case AlnetixUtil.ConfigType.Offensive:
+                            case AlnetixUtil.ConfigType.Attack:
                                 actionDelegate = OffensiveAttack;
                                 break;
-                            case AlnetixUtil.ConfigType.Agile:
+                            case AlnetixUtil.ConfigType.Agility:
                                 actionDelegate = AgileAttack;
                                 break;
                             case AlnetixUtil.ConfigType.Speed:
@@ -247,7 +247,7 @@ namespace Alnetix.World.Controllers.AI
                             case AlnetixUtil.ConfigType.Capacity:
                                 actionDelegate = CapacityAttack;
                                 break;
-                            case AlnetixUtil.ConfigType.Defensive:
+                            case AlnetixUtil.ConfigType.Defense:
                                 actionDelegate = DefensiveAttack;
                                 break;
                             case AlnetixUtil.ConfigType.Stealth:
@@ -261,10 +261,10 @@ namespace Alnetix.World.Controllers.AI
                     case Objective.ObjectiveType.Idle:
                         switch (this.Molecule.ConfigType)
                         {
-                            case AlnetixUtil.ConfigType.Offensive:
+                            case AlnetixUtil.ConfigType.Attack:
                                 actionDelegate = OffensiveIdle;
                                 break;
-                            case AlnetixUtil.ConfigType.Agile:
+                            case AlnetixUtil.ConfigType.Agility:
                                 actionDelegate = AgileIdle;
                                 break;
                             case AlnetixUtil.ConfigType.Speed:
@@ -276,7 +276,7 @@ namespace Alnetix.World.Controllers.AI
                             case AlnetixUtil.ConfigType.Capacity:
                                 actionDelegate = CapacityIdle;
                                 break;
-                            case AlnetixUtil.ConfigType.Defensive:
+                            case AlnetixUtil.ConfigType.Defense:
                                 actionDelegate = DefensiveIdle;
                                 break;
                             case AlnetixUtil.ConfigType.Stealth:
@@ -290,10 +290,10 @@ namespace Alnetix.World.Controllers.AI
                     case Objective.ObjectiveType.Retreat:
                         switch (this.Molecule.ConfigType)
                         {
-                            case AlnetixUtil.ConfigType.Offensive:
+                            case AlnetixUtil.ConfigType.Attack:
                                 actionDelegate = OffensiveRetreat;
                                 break;
-                            case AlnetixUtil.ConfigType.Agile:
+                            case AlnetixUtil.ConfigType.Agility:
                                 actionDelegate = AgileRetreat;
                                 break;
                             case AlnetixUtil.ConfigType.Speed:
@@ -305,7 +305,7 @@ namespace Alnetix.World.Controllers.AI
                             case AlnetixUtil.ConfigType.Capacity:
                                 actionDelegate = CapacityRetreat;
                                 break;
-                            case AlnetixUtil.ConfigType.Defensive:
+                            case AlnetixUtil.ConfigType.Defense:
                                 actionDelegate = DefensiveRetreat;
                                 break;
                             case AlnetixUtil.ConfigType.Stealth:

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 
 using StillDesign.PhysX;
 
 using Alnetix.Graphics;
-using Alnetix.Graphics.Models;
 using Alnetix.Sound;
-using Alnetix.World.GameObjects.Enemies;
 using Alnetix.World.Particles;
 
 namespace Alnetix.World.GameObjects.Weapons

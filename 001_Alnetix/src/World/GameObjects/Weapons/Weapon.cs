@@ -205,36 +205,36 @@ namespace Alnetix.World.GameObjects.Weapons
             // Arguments are cooldown, startup delay, stop delay, energy cost and power. The order
             // of these calls does not matter because each one writes to the slot of its own enum
             // value.
-            AddWeapon(AlnetixUtil.WeaponType.Alnetix, 160, 0, 0, 1000, 1500);
-            AddWeapon(AlnetixUtil.WeaponType.AstroShot, 80, 30, 0, 200, 100);
+            AddWeapon(AlnetixUtil.WeaponType.AlnetixShot, 160, 0, 0, 1000, 1500);
+            AddWeapon(AlnetixUtil.WeaponType.AstroWarShot, 80, 30, 0, 200, 100);
             AddWeapon(AlnetixUtil.WeaponType.Basic, 20, 0, 0, 20, 10);
             AddWeapon(AlnetixUtil.WeaponType.Beam, 120, 20, 30, 500, 200);
-            AddWeapon(AlnetixUtil.WeaponType.Blob, 100, 0, 0, 600, 1200);
-            AddWeapon(AlnetixUtil.WeaponType.Bloom, 120, 0, 30, 200, 300);
+            AddWeapon(AlnetixUtil.WeaponType.BlobLegacyShot, 100, 0, 0, 600, 1200);
+            AddWeapon(AlnetixUtil.WeaponType.PrismShot, 120, 0, 30, 200, 300);
             AddWeapon(AlnetixUtil.WeaponType.BulletShield, 30, 0, 0, 20, 50);
             AddWeapon(AlnetixUtil.WeaponType.ClusterShot, 120, 20, 20, 400, 100);
             AddWeapon(AlnetixUtil.WeaponType.Fangs, 120, 20, 0, 500, 150);
             AddWeapon(AlnetixUtil.WeaponType.FireShot, 150, 30, 20, 800, 800);
             AddWeapon(AlnetixUtil.WeaponType.Fuzzle, 80, 0, 0, 50, 800);
-            AddWeapon(AlnetixUtil.WeaponType.Furdoom, 100, 0, 0, 200, 600);
-            AddWeapon(AlnetixUtil.WeaponType.Hex, 60, 0, 0, 200, 20);
-            AddWeapon(AlnetixUtil.WeaponType.Homing, 75, 0, 0, 200, 10);
-            AddWeapon(AlnetixUtil.WeaponType.Leech, 50, 0, 0, 150, 0);
+            AddWeapon(AlnetixUtil.WeaponType.FurdoomShot, 100, 0, 0, 200, 600);
+            AddWeapon(AlnetixUtil.WeaponType.HexShot, 60, 0, 0, 200, 20);
+            AddWeapon(AlnetixUtil.WeaponType.HomingShot, 75, 0, 0, 200, 10);
+            AddWeapon(AlnetixUtil.WeaponType.LeechShot, 50, 0, 0, 150, 0);
             // Omega13 only fires when the parent's Health is above 4999 times its cost
             // coefficient.
             AddWeapon(AlnetixUtil.WeaponType.Omega13, 100, 50, 0, 4999, 500);
-            AddWeapon(AlnetixUtil.WeaponType.Rapid, 5, 0, 0, 20, 10);
-            AddWeapon(AlnetixUtil.WeaponType.Rocket, 15, 0, 0, 200, 20);
-            AddWeapon(AlnetixUtil.WeaponType.Spark, 10, 0, 0, 100, 20);
-            AddWeapon(AlnetixUtil.WeaponType.Restibo, 100, 0, 0, 500, 1000);
-            AddWeapon(AlnetixUtil.WeaponType.Razor, 100, 0, 0, 500, 700);
-            AddWeapon(AlnetixUtil.WeaponType.Seeker, 50, 0, 0, 100, 60);
+            AddWeapon(AlnetixUtil.WeaponType.RapidFire, 5, 0, 0, 20, 10);
+            AddWeapon(AlnetixUtil.WeaponType.RapidHex, 15, 0, 0, 200, 20);
+            AddWeapon(AlnetixUtil.WeaponType.RapidTri, 10, 0, 0, 100, 20);
+            AddWeapon(AlnetixUtil.WeaponType.RestiboShot, 100, 0, 0, 500, 1000);
+            AddWeapon(AlnetixUtil.WeaponType.RazorShot, 100, 0, 0, 500, 700);
+            AddWeapon(AlnetixUtil.WeaponType.SeekShot, 50, 0, 0, 100, 60);
             // A startup delay of 2 still holds the parent in place, but it is too short to reach
             // the charge-up effects in Fire, which need more than 5.
             AddWeapon(AlnetixUtil.WeaponType.SlowingShot, 60, 2, 0, 80, 20);
             AddWeapon(AlnetixUtil.WeaponType.StealthShot, 20, 0, 0, 30, 50);
             AddWeapon(AlnetixUtil.WeaponType.StunShot, 100, 2, 0, 100, 20);
-            AddWeapon(AlnetixUtil.WeaponType.Tornado, 40, 0, 0, 200, 300);
+            AddWeapon(AlnetixUtil.WeaponType.TornadoShot, 40, 0, 0, 200, 300);
             AddWeapon(AlnetixUtil.WeaponType.Triangular, 30, 0, 0, 100, 20);
             AddWeapon(AlnetixUtil.WeaponType.TwinShot, 25, 0, 0, 50, 10);
         }
@@ -279,36 +279,36 @@ namespace Alnetix.World.GameObjects.Weapons
                 // pending, that shot fires with the new type's routine and cost.
                 switch (mWeaponType)
                 {
-                    case AlnetixUtil.WeaponType.Alnetix :  mFireHelper = FireAlnetix; break;
-                    case AlnetixUtil.WeaponType.AstroShot : mFireHelper = FireAstroShot; break;
+                    case AlnetixUtil.WeaponType.AlnetixShot :  mFireHelper = FireAlnetix; break;
+                    case AlnetixUtil.WeaponType.AstroWarShot : mFireHelper = FireAstroShot; break;
                     case AlnetixUtil.WeaponType.Beam : mFireHelper = FireBeam; break;
-                    case AlnetixUtil.WeaponType.Blob : mFireHelper = FireBlob; break;
+                    case AlnetixUtil.WeaponType.BlobLegacyShot : mFireHelper = FireBlob; break;
                     case AlnetixUtil.WeaponType.BulletShield : mFireHelper = FireBulletShield; break;
                     case AlnetixUtil.WeaponType.ClusterShot : mFireHelper = FireClusterShot; break;
                     case AlnetixUtil.WeaponType.Fangs : mFireHelper = FireFangs; break;
                     case AlnetixUtil.WeaponType.FireShot : mFireHelper = FireFireShot; break;
                     case AlnetixUtil.WeaponType.Fuzzle : mFireHelper = FireFuzzle; break;
-                    case AlnetixUtil.WeaponType.Furdoom : mFireHelper = FireFurdoom; break;
-                    case AlnetixUtil.WeaponType.Hex : mFireHelper = FireHex; break;
-                    case AlnetixUtil.WeaponType.Homing : mFireHelper = FireHoming; break;
-                    case AlnetixUtil.WeaponType.Leech : mFireHelper = FireLeechShot; break;
+                    case AlnetixUtil.WeaponType.FurdoomShot : mFireHelper = FireFurdoom; break;
+                    case AlnetixUtil.WeaponType.HexShot : mFireHelper = FireHex; break;
+                    case AlnetixUtil.WeaponType.HomingShot : mFireHelper = FireHoming; break;
+                    case AlnetixUtil.WeaponType.LeechShot : mFireHelper = FireLeechShot; break;
                     case AlnetixUtil.WeaponType.Omega13 : mFireHelper = FireOmega; break;
-                    case AlnetixUtil.WeaponType.Bloom : mFireHelper = FirePrism; break;
-                    case AlnetixUtil.WeaponType.Rapid : mFireHelper = FireRapid; break;
-                    // Rocket reuses the Hex pattern, so it also plays the Hex sound and uses a
+                    case AlnetixUtil.WeaponType.PrismShot : mFireHelper = FirePrism; break;
+                    case AlnetixUtil.WeaponType.RapidFire : mFireHelper = FireRapid; break;
+                    // RapidHex reuses the Hex pattern, so it also plays the Hex sound and uses a
                     // life of 16.
-                    case AlnetixUtil.WeaponType.Rocket : mFireHelper = FireHex; break;
-                    // Spark reuses the Triangular pattern and plays the Triangular sound. Its life
+                    case AlnetixUtil.WeaponType.RapidHex : mFireHelper = FireHex; break;
+                    // RapidTri reuses the Triangular pattern and plays the Triangular sound. Its life
                     // comes out as 16 rather than 8, because the life check there only matches
                     // Triangular.
-                    case AlnetixUtil.WeaponType.Spark : mFireHelper = FireTriangular; break;
-                    case AlnetixUtil.WeaponType.Razor : mFireHelper = FireRazor; break;
-                    case AlnetixUtil.WeaponType.Restibo : mFireHelper = FireRestibo; break;
-                    case AlnetixUtil.WeaponType.Seeker : mFireHelper = FireSeeker; break;
+                    case AlnetixUtil.WeaponType.RapidTri : mFireHelper = FireTriangular; break;
+                    case AlnetixUtil.WeaponType.RazorShot : mFireHelper = FireRazor; break;
+                    case AlnetixUtil.WeaponType.RestiboShot : mFireHelper = FireRestibo; break;
+                    case AlnetixUtil.WeaponType.SeekShot : mFireHelper = FireSeeker; break;
                     case AlnetixUtil.WeaponType.SlowingShot : mFireHelper = FireSlowingShot; break;
                     case AlnetixUtil.WeaponType.StealthShot : mFireHelper = FireStealthShot; break;
                     case AlnetixUtil.WeaponType.StunShot : mFireHelper = FireStunShot; break;
-                    case AlnetixUtil.WeaponType.Tornado : mFireHelper = FireTornado; break;
+                    case AlnetixUtil.WeaponType.TornadoShot : mFireHelper = FireTornado; break;
                     case AlnetixUtil.WeaponType.Triangular : mFireHelper = FireTriangular; break;
                     case AlnetixUtil.WeaponType.TwinShot : mFireHelper = FireTwinShot; break;
                     // Basic has no case of its own, so it lands here. So does any enum value added
@@ -452,7 +452,7 @@ namespace Alnetix.World.GameObjects.Weapons
             AlnetixBullet alnetix = new AlnetixBullet(mParent, CurrentProperty, 150 * mShootDirection);
             Fire(alnetix);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Alnetix, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.AlnetixShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -483,7 +483,7 @@ namespace Alnetix.World.GameObjects.Weapons
                 Fire(astroBullet);
             }
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.AstroShot, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.AstroWarShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -542,7 +542,7 @@ namespace Alnetix.World.GameObjects.Weapons
             BlobBullet blob = new BlobBullet(mParent, CurrentProperty, 100 * mShootDirection);
             Fire(blob);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Blob, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.BlobLegacyShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -639,21 +639,22 @@ namespace Alnetix.World.GameObjects.Weapons
         /// </summary>
         private void FireFurdoom()
         {
-            // The shot is RedNoodle when it heads to the parent's right and BlueNoodle otherwise.
+            // The shot is the red noodle (NonAdditiveAnimated3) when it heads to the parent's right
+            // and the blue one (NonAdditiveAnimated4) otherwise.
             // A shot exactly along the forward axis, where the dot product is 0, counts as blue.
             AnimatedBillboardBullet bullet = new AnimatedBillboardBullet(
                 mParent,
                 CurrentProperty,
                 200 * mShootDirection,
                 (Vector3.Dot(mShootDirection, mParent.RightDirection) > 0)
-                    ? ParticleType.RedNoodle
-                    : ParticleType.BlueNoodle
+                    ? ParticleType.NonAdditiveAnimated3
+                    : ParticleType.NonAdditiveAnimated4
             );
             bullet.AnimatedSpeed = 0.1f;
 
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Furdoom, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.FurdoomShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -665,7 +666,7 @@ namespace Alnetix.World.GameObjects.Weapons
 
             // The aimed position is retrieved once to synch aiming and shooting
             Vector3 shotPosition = GetShotPosition();
-            // This routine serves only Hex and Rocket, so this test is never true here and life is
+            // This routine serves only Hex and RapidHex, so this test is never true here and life is
             // always 16.
             float life = (WeaponType == AlnetixUtil.WeaponType.Triangular) ? 8 : 16;
 
@@ -682,8 +683,8 @@ namespace Alnetix.World.GameObjects.Weapons
                 Fire(fixedBullet);
             }
 
-            // Rocket shares this routine, so it also plays the Hex sound.
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Hex, mParent.Position, mParent.LinearVelocity);
+            // RapidHex shares this routine, so it also plays the Hex sound.
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.HexShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -702,7 +703,7 @@ namespace Alnetix.World.GameObjects.Weapons
             Bullet bullet = new HomingShot(mParent, CurrentProperty, 10*mParent.UpDirection, target);
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Homing, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.HomingShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -714,7 +715,7 @@ namespace Alnetix.World.GameObjects.Weapons
             Bullet bullet = new Bullet(mParent, CurrentProperty, 200 * mShootDirection);
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Leech, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.LeechShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -741,7 +742,7 @@ namespace Alnetix.World.GameObjects.Weapons
 
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Bloom, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.PrismShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -753,7 +754,7 @@ namespace Alnetix.World.GameObjects.Weapons
             Bullet bullet = new Bullet(mParent, CurrentProperty, 300 * mShootDirection);
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Rapid, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.RapidFire, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -815,7 +816,7 @@ namespace Alnetix.World.GameObjects.Weapons
                 Fire(fixedBullet);
             }
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Razor, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.RazorShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -833,7 +834,7 @@ namespace Alnetix.World.GameObjects.Weapons
 
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Restibo, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.RestiboShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -854,7 +855,7 @@ namespace Alnetix.World.GameObjects.Weapons
             Bullet bullet = new Bullet(mParent, CurrentProperty, 80 * speed);
             Fire(bullet);
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Seeker, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.SeekShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -905,7 +906,7 @@ namespace Alnetix.World.GameObjects.Weapons
                 Fire(tmp);
             }
 
-            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Tornado, mParent.Position, mParent.LinearVelocity);
+            Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.TornadoShot, mParent.Position, mParent.LinearVelocity);
         }
 
         /// <summary>
@@ -917,7 +918,7 @@ namespace Alnetix.World.GameObjects.Weapons
 
             // The aimed position is retrieved once to synch aiming and shooting
             Vector3 shotPosition = GetShotPosition();
-            // Triangular gets a life of 8. Spark, which shares this routine, gets 16.
+            // Triangular gets a life of 8. RapidTri, which shares this routine, gets 16.
             float life = (WeaponType == AlnetixUtil.WeaponType.Triangular) ? 8 : 16;
 
             for (int i = 0; i < 3; i++)
@@ -935,7 +936,7 @@ namespace Alnetix.World.GameObjects.Weapons
                 Fire(fixedBullet);
             }
 
-            // Spark shares this routine, so it also plays the Triangular sound.
+            // RapidTri shares this routine, so it also plays the Triangular sound.
             Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.Triangular, mParent.Position, mParent.LinearVelocity);
         }
 

@@ -1,0 +1,15 @@
+// Stand-in for Bnoerj.Winshoked: the component that turns off Windows' accessibility shortcut keys; here it does nothing.
+using Microsoft.Xna.Framework;
+
+namespace Bnoerj.Winshoked
+{
+	public class WinshokedComponent : GameComponent
+	{
+		public WinshokedComponent(Game game) : base(game) { }
+
+		/// <summary>
+		/// Stored only; no shortcut keys are touched.
+		/// </summary>
+		public bool DisableAccessibilityShortcutKeys { get; set; }
+	}
+}
