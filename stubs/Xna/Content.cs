@@ -14,8 +14,8 @@ namespace Microsoft.Xna.Framework.Content
 
 	public class ContentManager : IDisposable
 	{
-		/// <summary>Size of the blank (transparent) textures.</summary>
-		private const int BLANK_SIZE = 32;
+		/// <summary>Size of the blank (transparent) textures; small, as the UI takes border widths from texture sizes.</summary>
+		private const int BLANK_SIZE = 8;
 
 		private readonly Dictionary<string, object> mLoaded = new Dictionary<string, object>();
 
