@@ -102,10 +102,10 @@ namespace Microsoft.Xna.Framework
 			Mouse.gWindow = mForm;
 			Keyboard.Hook();
 			mForm.Show();
-			mForm.Activate();
-			Keyboard.Focus(mForm);
 			Application.DoEvents();
 			Initialize();
+			mForm.Activate();
+			Keyboard.Focus(mForm);
 
 			Stopwatch clock = Stopwatch.StartNew();
 			TimeSpan last = TimeSpan.Zero, next = TimeSpan.Zero;

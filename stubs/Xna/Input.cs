@@ -43,20 +43,16 @@ namespace Microsoft.Xna.Framework.Input
 	public static class Keyboard
 	{
 		private static Filter gFilter;
-		private static readonly HashSet<Keys> gHeld = new HashSet<Keys>(), gSeen = new HashSet<Keys>();
+		/// <summary>Keys pressed (as key messages tell) since the last GetState.</summary>
+		private static readonly HashSet<Keys> gSeen = new HashSet<Keys>();
 
-		/// <summary>Notes key down/up and mouse button down (incl. double-click) messages of every window of the program.</summary>
+		/// <summary>Notes key down and mouse button down (incl. double-click) messages of every window of the program.</summary>
 		private class Filter : WF.IMessageFilter
 		{
 			public bool PreFilterMessage(ref WF.Message m)
 			{
 				if (m.Msg == 0x100 || m.Msg == 0x104)
-				{
-					gHeld.Add((Keys)(int)m.WParam);
 					gSeen.Add((Keys)(int)m.WParam);
-				}
-				else if (m.Msg == 0x101 || m.Msg == 0x105)
-					gHeld.Remove((Keys)(int)m.WParam);
 				else if (m.Msg == 0x201 || m.Msg == 0x203)
 					Mouse.gClicked |= WF.MouseButtons.Left;
 				else if (m.Msg == 0x204 || m.Msg == 0x206)
@@ -120,8 +116,7 @@ namespace Microsoft.Xna.Framework.Input
 					if ((map[code >> 3] & (1 << (code & 7))) != 0 && gCodeToKey[code] != Keys.None && !down.Contains(gCodeToKey[code]))
 						down.Add(gCodeToKey[code]);
 			}
-			// Keys the windows were told of; generic Shift/Control/Alt count as the left one unless a side is down.
-			gSeen.UnionWith(gHeld);
+			// Keys pressed since the last call; generic Shift/Control/Alt count as the left one unless a side is down.
 			foreach (Keys k in gSeen)
 			{
 				bool modifier = (int)k >= 16 && (int)k <= 18;

@@ -110,6 +110,8 @@ namespace Alnetix.World.GameObjects.Weapons
         {
             mParentController = parent;
             mWeaponProperty = weaponProperty;
+            // The shooter's weapon power coefficient (Overpower) scales this bullet's own copy.
+            mWeaponProperty.Power *= parent.WeaponPowerCoeff;
 
             #region actor initialization
             ActorDescription actorDesc = new ActorDescription()
@@ -213,11 +215,14 @@ namespace Alnetix.World.GameObjects.Weapons
 
         /// <summary>
         /// Called by PhysicsEngine when this bullet touches a core: the shooter damages it with
-        /// this bullet. PhysicsEngine then flags the bullet for removal, so it hits only once.
+        /// this bullet, and a leech shot also fastens a Leech that drains the core into the
+        /// shooter. PhysicsEngine then flags the bullet for removal, so it hits only once.
         /// </summary>
         public void CollideWithController(ControllerObject controller)
         {
             mParentController.BulletDamage(controller, this);
+            if (mWeaponProperty.WeaponType == AlnetixUtil.WeaponType.LeechShot)
+                mParentController.AddLeech(new Configurations.ConfigImpl.Leech(mParentController, controller));
         }
 
         #endregion
