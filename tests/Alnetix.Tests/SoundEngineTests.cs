@@ -1,0 +1,49 @@
+using System.Reflection;
+using Alnetix.Sound;
+using VelraRix.Configs;
+using Xunit;
+
+namespace Alnetix.Tests
+{
+    /// <summary>
+    /// Music switched off and on as the options screen does, and the resume each active frame
+    /// makes when no track is left.
+    /// </summary>
+    public class SoundEngineTests
+    {
+        [Fact]
+        public void MusicOffThenOnPlaysAgainAndResumeWithNothingPlayingStaysQuiet()
+        {
+            GameFixture.Start();
+            StartupConfig.CurrentConfig.PlayBGM = true;
+            SoundEngine.PlayBgm(BGMType.MainMenu);
+
+            // Off pauses the track; on starts a new one, which the next frame's resume leaves playing.
+            SoundEngine.PauseBgm();
+            SoundEngine.PlayBgm(BGMType.MainMenu);
+            SoundEngine.ResumeBgm();
+            Assert.False(NewestTrack().Paused);
+
+            // Paused, then every track stopped while music is off: nothing is left to resume.
+            SoundEngine.PauseBgm();
+            StartupConfig.CurrentConfig.PlayBGM = false;
+            SoundEngine.Uninitialize();
+            SoundEngine.Initialize();
+            for (int i = 0; i < 12; ++i)
+                SoundEngine.Update();
+            SoundEngine.ResumeBgm();
+            Assert.Null(NewestTrack());
+
+            StartupConfig.CurrentConfig.PlayBGM = true;
+            SoundEngine.PlayBgm(BGMType.MainMenu);
+            Assert.False(NewestTrack().Paused);
+        }
+
+        private static IrrKlang.ISound NewestTrack()
+        {
+            var playing = (System.Collections.Generic.List<IrrKlang.ISound>)typeof(SoundEngine)
+                .GetField("playingBgm", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return playing.Count == 0 ? null : playing[playing.Count - 1];
+        }
+    }
+}
