@@ -111,7 +111,7 @@ namespace Alnetix
     <ItemDescription><Name>Fire Spark</Name><Description>Fires a spark that bursts into flames.</Description><Type>GunCluster</Type><RequiredCapacity>4</RequiredCapacity><CapacityStat><Base>4</Base></CapacityStat><WeaponType>FireShot</WeaponType></ItemDescription>
     <ItemDescription><Name>Miracle</Name><Description>Revives you at half energy, once a minute.</Description><RequiredCapacity>5</RequiredCapacity><CapacityStat><Base>5</Base></CapacityStat></ItemDescription>
     <ItemDescription><Name>Cluster Spark</Name><Description>Fires a shot that splits near the target.</Description><Type>GunCluster</Type><RequiredCapacity>6</RequiredCapacity><CapacityStat><Base>6</Base></CapacityStat><WeaponType>ClusterShot</WeaponType></ItemDescription>
-    <ItemDescription><Name>Omega 13</Name><Description>Strikes all nearby enemies. Needs 5000 energy.</Description><Type>GunCluster</Type><RequiredCapacity>7</RequiredCapacity><CapacityStat><Base>7</Base></CapacityStat><WeaponType>Omega13</WeaponType></ItemDescription>
+    <ItemDescription><Name>Reactor</Name><Description>Stores much more energy.</Description><RequiredCapacity>7</RequiredCapacity><CapacityStat><Base>7</Base></CapacityStat></ItemDescription>
     <!-- Row 5: Defense atoms -->
     <ItemDescription><Name>Shield</Name><Description>Raises defensive power.</Description><InitiallyEnabled>true</InitiallyEnabled><Type>ShieldCluster</Type><RequiredDefense>1</RequiredDefense><DefenseStat><Base>1</Base></DefenseStat></ItemDescription>
     <ItemDescription><Name>Rear Guard</Name><Description>Halves damage from shots at your back.</Description><InitiallyEnabled>true</InitiallyEnabled><Type>ShieldCluster</Type><RequiredDefense>2</RequiredDefense><DefenseStat><Base>2</Base></DefenseStat></ItemDescription>
@@ -134,7 +134,9 @@ namespace Alnetix
 
         /// <summary>
         /// The special items as InventoryDescription XML. Only row 0 is read: item i needs 3 atoms
-        /// of atom type i and adds 5 to that stat, and easter egg i enables it.
+        /// of atom type i and adds 5 to that stat, and easter egg i enables it. Omega 13 is one of
+        /// them, since enemies draw their clusters from any cell of the grid above and an enemy's
+        /// Omega 13 would start the player's Omega scene.
         /// </summary>
         public const string EasterEggs = @"<InventoryDescription>
   <Items>
@@ -142,7 +144,7 @@ namespace Alnetix
     <ItemDescription><Name>Amber</Name><Description>A rare crystal of agility atoms.</Description><Type>OrbitingCluster</Type><RequiredAgility>3</RequiredAgility><AgilityStat><Base>5</Base></AgilityStat></ItemDescription>
     <ItemDescription><Name>Topaz</Name><Description>A rare crystal of speed atoms.</Description><Type>OrbitingCluster</Type><RequiredSpeed>3</RequiredSpeed><SpeedStat><Base>5</Base></SpeedStat></ItemDescription>
     <ItemDescription><Name>Emerald</Name><Description>A rare crystal of gravity atoms.</Description><Type>OrbitingCluster</Type><RequiredGravity>3</RequiredGravity><GravityStat><Base>5</Base></GravityStat></ItemDescription>
-    <ItemDescription><Name>Aquamarine</Name><Description>A rare crystal of capacity atoms.</Description><Type>OrbitingCluster</Type><RequiredCapacity>3</RequiredCapacity><CapacityStat><Base>5</Base></CapacityStat></ItemDescription>
+    <ItemDescription><Name>Omega 13</Name><Description>Strikes all nearby enemies. Needs 5000 energy.</Description><Type>GunCluster</Type><RequiredCapacity>3</RequiredCapacity><CapacityStat><Base>5</Base></CapacityStat><WeaponType>Omega13</WeaponType></ItemDescription>
     <ItemDescription><Name>Sapphire</Name><Description>A rare crystal of defense atoms.</Description><Type>OrbitingCluster</Type><RequiredDefense>3</RequiredDefense><DefenseStat><Base>5</Base></DefenseStat></ItemDescription>
     <ItemDescription><Name>Amethyst</Name><Description>A rare crystal of stealth atoms.</Description><Type>OrbitingCluster</Type><RequiredStealth>3</RequiredStealth><StealthStat><Base>5</Base></StealthStat></ItemDescription>
   </Items>

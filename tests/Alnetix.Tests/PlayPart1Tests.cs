@@ -1,50 +1,276 @@
-using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Alnetix.Persistence;
 using Alnetix.UI;
+using Alnetix.UI.Controls;
 using Alnetix.UI.Screens;
 using Alnetix.World;
 using AlnetixUtil;
+using Inputs;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using VelraRix.Configs;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Alnetix.Tests
 {
+    /// <summary>
+    /// Playing, part 1: a new game and its save slot, loading and resuming, quick save and load,
+    /// the tutorial prompt, the pause menu and game over, driven through the screens' inputs.
+    /// </summary>
     public class PlayPart1Tests
     {
-        private readonly ITestOutputHelper mOut;
-        public PlayPart1Tests(ITestOutputHelper o) { mOut = o; }
+        /// <summary>Sends an input to the topmost focused screen, as UIEngine's router does.</summary>
+        private static void Input(string router, params object[] args)
+        {
+            typeof(UIEngine).GetMethod("InputController_" + router, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        }
 
-        [Fact]
-        public void Scratch()
+        private static void Press(InputType type)
+        {
+            Input("DiscreteInputPressed", type, InputSource.KEYBOARD);
+            Input("DiscreteInputReleased", type, InputSource.KEYBOARD);
+        }
+
+        /// <summary>Moves the mouse to a point of the 800x600 UI screen and clicks there.</summary>
+        private static void Click(float x, float y)
+        {
+            MouseState mouse = new MouseState { X = (int)x + (UIEngine.ViewportWidth - 800) / 2, Y = (int)y + (UIEngine.ViewportHeight - 600) / 2 };
+            typeof(InputController).GetField("gCurrMouseState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mouse);
+            Input("MousePositionChanged", InputController.MousePos, Vector2.Zero);
+            Input("DiscreteInputPressed", InputType.LEFT_BUTTON, InputSource.MOUSE);
+            Input("DiscreteInputReleased", InputType.LEFT_BUTTON, InputSource.MOUSE);
+        }
+
+        /// <summary>Frames as the engine runs them; the loading screen hands over after a draw.</summary>
+        private static void Frames(int n)
+        {
+            for (int i = 0; i < n; ++i)
+            {
+                UIEngine.Draw();
+                GameFixture.Step(1);
+            }
+        }
+
+        private static Screen Top { get { return UIEngine.Screens.Last(); } }
+
+        private static string SlotFile(int slot)
+        {
+            return Utilities.SavedGamePath + "SaveGame" + slot + ".xml";
+        }
+
+        /// <summary>Starts a new game in the slot as the slot picker does, and answers No to the tutorial.</summary>
+        private static void NewGame(DifficultyLevel difficulty, int slot)
         {
             GameFixture.Start();
+            File.Delete(SlotFile(slot));
             UIEngine.RemoveAllScreens();
-            UIEngine.AddScreen(new GameplayScreen(DifficultyLevel.Hard, 1, null));
-            UIEngine.Draw(); GameFixture.Step(3);
-            mOut.WriteLine(string.Join(",", UIEngine.Screens.Select(s => s.GetType().Name)));
-            UIEngine.Screens.OfType<PromptScreen>().First().ExitScreen();
-            GameFixture.Step(3);
-            var p = GameWorld.Player.PlayerObject;
-            mOut.WriteLine("new: H " + p.Health + "/" + p.MaxHealth);
-            GameWorld.Player.PlayerObject.Damaged += (a, r, d) => { if (r == GameWorld.Player.PlayerObject) mOut.WriteLine("new hit by " + a.ConfigType + " boss " + a.IsBoss + " dist " + a.DistanceTo(r) + " H " + r.Health); };
-            GameFixture.Step(400);
-            mOut.WriteLine("new: H " + p.Health + "/" + p.MaxHealth + " boss " + (GameWorld.Boss == null ? "none" : GameWorld.Boss.Position.ToString()));
-            GameWorld.SaveGame();
-            UIEngine.RemoveAllScreens();
-            UIEngine.AddScreen(new GameplayScreen(DifficultyLevel.Normal, 1, SavedGame.Load(1)));
-            UIEngine.Draw(); GameFixture.Step(2);
-            mOut.WriteLine("boss " + (GameWorld.Boss == null ? "none" : GameWorld.Boss.Position.ToString()));
-            GameWorld.Player.PlayerObject.Damaged += (a, r, d) => { if (r == GameWorld.Player.PlayerObject) mOut.WriteLine("hit by " + a.ConfigType + " boss " + a.IsBoss + " dist " + a.DistanceTo(r) + " H " + r.Health); };
-            for (int i = 0; i < 20; i++)
-            {
-                UIEngine.Draw(); GameFixture.Step(15);
-                p = GameWorld.Player.PlayerObject;
-                mOut.WriteLine(i + " " + string.Join(",", UIEngine.Screens.Select(s => s.GetType().Name)) + " H " + p.Health + "/" + p.MaxHealth + " pos " + p.Position);
-            }
+            UIEngine.AddScreen(new GameplayScreen(difficulty, slot, null));
+            Frames(2);
+            Press(InputType.PAUSE_MENU);
+        }
+
+        private static void BackToMainMenu()
+        {
             UIEngine.RemoveAllScreens();
             UIEngine.AddScreen(new MainMenu());
+            Assert.False(GameWorld.IsInitialized);
+        }
+
+        // Slot picker ring centre (260, 300); slot k lies at -45 + 45k degrees, 115 px out.
+        private static readonly Vector2[] SLOT_AT = Enumerable.Range(0, 8).Select(k => new Vector2(
+            260 + 115 * (float)System.Math.Cos(MathHelper.ToRadians(-45 + 45 * k)),
+            300 + 115 * (float)System.Math.Sin(MathHelper.ToRadians(-45 + 45 * k)))).ToArray();
+
+        [Fact]
+        public void NewGameWritesItsSlotAndQuickLoadRestoresIt()
+        {
+            GameFixture.Start();
+            File.Delete(SlotFile(6));
+            UIEngine.RemoveAllScreens();
+            UIEngine.AddScreen(new GameplayScreen(DifficultyLevel.Lunatic, 6, null));
+            Frames(2);
+            Assert.True(File.Exists(SlotFile(6)));
+            Assert.Equal(6, StartupConfig.CurrentConfig.LastSaveSlot);
+            Assert.IsType<PromptScreen>(Top);
+            Assert.Equal(TutorialState.ForwardBackward, SavedGame.Load(6).TutorialState);
+            Press(InputType.PAUSE_MENU); // Back answers No: tutorial finished and saved
+            Assert.IsType<GameplayScreen>(Top);
+            Assert.Equal(TutorialState.Finish, SavedGame.Load(6).TutorialState);
+
+            var player = GameWorld.Player;
+            player.Inventory.PrimitivesCollected[ConfigType.Speed] = 7;
+            player.KilledRecords[ConfigType.Stealth] = 4;
+            player.BossKilledRecords[(int)ConfigType.Agility] = true;
+            player.Inventory.Get(3, 3).Enabled = true;
+            player.PlayerObject.Position = new Vector3(10, 20, -300);
+            ConfigType dimension = GameWorld.Dimension.PrimaryType;
+            Press(InputType.QUICK_SAVE);
+            IEnumerable notes = (IEnumerable)typeof(GameplayScreen).GetField("notifications", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Top);
+            Assert.Contains("Game saved!", notes.Cast<object>().Select(n => (string)n.GetType().GetProperty("NotificationString").GetValue(n)));
+
+            player.PlayerObject.Position = Vector3.Zero;
+            Press(InputType.QUICK_LOAD);
+            Frames(2);
+            Assert.IsType<GameplayScreen>(Top); // no tutorial prompt for a loaded game
+            player = GameWorld.Player;
+            Assert.Equal(DifficultyLevel.Lunatic, GameWorld.DifficultyLevel);
+            Assert.Equal(7, player.Inventory.PrimitivesCollected[ConfigType.Speed]);
+            Assert.Equal(4, player.KilledRecords[ConfigType.Stealth]);
+            Assert.True(player.BossKilledRecords[(int)ConfigType.Agility]);
+            Assert.True(player.Inventory.Get(3, 3).Enabled);
+            Assert.Equal(-300, player.PlayerObject.Position.Z, 0);
+            Assert.Equal(dimension, GameWorld.Dimension.PrimaryType);
+            Assert.Equal(TutorialState.Finish, GameWorld.TutorialState);
+            Assert.Equal(ConfigType.Special, Assert.Single(player.Inventory.Profiles).ControllerCore.ConfigType);
+            Assert.Equal(2, player.ActiveProfile.Clusters.Count);
+
+            BackToMainMenu();
+            File.Delete(SlotFile(6));
+        }
+
+        [Fact]
+        public void QuickLoadWithoutTheFileGoesBackToTheMenuWithoutResume()
+        {
+            NewGame(DifficultyLevel.Easy, 5);
+            File.Delete(SlotFile(5));
+            Press(InputType.QUICK_LOAD);
+            Assert.IsType<MainMenu>(Assert.Single(UIEngine.Screens));
+            Assert.False(GameWorld.IsInitialized);
+            // Resume is hidden for a missing last slot, and the slot is forgotten.
+            Assert.Equal(-1, StartupConfig.CurrentConfig.LastSaveSlot);
+            StartupConfigTests.Restart();
+            Assert.Equal(-1, StartupConfig.CurrentConfig.LastSaveSlot);
+        }
+
+        [Fact]
+        public void OverwritePromptNoKeepsTheSaveAndYesStartsOver()
+        {
+            NewGame(DifficultyLevel.Hard, 2);
+            BackToMainMenu();
+            string before = File.ReadAllText(SlotFile(2));
+
+            UIEngine.AddScreen(new NewGameScreen(DifficultyLevel.Easy));
+            Click(SLOT_AT[2].X, SLOT_AT[2].Y);
+            Assert.IsType<PromptScreen>(Top);
+            Press(InputType.PAUSE_MENU); // No
+            Assert.IsType<NewGameScreen>(Top);
+            Assert.Equal(before, File.ReadAllText(SlotFile(2)));
+
+            Click(SLOT_AT[2].X, SLOT_AT[2].Y);
+            Click(345, 321); // Yes
+            Frames(2);
+            Assert.Equal(DifficultyLevel.Easy, GameWorld.DifficultyLevel);
+            Assert.Equal(DifficultyLevel.Easy, SavedGame.Load(2).DifficultyLevel);
+            BackToMainMenu();
+            File.Delete(SlotFile(2));
+        }
+
+        [Fact]
+        public void LoadAndResumeStartTheSavedSlotAtItsDifficulty()
+        {
+            NewGame(DifficultyLevel.Hard, 1);
+            BackToMainMenu();
+            File.Delete(SlotFile(4));
+
+            UIEngine.AddScreen(new LoadGameScreen());
+            Click(SLOT_AT[4].X, SLOT_AT[4].Y); // empty slot starts nothing
+            Assert.IsType<LoadGameScreen>(Top);
+            StartupConfig.CurrentConfig.LastSaveSlot = 4;
+            Click(SLOT_AT[1].X, SLOT_AT[1].Y);
+            Frames(2);
+            Assert.IsType<GameplayScreen>(Top);
+            Assert.Equal(DifficultyLevel.Hard, GameWorld.DifficultyLevel);
+            Assert.Equal(1, GameWorld.SaveSlot);
+            Assert.Equal(1, StartupConfig.CurrentConfig.LastSaveSlot);
+
+            BackToMainMenu();
+            Click(400, 230); // Resume
+            Frames(2);
+            Assert.Equal(DifficultyLevel.Hard, GameWorld.DifficultyLevel);
+            Assert.Equal(1, GameWorld.SaveSlot);
+            BackToMainMenu();
+            File.Delete(SlotFile(1));
+        }
+
+        [Fact]
+        public void PauseMenuSavesOnlyWhenAsked()
+        {
+            NewGame(DifficultyLevel.Normal, 7);
+            Press(InputType.PAUSE_MENU);
+            Assert.IsType<PauseMenu>(Top);
+            Frames(20);
+            File.Delete(SlotFile(7));
+            Click(400, 302); // Save
+            Assert.True(File.Exists(SlotFile(7)));
+            Frames(20);
+            Assert.IsType<GameplayScreen>(Top);
+
+            Press(InputType.PAUSE_MENU);
+            Frames(20);
+            File.Delete(SlotFile(7));
+            Click(400, 357); // Main Menu
+            Assert.IsType<PromptScreen>(Top);
+            Press(InputType.PAUSE_MENU); // Cancel
+            Assert.IsType<PauseMenu>(Top);
+            Click(400, 357);
+            Click(400, 321); // No
+            Assert.IsType<MainMenu>(Assert.Single(UIEngine.Screens));
+            Assert.False(File.Exists(SlotFile(7)));
+            Assert.False(GameWorld.IsInitialized);
+
+            NewGame(DifficultyLevel.Normal, 7);
+            Press(InputType.PAUSE_MENU);
+            Frames(20);
+            Click(400, 357);
+            File.Delete(SlotFile(7));
+            Click(290, 321); // Yes
+            Assert.True(File.Exists(SlotFile(7)));
+            Assert.IsType<MainMenu>(Assert.Single(UIEngine.Screens));
+            File.Delete(SlotFile(7));
+        }
+
+        [Fact]
+        public void GameOverOffersTheMenuWithoutSaving()
+        {
+            NewGame(DifficultyLevel.Normal, 3);
+            File.Delete(SlotFile(3));
+            var player = GameWorld.Player.PlayerObject;
+            GameWorld.Boss.Damage(player, player.Health + 1);
+            Frames(70);
+            Assert.IsType<GameOverScreen>(Top);
+            Frames(20);
+            Click(400, 302); // Main Menu
+            Assert.IsType<MainMenu>(Assert.Single(UIEngine.Screens));
+            Assert.False(GameWorld.IsInitialized);
+            Assert.False(File.Exists(SlotFile(3)));
+        }
+
+        [Fact]
+        public void BadMissingOrOutOfRangeSlotsAreEmpty()
+        {
+            GameFixture.Start();
+            File.WriteAllText(SlotFile(0), "<SavedGame><DifficultyLevel>Hard");
+            File.WriteAllText(SlotFile(8), "<SavedGame />");
+            Assert.Null(SavedGame.Load(0));
+            Assert.False(SavedGame.Exists(0));
+            Assert.NotNull(SavedGame.Load(8));
+            Assert.False(SavedGame.Exists(8));
+            Assert.False(SavedGame.Exists(-1));
+
+            // The menus open with the bad slot as an empty one, and Resume forgets it.
+            StartupConfig.CurrentConfig.LastSaveSlot = 0;
+            BackToMainMenu();
+            Assert.Equal(-1, StartupConfig.CurrentConfig.LastSaveSlot);
+            UIEngine.AddScreen(new LoadGameScreen());
+            Assert.IsType<LoadGameScreen>(Top);
+            BackToMainMenu();
+
+            File.Delete(SlotFile(0));
+            File.Delete(SlotFile(8));
+            Assert.Null(SavedGame.Load(0));
         }
     }
 }

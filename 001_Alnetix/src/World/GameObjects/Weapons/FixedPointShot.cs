@@ -18,6 +18,12 @@ namespace Alnetix.World.GameObjects.Weapons
         /// </summary>
         private const float STEP_TIME = 1000f / 60f;
 
+        /// <summary>
+        /// Farthest a shot flies from where it starts: as far as a plain bullet flies in its life,
+        /// and as far as a target can be kept.
+        /// </summary>
+        private const float MAX_RANGE = 1000f;
+
         #endregion
 
         #region variables
@@ -67,6 +73,11 @@ namespace Alnetix.World.GameObjects.Weapons
                 NeedRemoval = true;
                 return;
             }
+
+            // A point out of range is brought back along the way to the range's end.
+            Vector3 way = mTargetPoint - Position;
+            if (way.Length() > MAX_RANGE)
+                mTargetPoint = Position + Vector3.Normalize(way) * MAX_RANGE;
 
             // The velocity covers the rest of the way in the remaining time, but in no less than
             // one physics step, so the shot lands on the point instead of overshooting it.
