@@ -2,6 +2,8 @@ using System;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Alnetix.UI;
+using Alnetix.UI.Screens;
+using Inputs;
 
 namespace Alnetix.Tests
 {
@@ -13,6 +15,7 @@ namespace Alnetix.Tests
     internal static class GameFixture
     {
         private const BindingFlags NonPublic = BindingFlags.NonPublic | BindingFlags.Instance;
+        public const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         private static GameEngine gEngine;
 
         /// <summary>One frame at the game's fixed 60 Hz.</summary>
@@ -40,6 +43,36 @@ namespace Alnetix.Tests
             Start();
             for (int i = 0; i < frames; ++i)
                 UIEngine.Update(Frame);
+        }
+
+        /// <summary>A System.Random whose RandomHelper.Random(max) rolls all come out 0.</summary>
+        public class LowestRoll : Random
+        {
+            public override int Next(int maxValue) { return 0; }
+        }
+
+        /// <summary>Raises one of InputController's events, as its Update does for a key or button.</summary>
+        public static void Raise(string inputEvent, params object[] args)
+        {
+            ((MulticastDelegate)typeof(InputController).GetField(inputEvent, Any).GetValue(null)).DynamicInvoke(args);
+        }
+
+        public static void MoveMouse(Vector2 position)
+        {
+            InputController.SetMousePosition(position);
+            InputController.Update(Frame);
+        }
+
+        public static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        /// <summary>Leaves a game for the main menu, as the other tests expect to find it.</summary>
+        public static void EndGame()
+        {
+            UIEngine.RemoveAllScreens();
+            UIEngine.AddScreen(new MainMenu());
         }
     }
 }

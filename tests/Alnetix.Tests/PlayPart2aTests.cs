@@ -15,6 +15,7 @@ using Inputs;
 using Microsoft.Xna.Framework;
 using VelraRix.Configs;
 using Xunit;
+using static Alnetix.Tests.GameFixture;
 
 namespace Alnetix.Tests
 {
@@ -24,20 +25,6 @@ namespace Alnetix.Tests
     /// </summary>
     public class PlayPart2aTests
     {
-        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-        /// <summary>A System.Random whose RandomHelper.Random(max) rolls all come out 0.</summary>
-        private class LowestRoll : Random
-        {
-            public override int Next(int maxValue) { return 0; }
-        }
-
-        /// <summary>Raises one of InputController's events, as its Update does for a key or button.</summary>
-        private static void Raise(string inputEvent, params object[] args)
-        {
-            ((MulticastDelegate)typeof(InputController).GetField(inputEvent, Any).GetValue(null)).DynamicInvoke(args);
-        }
-
         private static void Press(InputType type, int frames = 1)
         {
             for (int i = 0; i < frames; i++)
@@ -45,17 +32,6 @@ namespace Alnetix.Tests
                 Raise("ContinuousInputPressed", type, InputSource.KEYBOARD);
                 GameFixture.Step(1);
             }
-        }
-
-        private static void MoveMouse(Vector2 position)
-        {
-            InputController.SetMousePosition(position);
-            InputController.Update(GameFixture.Frame);
-        }
-
-        private static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, Any).GetValue(o);
         }
 
         /// <summary>
@@ -88,12 +64,6 @@ namespace Alnetix.Tests
             GameWorld.AIManager.AIList.ForEach(ai => ai.Enabled = false);
             GameFixture.Step(25);
             return UIEngine.Screens.OfType<GameplayScreen>().Single();
-        }
-
-        private static void EndGame()
-        {
-            UIEngine.RemoveAllScreens();
-            UIEngine.AddScreen(new MainMenu());
         }
 
         /// <summary>The texts of the notifications at the bottom right, oldest first.</summary>

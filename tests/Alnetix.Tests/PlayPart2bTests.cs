@@ -16,6 +16,7 @@ using AlnetixUtil;
 using Inputs;
 using Microsoft.Xna.Framework;
 using Xunit;
+using static Alnetix.Tests.GameFixture;
 
 namespace Alnetix.Tests
 {
@@ -25,34 +26,9 @@ namespace Alnetix.Tests
     /// </summary>
     public class PlayPart2bTests
     {
-        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-
-        /// <summary>A System.Random whose percent rolls (RandomHelper.Random(max)) all come out 0.</summary>
-        private class LowestRoll : Random
-        {
-            public override int Next(int maxValue) { return 0; }
-        }
-
-        /// <summary>Raises one of InputController's events, as its Update does for a key or button.</summary>
-        private static void Raise(string inputEvent, params object[] args)
-        {
-            ((MulticastDelegate)typeof(InputController).GetField(inputEvent, Any).GetValue(null)).DynamicInvoke(args);
-        }
-
-        private static void MoveMouse(Vector2 position)
-        {
-            InputController.SetMousePosition(position);
-            InputController.Update(GameFixture.Frame);
-        }
-
         private static Vector2 Middle(Rectangle r)
         {
             return new Vector2(r.X + r.Width / 2f, r.Y + r.Height / 2f);
-        }
-
-        private static T Get<T>(object o, string field)
-        {
-            return (T)o.GetType().GetField(field, Any).GetValue(o);
         }
 
         /// <summary>
@@ -73,12 +49,6 @@ namespace Alnetix.Tests
                 typeof(PromptScreen).GetMethod(answer == DialogResult.Yes ? "btnYes_Click" : "btnNo_Click", Any)
                     .Invoke(prompt, new object[] { null, InputType.LEFT_BUTTON, InputSource.MOUSE });
             GameFixture.Step(2);
-        }
-
-        private static void EndGame()
-        {
-            UIEngine.RemoveAllScreens();
-            UIEngine.AddScreen(new MainMenu());
         }
 
         /// <summary>A new level holds only its boss; other enemies come later.</summary>
