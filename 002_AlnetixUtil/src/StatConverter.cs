@@ -12,7 +12,7 @@ namespace AlnetixUtil
     {
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            return destinationType == typeof(Stat);
+            return destinationType == typeof(Stat) || destinationType == typeof(string);
         }
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {

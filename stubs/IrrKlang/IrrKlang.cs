@@ -33,11 +33,10 @@ namespace IrrKlang
 		void OnSoundStopped(ISound sound, StopEventCause reason, object userData);
 	}
 
+	/// <summary>Nothing is placed in space, so the coordinates are not kept.</summary>
 	public class Vector3D
 	{
-		public float X, Y, Z;
-
-		public Vector3D(float x, float y, float z) { X = x; Y = y; Z = z; }
+		public Vector3D(float x, float y, float z) { }
 	}
 
 	public class ISoundEngine
@@ -51,8 +50,8 @@ namespace IrrKlang
 
 		public ISoundEngine(SoundOutputDriver driver, SoundEngineOptionFlag options) { }
 
-		public float Default3DSoundMinDistance { get; set; }
-		public float SoundVolume { get; set; }
+		public float Default3DSoundMinDistance { set { } }
+		public float SoundVolume { set { } }
 
 		public void SetRolloffFactor(float rolloff) { }
 
@@ -154,8 +153,8 @@ namespace IrrKlang
 
 		internal ISound(TimeSpan length) { mLength = length; }
 
-		public float Volume { get; set; } = 1.0f;
-		public Vector3D Velocity { get; set; }
+		public float Volume { set { } }
+		public Vector3D Velocity { set { } }
 
 		/// <summary>
 		/// A paused sound does not advance towards its end.

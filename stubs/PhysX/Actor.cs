@@ -10,7 +10,7 @@ namespace StillDesign.PhysX
 	[Flags]
 	public enum ActorFlag { DisableCollision = 1, DisableResponse = 2 }
 
-	public enum ForceMode { Force, Impulse }
+	public enum ForceMode { Impulse }
 
 	public class BodyDescription : IDisposable
 	{
@@ -53,7 +53,7 @@ namespace StillDesign.PhysX
 		private readonly float mMass, mInertia;
 		private Vector3 mPosition, mCentreOfMass;
 		private Quaternion mOrientation;
-		private Vector3 mVelocityChange, mAcceleration, mSpinChange, mAngularAcceleration;
+		private Vector3 mVelocityChange, mSpinChange;
 
 		internal Actor(Scene scene, ActorDescription description)
 		{
@@ -82,8 +82,8 @@ namespace StillDesign.PhysX
 		public ReadOnlyCollection<Shape> Shapes { get; private set; }
 		public short Group { get; set; }
 		public object UserData { get; set; }
-		public string Name { get; set; }
-		public float CCDMotionThreshold { get; set; }
+		public string Name { set { } }
+		public float CCDMotionThreshold { set { } }
 		public Vector3 LinearVelocity { get; set; }
 		/// <summary>Radians per second about a world axis.</summary>
 		public Vector3 AngularVelocity { get; set; }
@@ -126,24 +126,16 @@ namespace StillDesign.PhysX
 
 		public void RaiseActorFlag(ActorFlag flag) { Flags |= flag; }
 
-		/// <summary>The force is in the actor's frame and takes effect in the next Simulate.</summary>
+		/// <summary>The impulse is in the actor's frame and takes effect in the next Simulate.</summary>
 		public void AddLocalForce(Vector3 force, ForceMode mode)
 		{
-			Vector3 change = Vector3.Transform(force, mOrientation) / mMass;
-			if (mode == ForceMode.Impulse)
-				mVelocityChange += change;
-			else
-				mAcceleration += change;
+			mVelocityChange += Vector3.Transform(force, mOrientation) / mMass;
 		}
 
-		/// <summary>The torque is in the actor's frame and takes effect in the next Simulate.</summary>
+		/// <summary>The impulse is in the actor's frame and takes effect in the next Simulate.</summary>
 		public void AddLocalTorque(Vector3 torque, ForceMode mode)
 		{
-			Vector3 change = Vector3.Transform(torque, mOrientation) / mInertia;
-			if (mode == ForceMode.Impulse)
-				mSpinChange += change;
-			else
-				mAngularAcceleration += change;
+			mSpinChange += Vector3.Transform(torque, mOrientation) / mInertia;
 		}
 
 		/// <summary>Leaves the scene: no more moves and no more contacts, not even an end of touch.</summary>
@@ -163,9 +155,9 @@ namespace StillDesign.PhysX
 		/// </summary>
 		internal void Integrate(float dt, Vector3 gravity)
 		{
-			LinearVelocity = Damped(LinearVelocity + mVelocityChange + (mAcceleration + gravity) * dt, LinearDamping, dt);
-			AngularVelocity = Damped(AngularVelocity + mSpinChange + mAngularAcceleration * dt, AngularDamping, dt);
-			mVelocityChange = mAcceleration = mSpinChange = mAngularAcceleration = Vector3.Zero;
+			LinearVelocity = Damped(LinearVelocity + mVelocityChange + gravity * dt, LinearDamping, dt);
+			AngularVelocity = Damped(AngularVelocity + mSpinChange, AngularDamping, dt);
+			mVelocityChange = mSpinChange = Vector3.Zero;
 
 			Vector3 centre = mPosition + Vector3.Transform(mCentreOfMass, mOrientation) + LinearVelocity * dt;
 			float speed = AngularVelocity.Length();

@@ -18,16 +18,16 @@ namespace StillDesign.PhysX
 
 	public class SceneDescription : IDisposable
 	{
-		public SimulationType SimulationType { get; set; }
+		public SimulationType SimulationType { set { } }
 		public Vector3 Gravity { get; set; }
-		public bool GroundPlaneEnabled { get; set; }
+		public bool GroundPlaneEnabled { set { } }
 		public UserContactReport UserContactReport { get; set; }
 		/// <summary>DisableCollisions makes a scene where nothing touches; the thread flags change nothing.</summary>
 		public SceneFlag Flags { get; set; }
-		public int BackgroundThreadCount { get; set; }
-		public int InternalThreadCount { get; set; }
-		public PruningStructure DynamicStructure { get; set; }
-		public PruningStructure StaticStructure { get; set; }
+		public int BackgroundThreadCount { set { } }
+		public int InternalThreadCount { set { } }
+		public PruningStructure DynamicStructure { set { } }
+		public PruningStructure StaticStructure { set { } }
 
 		public void Dispose() { }
 	}

@@ -22,7 +22,7 @@ namespace StillDesign.PhysX
 		public MeshDataStream VerticesStream { get; private set; }
 		public MeshDataStream TriangleStream { get; private set; }
 		public int VertexCount { get; set; }
-		public int TriangleCount { get; set; }
+		public int TriangleCount { set { } }
 		public MeshFlag Flags { get; set; }
 
 		public void AllocateVertices<T>(int count) { VerticesStream = new MeshDataStream(); }
@@ -71,7 +71,7 @@ namespace StillDesign.PhysX
 		}
 	}
 
-	public class TriangleMesh : IDisposable
+	public class TriangleMesh
 	{
 		internal readonly Vector3 Centre;
 		internal readonly float Radius;
@@ -81,8 +81,6 @@ namespace StillDesign.PhysX
 			Centre = centre;
 			Radius = radius;
 		}
-
-		public void Dispose() { }
 	}
 
 	public class CCDSkeleton : IDisposable

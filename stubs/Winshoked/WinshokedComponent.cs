@@ -8,8 +8,8 @@ namespace Bnoerj.Winshoked
 		public WinshokedComponent(Game game) : base(game) { }
 
 		/// <summary>
-		/// Stored only; no shortcut keys are touched.
+		/// Changes nothing; no shortcut keys are touched.
 		/// </summary>
-		public bool DisableAccessibilityShortcutKeys { get; set; }
+		public bool DisableAccessibilityShortcutKeys { set { } }
 	}
 }

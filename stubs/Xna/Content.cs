@@ -12,7 +12,7 @@ namespace Microsoft.Xna.Framework.Content
 		public ContentLoadException(string message) : base(message) { }
 	}
 
-	public class ContentManager : IDisposable
+	public class ContentManager
 	{
 		/// <summary>Size of the blank (transparent) textures; small, as the UI takes border widths from texture sizes.</summary>
 		private const int BLANK_SIZE = 8;
@@ -57,7 +57,5 @@ namespace Microsoft.Xna.Framework.Content
 					((IDisposable)asset).Dispose();
 			mLoaded.Clear();
 		}
-
-		public void Dispose() { Unload(); }
 	}
 }

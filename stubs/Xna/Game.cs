@@ -21,9 +21,7 @@ namespace Microsoft.Xna.Framework
 
 	public class GameComponent : IDisposable
 	{
-		public GameComponent(Game game) { Game = game; }
-
-		public Game Game { get; private set; }
+		public GameComponent(Game game) { }
 
 		public virtual void Initialize() { }
 		public virtual void Update(GameTime gameTime) { }
@@ -38,7 +36,7 @@ namespace Microsoft.Xna.Framework
 
 		internal GameWindow(Form form) { mForm = form; }
 
-		public string Title { get { return mForm.Text; } set { mForm.Text = value; } }
+		public string Title { set { mForm.Text = value; } }
 	}
 
 	/// <summary>The game window: shows the back buffer as it was after the last Draw.</summary>
@@ -90,8 +88,8 @@ namespace Microsoft.Xna.Framework
 		public bool IsFixedTimeStep { get; set; }
 		public TimeSpan TargetElapsedTime { get; set; }
 
-		/// <summary>Kept only: the system cursor stays visible, since the stand-in draws no sprite cursor.</summary>
-		public bool IsMouseVisible { get; set; }
+		/// <summary>Changes nothing: the system cursor stays visible, since the stand-in draws no sprite cursor.</summary>
+		public bool IsMouseVisible { set { } }
 
 		public void Exit() { mExit = true; }
 
@@ -188,8 +186,8 @@ namespace Microsoft.Xna.Framework
 		}
 
 		public GraphicsDevice GraphicsDevice { get; private set; }
-		public bool SynchronizeWithVerticalRetrace { get; set; }
-		public bool PreferMultiSampling { get; set; }
+		public bool SynchronizeWithVerticalRetrace { set { } }
+		public bool PreferMultiSampling { set { } }
 		public int PreferredBackBufferWidth { get; set; }
 		public int PreferredBackBufferHeight { get; set; }
 		/// <summary>Full screen is a borderless window at the screen's corner (the display mode is not changed).</summary>

@@ -9,7 +9,7 @@ namespace Microsoft.Xna.Framework.Graphics
 {
 	public enum SpriteBlendMode { None, AlphaBlend, Additive }
 	public enum SpriteSortMode { Deferred }
-	public enum SaveStateMode { None, SaveState }
+	public enum SaveStateMode { SaveState }
 	public enum SpriteEffects { None }
 	public enum Blend { One = 2, SourceAlpha = 5, InverseSourceAlpha = 6, DestinationAlpha = 7 }
 	[Flags] public enum ClearOptions { Target = 1, DepthBuffer = 2 }
@@ -38,9 +38,9 @@ namespace Microsoft.Xna.Framework.Graphics
 		private static byte ToByte(float f) { return (byte)Math.Round(MathHelper.Clamp(f, 0f, 1f) * 255f); }
 		private static Color N(SD.Color c) { return new Color(c.R, c.G, c.B, c.A); }
 
-		public byte R { get { return mR; } set { mR = value; } }
-		public byte G { get { return mG; } set { mG = value; } }
-		public byte B { get { return mB; } set { mB = value; } }
+		public byte R { get { return mR; } }
+		public byte G { get { return mG; } }
+		public byte B { get { return mB; } }
 		public byte A { get { return mA; } set { mA = value; } }
 		public uint PackedValue { get { return (uint)(mA << 24 | mR << 16 | mG << 8 | mB); } }
 
@@ -108,26 +108,25 @@ namespace Microsoft.Xna.Framework.Graphics
 		public int BackBufferWidth { get; set; }
 		public int BackBufferHeight { get; set; }
 		public SurfaceFormat BackBufferFormat { get; set; }
-		public MultiSampleType MultiSampleType { get; set; }
-		public int MultiSampleQuality { get; set; }
+		public MultiSampleType MultiSampleType { get; }
+		public int MultiSampleQuality { get; }
 	}
 
-	/// <summary>Render states are only kept.</summary>
+	/// <summary>Render states change nothing; only the scissor test is kept.</summary>
 	public class RenderState
 	{
-		public bool AlphaBlendEnable { get; set; }
-		public Blend SourceBlend { get; set; }
-		public Blend DestinationBlend { get; set; }
-		public Blend AlphaDestinationBlend { get; set; }
-		public bool DepthBufferWriteEnable { get; set; }
+		public bool AlphaBlendEnable { set { } }
+		public Blend SourceBlend { set { } }
+		public Blend DestinationBlend { set { } }
+		public Blend AlphaDestinationBlend { set { } }
+		public bool DepthBufferWriteEnable { set { } }
 		public bool ScissorTestEnable { get; set; }
-		public bool PointSpriteEnable { get; set; }
+		public bool PointSpriteEnable { set { } }
 	}
 
 	public abstract class GraphicsResource : IDisposable
 	{
-		public bool IsDisposed { get; private set; }
-		public virtual void Dispose() { IsDisposed = true; }
+		public virtual void Dispose() { }
 	}
 
 	public class GraphicsDevice : IDisposable
@@ -148,9 +147,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
 		public PresentationParameters PresentationParameters { get; private set; }
 		public RenderState RenderState { get; private set; }
-		public VertexDeclaration VertexDeclaration { get; set; }
+		public VertexDeclaration VertexDeclaration { set { } }
 		public Rectangle ScissorRectangle { get; set; }
-		public Viewport Viewport { get { return mViewport; } set { mViewport = value; } }
+		public Viewport Viewport { get { return mViewport; } }
 		public event EventHandler DeviceReset;
 
 		internal void Resize(int width, int height)
@@ -542,23 +541,10 @@ namespace Microsoft.Xna.Framework.Graphics
 		public IList<ModelMesh> Meshes { get; private set; }
 	}
 
+	/// <summary>Nothing is drawn from vertex data, so the elements keep nothing.</summary>
 	public struct VertexElement
 	{
-		public short Stream, Offset;
-		public VertexElementFormat VertexElementFormat;
-		public VertexElementMethod VertexElementMethod;
-		public VertexElementUsage VertexElementUsage;
-		public byte UsageIndex;
-
-		public VertexElement(short stream, short offset, VertexElementFormat format, VertexElementMethod method, VertexElementUsage usage, byte usageIndex)
-		{
-			Stream = stream;
-			Offset = offset;
-			VertexElementFormat = format;
-			VertexElementMethod = method;
-			VertexElementUsage = usage;
-			UsageIndex = usageIndex;
-		}
+		public VertexElement(short stream, short offset, VertexElementFormat format, VertexElementMethod method, VertexElementUsage usage, byte usageIndex) { }
 	}
 
 	public class VertexDeclaration : GraphicsResource

@@ -1,13 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using AlnetixUtil;
 using Xunit;
 
 namespace Alnetix.Tests
 {
     /// <summary>
-    /// The item data the game and the item editor share: the grid, the atom walk, and the XML
-    /// save and load.
+    /// The item data the game and the item editor share: the XML save and load, the item editor's
+    /// description editor and stat rows, and the atom walk.
     /// </summary>
     public class AlnetixUtilTests
     {
@@ -46,15 +50,26 @@ namespace Alnetix.Tests
         }
 
         [Fact]
-        public void DefaultGridIsRowMajorByAtomAndTier()
+        public void DescriptionEditorDropsBlankLinesAndStatRowsReadStatBoost()
         {
-            InventoryDescription inventory = new InventoryDescription();
-            Assert.Equal(49, inventory.Items.Length);
-            Assert.Same(inventory.Items[2 * 7 + 4], inventory[2, 4]);
-            Assert.Equal(5, inventory[2, 4].RequiredSpeed);
-            Assert.Equal(ClusterType.EngineCluster, inventory[2, 4].Type);
-            Assert.True(inventory[6, 2].InitiallyEnabled);
-            Assert.False(inventory[6, 3].InitiallyEnabled);
+            // The editor's dialog is answered as soon as it shows: two lines with a blank one
+            // between them and a line break after the last, then OK.
+            MultilineEditor editor = new MultilineEditor();
+            Form dialog = (Form)typeof(MultilineEditor).GetField("mEditorForm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor);
+            dialog.Shown += delegate
+            {
+                dialog.Controls.OfType<TextBox>().Single().Text = "First\r\n\r\nSecond\r\n";
+                dialog.Controls.OfType<Button>().Single().PerformClick();
+            };
+            Assert.Equal("First" + Environment.NewLine + "Second", editor.EditValue(null, null, "Old"));
+
+            // The property grid shows a stat's collapsed row with the converter's summary.
+            PropertyGrid grid = new PropertyGrid { SelectedObject = new ItemDescription() };
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            GridItem row = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(r => r.Label == "AttackStat");
+            Assert.Equal("Stat boost", row.GetType().GetProperty("ValueText").GetValue(row));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Alnetix.UI;
 using Alnetix.UI.Screens;
 using Inputs;
@@ -61,6 +63,26 @@ namespace Alnetix.Tests
         {
             InputController.SetMousePosition(position);
             InputController.Update(Frame);
+        }
+
+        /// <summary>Moves the mouse to a point of the 800 x 600 screen and clicks there.</summary>
+        public static void Click(float x, float y)
+        {
+            MoveMouse(new Vector2(x, y));
+            Raise("DiscreteInputPressed", InputType.LEFT_BUTTON, InputSource.MOUSE);
+            Raise("DiscreteInputReleased", InputType.LEFT_BUTTON, InputSource.MOUSE);
+        }
+
+        public static void Press(InputType type)
+        {
+            Raise("DiscreteInputPressed", type, InputSource.KEYBOARD);
+            Raise("DiscreteInputReleased", type, InputSource.KEYBOARD);
+        }
+
+        /// <summary>Tells the keyboard that the keys went down, as a window's key messages do.</summary>
+        public static void KeyDown(params Keys[] keys)
+        {
+            ((HashSet<Keys>)typeof(Keyboard).GetField("gSeen", Any).GetValue(null)).UnionWith(keys);
         }
 
         public static T Get<T>(object o, string field)

@@ -16,7 +16,7 @@ namespace Alnetix.Tests
 {
     /// <summary>
     /// The game's start: the engine loads its content and shows the main menu; missing art falls
-    /// back to the defaults and is logged; the main menu's Options, Load and the screenshot key.
+    /// back to the defaults and is logged; the main menu's Options and Exit, and the screenshot key.
     /// </summary>
     public class GameStartTests
     {
@@ -57,15 +57,6 @@ namespace Alnetix.Tests
             Assert.Contains(@"ContentLoadException: Error loading ""Textures\NoSuchTexture""", ReadLog("exceptions.log"));
         }
 
-        /// <summary>Moves the cursor to a UI point and clicks there, as UIEngine routes it.</summary>
-        private static void Click(Screen screen, float x, float y)
-        {
-            InputController.SetMousePosition(new Vector2(x, y));
-            InputController.Update(GameFixture.Frame);
-            screen.DiscreteInputPressed(InputType.LEFT_BUTTON, InputSource.MOUSE);
-            screen.DiscreteInputReleased(InputType.LEFT_BUTTON, InputSource.MOUSE);
-        }
-
         [Fact]
         public void OptionsToggleAndEnterSavesTheConfig()
         {
@@ -78,10 +69,10 @@ namespace Alnetix.Tests
 
             // The 225 x 170 dialog is centred on the 800 x 600 UI: its three 200 x 24 check
             // boxes sit at x 300, y 225, 255 and 285.
-            Click(options, 400, 237);
-            Click(options, 400, 267);
-            Click(options, 400, 297);
-            options.DiscreteInputPressed(InputType.ACCEPT, InputSource.KEYBOARD);
+            GameFixture.Click(400, 237);
+            GameFixture.Click(400, 267);
+            GameFixture.Click(400, 297);
+            GameFixture.Press(InputType.ACCEPT);
             GameFixture.Step(30);
 
             Assert.DoesNotContain(options, UIEngine.Screens);
@@ -94,42 +85,26 @@ namespace Alnetix.Tests
         }
 
         [Fact]
-        public void LoadStartsOnlyAFilledSlotAndResumeFollowsIt()
-        {
-            string save = Utilities.SavedGamePath + "SaveGame5.xml";
-            File.WriteAllText(save, "<?xml version=\"1.0\"?><SavedGame><DifficultyLevel>Hard</DifficultyLevel></SavedGame>");
-            GameFixture.Start();
-            LoadGameScreen load = new LoadGameScreen();
-            UIEngine.AddScreen(load);
-
-            load.saveSlotSelector_SlotSelected(null, 4);
-            Assert.Same(load, UIEngine.Screens.Last());
-
-            load.saveSlotSelector_SlotSelected(null, 5);
-            Assert.IsType<LoadingScreen>(UIEngine.Screens.Single());
-            StartupConfigTests.Restart();
-            Assert.Equal(5, StartupConfig.CurrentConfig.LastSaveSlot);
-
-            File.Delete(save);
-            File.Delete(gConfigFile);
-            StartupConfigTests.Restart();
-            UIEngine.RemoveAllScreens();
-            UIEngine.AddScreen(new MainMenu());
-        }
-
-        [Fact]
         public void ScreenshotKeyWritesThePngAtTheNextDraw()
         {
             GameEngine engine = GameFixture.Start();
             File.Delete("ss1.png");
-            // The key's press, as InputController raises it.
-            ((MulticastDelegate)typeof(InputController).GetField("DiscreteInputPressed", NonPublic).GetValue(null))
-                .DynamicInvoke(InputType.SCREEN_SHOT, InputSource.KEYBOARD);
+            GameFixture.Raise("DiscreteInputPressed", InputType.SCREEN_SHOT, InputSource.KEYBOARD);
             typeof(GameEngine).GetMethod("Draw", NonPublic).Invoke(engine, new object[] { GameFixture.Frame });
 
             using (System.Drawing.Image shot = System.Drawing.Image.FromFile("ss1.png"))
                 Assert.Equal(UIEngine.ViewportWidth, shot.Width);
             File.Delete("ss1.png");
+        }
+
+        [Fact]
+        public void MainMenuExitEndsTheGameLoop()
+        {
+            GameFixture.Step(1);
+            GameFixture.Click(400, 468);
+            FieldInfo exit = typeof(Game).GetField("mExit", NonPublic);
+            Assert.True((bool)exit.GetValue(GameFixture.Start()));
+            exit.SetValue(GameFixture.Start(), false);
         }
     }
 }

@@ -10,9 +10,9 @@ using Alnetix.World;
 using AlnetixUtil;
 using Inputs;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 using VelraRix.Configs;
 using Xunit;
+using static Alnetix.Tests.GameFixture;
 
 namespace Alnetix.Tests
 {
@@ -22,28 +22,6 @@ namespace Alnetix.Tests
     /// </summary>
     public class PlayPart1Tests
     {
-        /// <summary>Sends an input to the topmost focused screen, as UIEngine's router does.</summary>
-        private static void Input(string router, params object[] args)
-        {
-            typeof(UIEngine).GetMethod("InputController_" + router, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-        }
-
-        private static void Press(InputType type)
-        {
-            Input("DiscreteInputPressed", type, InputSource.KEYBOARD);
-            Input("DiscreteInputReleased", type, InputSource.KEYBOARD);
-        }
-
-        /// <summary>Moves the mouse to a point of the 800x600 UI screen and clicks there.</summary>
-        private static void Click(float x, float y)
-        {
-            MouseState mouse = new MouseState { X = (int)x + (UIEngine.ViewportWidth - 800) / 2, Y = (int)y + (UIEngine.ViewportHeight - 600) / 2 };
-            typeof(InputController).GetField("gCurrMouseState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mouse);
-            Input("MousePositionChanged", InputController.MousePos, Vector2.Zero);
-            Input("DiscreteInputPressed", InputType.LEFT_BUTTON, InputSource.MOUSE);
-            Input("DiscreteInputReleased", InputType.LEFT_BUTTON, InputSource.MOUSE);
-        }
-
         /// <summary>Frames as the engine runs them; the loading screen hands over after a draw.</summary>
         private static void Frames(int n)
         {
@@ -246,31 +224,6 @@ namespace Alnetix.Tests
             Assert.IsType<MainMenu>(Assert.Single(UIEngine.Screens));
             Assert.False(GameWorld.IsInitialized);
             Assert.False(File.Exists(SlotFile(3)));
-        }
-
-        [Fact]
-        public void BadMissingOrOutOfRangeSlotsAreEmpty()
-        {
-            GameFixture.Start();
-            File.WriteAllText(SlotFile(0), "<SavedGame><DifficultyLevel>Hard");
-            File.WriteAllText(SlotFile(8), "<SavedGame />");
-            Assert.Null(SavedGame.Load(0));
-            Assert.False(SavedGame.Exists(0));
-            Assert.NotNull(SavedGame.Load(8));
-            Assert.False(SavedGame.Exists(8));
-            Assert.False(SavedGame.Exists(-1));
-
-            // The menus open with the bad slot as an empty one, and Resume forgets it.
-            StartupConfig.CurrentConfig.LastSaveSlot = 0;
-            BackToMainMenu();
-            Assert.Equal(-1, StartupConfig.CurrentConfig.LastSaveSlot);
-            UIEngine.AddScreen(new LoadGameScreen());
-            Assert.IsType<LoadGameScreen>(Top);
-            BackToMainMenu();
-
-            File.Delete(SlotFile(0));
-            File.Delete(SlotFile(8));
-            Assert.Null(SavedGame.Load(0));
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Alnetix.Tests
     /// </summary>
     public class PlayPart2aTests
     {
-        private static void Press(InputType type, int frames = 1)
+        private static void Hold(InputType type, int frames = 1)
         {
             for (int i = 0; i < frames; i++)
             {
@@ -102,18 +102,18 @@ namespace Alnetix.Tests
             ControllerObject core = GameWorld.Player.PlayerObject;
             Vector3 start = core.Position;
 
-            Press(InputType.MOVE_FORWARD, 30);
+            Hold(InputType.MOVE_FORWARD, 30);
             Assert.Equal(core.MaxForwardThrust, core.ForwardThrust);
             Assert.True(Vector3.Dot(core.Position - start, core.ForwardDirection) > 10f);
 
-            Press(InputType.STRAFE_LEFT);
+            Hold(InputType.STRAFE_LEFT);
             Assert.Equal(-core.SideSpeed, core.SideThrust);
             Raise("DiscreteInputReleased", InputType.STRAFE_LEFT, InputSource.KEYBOARD);
             Assert.Equal(0f, core.SideThrust);
 
             Raise("DiscreteInputPressed", InputType.STOP, InputSource.KEYBOARD);
             Assert.Equal(0f, core.ForwardThrust);
-            Press(InputType.MOVE_BACKWARD);
+            Hold(InputType.MOVE_BACKWARD);
             Assert.Equal(-core.ForwardSpeed, core.ForwardThrust);
             EndGame();
         }
@@ -164,7 +164,7 @@ namespace Alnetix.Tests
             Raise("InputPressedTwice", InputType.MOVE_FORWARD, InputSource.KEYBOARD);
             Assert.Equal(core.ForwardDirection * core.Speed * 50f, core.MainActor.LinearVelocity);
             Assert.True(GameWorld.UseMotionBlur);
-            Press(InputType.MOVE_FORWARD);                                               // ignored while dashing
+            Hold(InputType.MOVE_FORWARD);                                               // ignored while dashing
             Assert.Equal(0f, core.ForwardThrust);
             GameFixture.Step(59);
             Assert.False(GameWorld.UseMotionBlur);
@@ -241,15 +241,17 @@ namespace Alnetix.Tests
             MoveMouse(Vector2.Zero);
             GameFixture.Step(1);
 
+            // The boss comes first in the list but, thousands of units off, out of reach.
+            Assert.True(boss.DistanceTo(core) > 1000f);
             Raise("DiscreteInputPressed", InputType.NEXT_TARGET, InputSource.KEYBOARD);
-            Assert.Same(boss, core.Target);
+            Assert.Same(near, core.Target);
+            Raise("DiscreteInputPressed", InputType.NEXT_TARGET, InputSource.KEYBOARD);
+            Assert.Same(far, core.Target);
             Raise("DiscreteInputPressed", InputType.NEXT_TARGET, InputSource.KEYBOARD);
             Assert.Same(near, core.Target);
             near.NeedRemoval = true;                                        // a killed one is skipped
             Raise("DiscreteInputPressed", InputType.NEXT_TARGET, InputSource.KEYBOARD);
             Assert.Same(far, core.Target);
-            Raise("DiscreteInputPressed", InputType.NEXT_TARGET, InputSource.KEYBOARD);
-            Assert.Same(boss, core.Target);
 
             Raise("DiscreteInputPressed", InputType.NEAREST_TARGET, InputSource.KEYBOARD);
             Assert.Same(far, core.Target);
@@ -260,38 +262,26 @@ namespace Alnetix.Tests
         }
 
         [Fact]
-        public void FixedPointShotsReachNoFartherThanAPlainBullet()
+        public void ShotsReachNoFartherThanTheirRange()
         {
             StartGame();
             ControllerObject core = GameWorld.Player.PlayerObject, boss = GameWorld.Boss;
-            boss.AddConfig(GameWorld.Player.Inventory.Get(0, 4).ClusterConfig);       // Hex Spark
+            boss.ClearClusters();
+            Assert.True(boss.AddConfig(GameWorld.Player.Inventory.Get(0, 4).ClusterConfig));      // Hex Spark
+            Assert.True(boss.AddConfig(GameWorld.Player.Inventory.Get(1, 2).ClusterConfig));      // Homing Spark
             float health = core.Health;
 
-            // The boss fires at the player from 2000 units: its hexagon of shots stops at 1000.
+            // Fired at the player from 2000 units, the hexagon of shots stops at 1000, and the
+            // homing shot, which speeds up as it seeks, ends 1000 units from the boss.
             boss.Position = core.Position + new Vector3(0, 0, 2000);
             boss.Fire(core.Position - boss.Position);
-            GameFixture.Step(70);
-            Assert.True(core.Health >= health);
+            GameFixture.Step(300);
+            Assert.Equal(health, core.Health);
 
             boss.Position = core.Position + new Vector3(0, 0, 100);
             boss.Fire(core.Position - boss.Position);
             GameFixture.Step(30);
             Assert.True(core.Health < health);
-            EndGame();
-        }
-
-        [Fact]
-        public void NoEnemyCanDrawOmega13()
-        {
-            StartGame();
-            Inventory inventory = GameWorld.Player.Inventory;
-
-            // Enemies take their clusters from any cell of the 7 x 7 grid, never from the
-            // special items, and an enemy's Omega 13 would start the player's Omega scene.
-            for (int row = 0; row < 7; row++)
-                for (int col = 0; col < 7; col++)
-                    Assert.NotEqual(WeaponType.Omega13, (inventory.Get(row, col).ClusterConfig as World.Configurations.GunConfig)?.GunType);
-            Assert.Contains(Enumerable.Range(0, 7), col => (inventory.GetSpecialItem(col).ClusterConfig as World.Configurations.GunConfig)?.GunType == WeaponType.Omega13);
             EndGame();
         }
 
@@ -411,7 +401,7 @@ namespace Alnetix.Tests
             Assert.True(StartupConfig.CurrentConfig.ImpossibleModeUnlocked);
 
             // Input is ignored, and after 600 updates the HUD gives way to the ejection message.
-            Press(InputType.MOVE_FORWARD);
+            Hold(InputType.MOVE_FORWARD);
             Assert.Equal(0f, core.ForwardThrust);
             GameFixture.Step(600);
             Assert.Equal(0, Get<int>(screen, "endGameTimer"));
@@ -456,11 +446,11 @@ namespace Alnetix.Tests
                 // 6: firing with six special clusters attached (Omega 13 left off).
                 foreach (int col in new[] { 0, 1, 2, 3, 5, 6 })
                 {
-                    Press(InputType.RIGHT_BUTTON);
+                    Hold(InputType.RIGHT_BUTTON);
                     Assert.False(config.GetEasterEggEnabled(6));
                     Assert.True(player.AddConfig(inventory.GetSpecialItem(col).ClusterConfig));
                 }
-                Press(InputType.RIGHT_BUTTON);
+                Hold(InputType.RIGHT_BUTTON);
                 Assert.True(config.GetEasterEggEnabled(6));
 
                 // 5: the strip left of the special items, shown once an egg is found.

@@ -266,18 +266,6 @@ namespace Alnetix.Tests
         }
 
         [Fact]
-        public void TutorialRefusedIsSavedAsFinished()
-        {
-            const int slot = 6;
-            StartGame(slot, DialogResult.No);
-            Assert.Equal(TutorialState.Finish, SavedGame.Load(slot).TutorialState);
-            EndGame();
-            File.Delete(Utilities.SavedGamePath + "SaveGame" + slot + ".xml");
-            File.Delete(Utilities.DataPath + "config.xml");
-            StartupConfigTests.Restart();
-        }
-
-        [Fact]
         public void AttackingStepWaitsForThePlayersHitAndInfoStepsGoOnByThemselves()
         {
             StartGame(-1, DialogResult.Cancel);

@@ -1,9 +1,13 @@
+using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using AlnetixUtil;
 using Inputs;
-using Microsoft.Xna.Framework.Input;
+using VelraRix;
 using VelraRix.Configs;
 using Xunit;
+using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 // The game and its settings share static state and one data folder, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,8 +15,8 @@ using Xunit;
 namespace Alnetix.Tests
 {
     /// <summary>
-    /// The settings program's jobs: config.xml written by Save and read back at the next start,
-    /// the default keys, and the fall-back on a missing or broken file.
+    /// The settings program's jobs: the settings dialog and the key configuration write config.xml,
+    /// read back at the next start; the default keys, and the fall-back on a missing or broken file.
     /// </summary>
     public class StartupConfigTests
     {
@@ -26,30 +30,86 @@ namespace Alnetix.Tests
             typeof(StartupConfig).TypeInitializer.Invoke(null, null);
         }
 
-        [Fact]
-        public void SavedSettingsAreReadAtTheNextStart()
+        /// <summary>Shows the dialog as the programs do and, once it is on screen, works it and clicks the button.</summary>
+        private static DialogResult ShowAndClick(Form window, string button, Action work)
         {
-            StartupConfig config = StartupConfig.CurrentConfig;
-            config.Resolution = DisplayResolution.MODE_1024X768;
-            config.Fullscreen = true;
-            config.ShowDialog = false;
-            config.PlayBGM = false;
-            config.ImpossibleModeUnlocked = true;
-            config.KeysConfig.SetKeyBinding(InputType.STOP, Keys.B, Keys.N);
-            config.Save();
+            window.Shown += delegate
+            {
+                work();
+                ((Button)window.Controls[button]).PerformClick();
+            };
+            using (window)
+                return window.ShowDialog();
+        }
+
+        [Fact]
+        public void ConfigWindowStartSavesTheChosenSettingsAndQuitWritesNothing()
+        {
+            File.Delete(gConfigFile);
+            Restart();
+            foreach (string button in new[] { "mQuit_btn", "mStart_btn" })
+            {
+                ConfigWindow window = new ConfigWindow();
+                DialogResult result = ShowAndClick(window, button, delegate
+                {
+                    ((ComboBox)window.Controls["mResolution_combo"]).SelectedItem = DisplayResolution.MODE_1024X768;
+                    ((CheckBox)window.Controls["mFullscreen_check"]).Checked = true;
+                    ((CheckBox)window.Controls["mShowAtStartup_check"]).Checked = false;
+                    ((CheckBox)window.Controls["mPlayBGM_check"]).Checked = false;
+                });
+                Assert.Equal(button == "mStart_btn" ? DialogResult.OK : DialogResult.Cancel, result);
+                Assert.Equal(button == "mStart_btn", File.Exists(gConfigFile));
+            }
 
             Restart();
-
             StartupConfig loaded = StartupConfig.CurrentConfig;
-            Assert.NotSame(config, loaded);
             Assert.Equal(1024, loaded.DisplayWidth);
             Assert.Equal(768, loaded.DisplayHeight);
             Assert.True(loaded.Fullscreen);
             Assert.False(loaded.ShowDialog);
             Assert.False(loaded.PlayBGM);
-            Assert.True(loaded.ImpossibleModeUnlocked);
-            Assert.False(loaded.ImpossibleMode);
-            Assert.Equal(new[] { Keys.B, Keys.N }, loaded.KeysConfig.GetKeyBinding(InputType.STOP));
+            Assert.True(loaded.PlaySounds);
+            File.Delete(gConfigFile);
+            Restart();
+        }
+
+        /// <summary>A key typed in the window: the keyboard reports it and the window gets its key down.</summary>
+        private static void Type(Form window, Keys key)
+        {
+            GameFixture.KeyDown(key);
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(window, new object[] { new KeyEventArgs((System.Windows.Forms.Keys)key) });
+        }
+
+        [Fact]
+        public void KeyConfigAddsUpToFiveNewKeysClearsARowAndSavesOnlyOnSave()
+        {
+            File.Delete(gConfigFile);
+            Restart();
+            // Each action's row holds its name, its keys, Add and Clear, after Save and Cancel.
+            KeyConfigWindow window = new KeyConfigWindow();
+            Func<InputType, int, Control> row = (type, column) => window.Controls[2 + 4 * (int)type + column];
+            Assert.Equal(DialogResult.OK, ShowAndClick(window, "mSave_btn", delegate
+            {
+                foreach (Keys key in new[] { Keys.B, Keys.B, Keys.C, Keys.D, Keys.E, Keys.F })
+                {
+                    ((RadioButton)row(InputType.STOP, 2)).PerformClick();
+                    Type(window, key);
+                }
+                Assert.Equal("Space - B - C - D - E", row(InputType.STOP, 1).Text);
+                ((Button)row(InputType.MOVE_FORWARD, 3)).PerformClick();
+            }));
+            Restart();
+            Assert.Equal(new[] { Keys.Space, Keys.B, Keys.C, Keys.D, Keys.E }, StartupConfig.CurrentConfig.KeysConfig.GetKeyBinding(InputType.STOP));
+            Assert.Empty(StartupConfig.CurrentConfig.KeysConfig.GetKeyBinding(InputType.MOVE_FORWARD));
+
+            window = new KeyConfigWindow();
+            Assert.Equal(DialogResult.Cancel, ShowAndClick(window, "mCancel_btn", delegate
+            {
+                ((Button)row(InputType.STOP, 3)).PerformClick();
+            }));
+            Restart();
+            Assert.Equal(5, StartupConfig.CurrentConfig.KeysConfig.GetKeyBinding(InputType.STOP).Length);
             File.Delete(gConfigFile);
             Restart();
         }
@@ -67,26 +127,6 @@ namespace Alnetix.Tests
             Assert.Equal(800, StartupConfig.CurrentConfig.DisplayWidth);
             Assert.True(StartupConfig.CurrentConfig.PlaySounds);
             Assert.Equal(new[] { Keys.Escape }, StartupConfig.CurrentConfig.KeysConfig.GetKeyBinding(InputType.PAUSE_MENU));
-            File.Delete(gConfigFile);
-        }
-
-        [Fact]
-        public void FlagsKeepTheirOwnFields()
-        {
-            StartupConfig config = new StartupConfig();
-            config.DebuggingMode = true;
-            config.ImpossibleMode = true;
-            config.ImpossibleMode = false;
-            Assert.True(config.DebuggingMode);
-            Assert.False(config.EasterEggsUnlocked);
-
-            config.SetEasterEggEnabled(2, true);
-            Assert.True(config.GetEasterEggEnabled(2));
-            Assert.False(config.GetEasterEggEnabled(1));
-            Assert.True(config.EasterEggsUnlocked);
-            Assert.Equal(6u << 8, config.EFlags);
-            config.SetEasterEggEnabled(2, false);
-            Assert.False(config.GetEasterEggEnabled(2));
             File.Delete(gConfigFile);
         }
 

@@ -2,12 +2,6 @@
   using Alnetix.UI.Controls;
   using Microsoft.Xna.Framework;
   using Inputs;
-  using System.Runtime.CompilerServices;
-  using AlnetixUtil;
-  using Microsoft.Xna.Framework.Content;
-  using Microsoft.Xna.Framework.Graphics;
-  using Microsoft.Xna.Framework.Input;
-  using Alnetix.Sound;
 
   namespace Alnetix.UI.Screens {
       /// <summary>
@@ -86,24 +80,22 @@
           }
       }
 
-    enum DialogResult
-    {
-        /// <summary>
-        /// Cancel = 0 makes it the default result.
-        /// </summary>
-        Cancel = 0,
-        Yes = 1,
-        No = 2
-    }
-    enum DialogStyle
-    {
-        /// <summary>
-        /// YesNo = 0 is the default style.
-        /// </summary>
-        YesNo = 0,
-        YesNoCancel = 1
-    }
+      enum DialogResult {
+          /// <summary>
+          /// Cancel = 0 makes it the default result.
+          /// </summary>
+          Cancel = 0,
+          Yes = 1,
+          No = 2
+      }
+      enum DialogStyle {
+          /// <summary>
+          /// YesNo = 0 is the default style.
+          /// </summary>
+          YesNo = 0,
+          YesNoCancel = 1
+      }
 
-    delegate void ScreenClosedEventHandler(Screen screen);
-    delegate void ScreenClosingEventHandler(Screen screen);
+      delegate void ScreenClosedEventHandler(Screen screen);
+      delegate void ScreenClosingEventHandler(Screen screen);
   }

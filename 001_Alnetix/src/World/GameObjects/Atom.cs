@@ -76,11 +76,10 @@ namespace Alnetix.World.GameObjects
         public ConfigType ConfigType { get { return mConfigType; } }
 
         /// <summary>
-        /// Gets or sets the axis the atom orbits its cluster around.
+        /// Sets the axis the atom orbits its cluster around.
         /// </summary>
         public Vector3 OrbitDirection
         {
-            get { return mOrbitDirection; }
             set { mOrbitDirection = value; }
         }
 

@@ -14,7 +14,6 @@ namespace Alnetix.World.GameObjects
     class ModelGameObject : DisposableGameObject, ISimpleDrawable
     {
         #region Fields
-        private ControllerObject mParentController;
         private Model mModel;
         private Actor mActor;
         private Vector3 mPosition;
@@ -28,7 +27,7 @@ namespace Alnetix.World.GameObjects
         /// <summary>
         /// Creates the object and its actor in the current scene of the physics engine.
         /// </summary>
-        /// <param name="parent">The molecule owning this object; null when it has none.</param>
+        /// <param name="parent">The molecule owning this object; null when it has none. Not kept.</param>
         /// <param name="model">The model drawn, whose mesh parts use EffectsFactory.ModelEffect.</param>
         /// <param name="diffuseColor">The colour the model is drawn with.</param>
         /// <param name="position">The starting position.</param>
@@ -42,7 +41,6 @@ namespace Alnetix.World.GameObjects
         public ModelGameObject(ControllerObject parent, Model model, Color diffuseColor, Vector3 position,
             float scale, ShapeDescription shape, BodyDescription body, float alpha, int id)
         {
-            this.mParentController = parent;
             this.mModel = model;
             this.mDiffuseColor = diffuseColor;
             this.mScale = scale;
@@ -70,11 +68,6 @@ namespace Alnetix.World.GameObjects
 
         #region Properties
         /// <summary>
-        /// Gets the molecule owning this object, or null.
-        /// </summary>
-        public ControllerObject ParentController { get { return mParentController; } }
-
-        /// <summary>
         /// Gets the physx actor of this object.
         /// </summary>
         public Actor Actor { get { return mActor; } }
@@ -95,7 +88,6 @@ namespace Alnetix.World.GameObjects
         public Color DiffuseColor
         {
             get { return mDiffuseColor; }
-            set { mDiffuseColor = value; }
         }
 
         /// <summary>
@@ -108,11 +100,10 @@ namespace Alnetix.World.GameObjects
         }
 
         /// <summary>
-        /// Gets or sets whether the model is drawn with the selection glow.
+        /// Sets whether the model is drawn with the selection glow.
         /// </summary>
         public bool ShowGlow
         {
-            get { return mShowGlow; }
             set { mShowGlow = value; }
         }
 
@@ -186,7 +177,6 @@ namespace Alnetix.World.GameObjects
             NeedRemoval = true;
             mActor = null;
             mModel = null;
-            mParentController = null;
             base.Dispose(isDisposing);
         }
         #endregion

@@ -11,8 +11,8 @@ namespace Alnetix.World.Particles {
 
 		public TrailingBulletParticle(Bullet bullet, float offset, Color color, float size) {
 			mBullet = bullet;
-			// Update does nothing, so the sprite keeps the bullet's position and velocity from
-			// construction. Removal has to be flagged elsewhere.
+			// Update does nothing: the bullet moves the sprite with it each update and flags its
+			// removal.
 			this.PointSprite = new VertexDynamicPointSprite(bullet.Position, color, size, mBullet.LinearVelocity, offset, -1f, 2);
 		}
 

@@ -21,8 +21,9 @@ namespace Alnetix.World.Controllers.AI
         }
 
         /// <summary>
-        /// Gets the next live enemy, going round the list in the order the enemies were added, so
-        /// each read gives the one after the last. Null when there is none.
+        /// Gets the next live enemy within the 1000 units the player keeps a target at, going
+        /// round the list in the order the enemies were added, so each read gives the one after
+        /// the last. Null when there is none.
         /// </summary>
         public ControllerObject NextTarget
         {
@@ -33,7 +34,7 @@ namespace Alnetix.World.Controllers.AI
                 {
                     int index = (mNextTargetIndex + i) % count;
                     ControllerObject molecule = mAIList[index].Molecule;
-                    if (!molecule.NeedRemoval)
+                    if (!molecule.NeedRemoval && molecule.DistanceTo(GameWorld.Player.PlayerObject) <= 1000.0f)
                     {
                         mNextTargetIndex = index;
                         return molecule;

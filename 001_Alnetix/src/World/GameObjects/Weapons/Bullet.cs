@@ -12,7 +12,7 @@ namespace Alnetix.World.GameObjects.Weapons
     /// A projectile shot by a ControllerObject's weapon. It flies as a PhysX actor of the bullet
     /// collision group, so the contact report hands it to PhysicsEngine when it touches a core. It
     /// never hits its own shooter, damages the first core it touches and expires when its life
-    /// runs out. A plain bullet shows a trail of particles in its shooter's colour; the subclasses
+    /// runs out or it leaves its shooter's range. A plain bullet shows a trail of particles in its shooter's colour; the subclasses
     /// bring their own particles.
     /// </summary>
     class Bullet : DisposableGameObject
@@ -36,6 +36,12 @@ namespace Alnetix.World.GameObjects.Weapons
         /// flies 1000 units, as far as a target can be kept.
         /// </summary>
         private const int DEFAULT_LIFE = 300;
+
+        /// <summary>
+        /// Farthest a shot reaches from its shooter: as far as a plain bullet flies in its life,
+        /// and as far as a target can be kept.
+        /// </summary>
+        protected const float MAX_RANGE = 1000f;
 
         #endregion
 
@@ -154,11 +160,11 @@ namespace Alnetix.World.GameObjects.Weapons
         public WeaponProperty WeaponProperty { get { return mWeaponProperty; } }
 
         /// <summary>
-        /// Remaining number of updates. The bullet is flagged for removal when it reaches 0.
+        /// Sets the remaining number of updates. The bullet is flagged for removal when it reaches
+        /// 0.
         /// </summary>
         public int Life
         {
-            get { return mLife; }
             set { mLife = value; }
         }
 
@@ -169,12 +175,11 @@ namespace Alnetix.World.GameObjects.Weapons
         }
 
         /// <summary>
-        /// Where the bullet's next step begins: its position at the end of its last update, or
-        /// where it was placed before its first one.
+        /// Sets where the bullet's next step begins: its position at the end of its last update,
+        /// or where it was placed before its first one.
         /// </summary>
         public Vector3 PrevPosition
         {
-            get { return mPrevPosition; }
             set { mPrevPosition = value; }
         }
 
@@ -255,11 +260,12 @@ namespace Alnetix.World.GameObjects.Weapons
         #region game services
 
         /// <summary>
-        /// Counts the life down and keeps the trail on the bullet. Subclasses call it first.
+        /// Counts the life down, ends the bullet out of its shooter's range, and keeps the trail
+        /// on the bullet. Subclasses call it first.
         /// </summary>
         public override void Update()
         {
-            if (--mLife <= 0)
+            if (--mLife <= 0 || Vector3.Distance(Position, mParentController.Position) > MAX_RANGE)
             {
                 NeedRemoval = true;
             }

@@ -18,12 +18,6 @@ namespace Alnetix.World.GameObjects.Weapons
         /// </summary>
         private const float STEP_TIME = 1000f / 60f;
 
-        /// <summary>
-        /// Farthest a shot flies from where it starts: as far as a plain bullet flies in its life,
-        /// and as far as a target can be kept.
-        /// </summary>
-        private const float MAX_RANGE = 1000f;
-
         #endregion
 
         #region variables

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using Inputs;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Alnetix.Tests
+{
+    /// <summary>
+    /// The input library as the game maps and updates it: a key's held, pressed and released
+    /// events, and the double tap, from the keyboard's state at each Update.
+    /// </summary>
+    public class InputControllerTests
+    {
+        [Fact]
+        public void AMappedKeyIsHeldPressedReleasedAndDoubleTappedWithinTenUpdates()
+        {
+            GameFixture.Start();
+            InputController.AddKeyMap(InputType.MOVE_FORWARD, Keys.F9);
+            List<string> events = new List<string>();
+            Func<string, InputDetectedHandler> note = name => (type, source) =>
+            {
+                if (type == InputType.MOVE_FORWARD)
+                    events.Add(name);
+            };
+            InputDetectedHandler held = note("held"), pressed = note("pressed"), released = note("released"), twice = note("twice");
+            InputController.ContinuousInputPressed += held;
+            InputController.DiscreteInputPressed += pressed;
+            InputController.DiscreteInputReleased += released;
+            InputController.InputPressedTwice += twice;
+            Action<bool> update = down =>
+            {
+                if (down)
+                    GameFixture.KeyDown(Keys.F9);
+                InputController.Update(GameFixture.Frame);
+            };
+            try
+            {
+                update(true);
+                update(true);
+                update(false);
+                Assert.Equal(new[] { "held", "pressed", "held", "released" }, events);
+                update(true);
+                Assert.Contains("twice", events);
+
+                // A tap more than ten updates after the last is a new single press.
+                for (int i = 0; i < 12; i++)
+                    update(false);
+                events.Clear();
+                update(true);
+                Assert.Equal(new[] { "held", "pressed" }, events);
+            }
+            finally
+            {
+                InputController.ContinuousInputPressed -= held;
+                InputController.DiscreteInputPressed -= pressed;
+                InputController.DiscreteInputReleased -= released;
+                InputController.InputPressedTwice -= twice;
+                update(false);
+            }
+        }
+    }
+}
