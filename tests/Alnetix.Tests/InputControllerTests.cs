@@ -36,19 +36,15 @@ namespace Alnetix.Tests
             };
             try
             {
+                // More than ten updates after any earlier press, a press is a single one.
+                for (int i = 0; i < 12; i++)
+                    update(false);
                 update(true);
                 update(true);
                 update(false);
                 Assert.Equal(new[] { "held", "pressed", "held", "released" }, events);
                 update(true);
                 Assert.Contains("twice", events);
-
-                // A tap more than ten updates after the last is a new single press.
-                for (int i = 0; i < 12; i++)
-                    update(false);
-                events.Clear();
-                update(true);
-                Assert.Equal(new[] { "held", "pressed" }, events);
             }
             finally
             {

@@ -160,8 +160,8 @@ namespace Alnetix.Persistence
         public static bool Exists(int slot)
         {
             string savedGamePath = Utilities.SavedGamePath + string.Format("{0}{1}.xml", SAVE_GAME_PREFIX, slot);
-            // Valid slots are 0 to 7. A file that does not load counts as an empty slot.
-            return slot > -1 && slot < 8 && System.IO.File.Exists(savedGamePath) && Load(slot) != null;
+            // Valid slots are 0 to 7.
+            return slot > -1 && slot < 8 && System.IO.File.Exists(savedGamePath);
         }
 
         /// <summary>
