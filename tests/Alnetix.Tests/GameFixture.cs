@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Alnetix.UI;
+using Alnetix.UI.Controls;
 using Alnetix.UI.Screens;
 using Inputs;
 
@@ -48,9 +51,25 @@ namespace Alnetix.Tests
         }
 
         /// <summary>A System.Random whose RandomHelper.Random(max) rolls all come out 0.</summary>
-        public class LowestRoll : Random
+        private class LowestRoll : Random
         {
             public override int Next(int maxValue) { return 0; }
+        }
+
+        /// <summary>Runs the action with every RandomHelper.Random(max) roll coming out 0.</summary>
+        public static void WithLowestRolls(Action action)
+        {
+            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
+            object oldRandom = random.GetValue(null);
+            random.SetValue(null, new LowestRoll());
+            try
+            {
+                action();
+            }
+            finally
+            {
+                random.SetValue(null, oldRandom);
+            }
         }
 
         /// <summary>Raises one of InputController's events, as its Update does for a key or button.</summary>
@@ -88,6 +107,12 @@ namespace Alnetix.Tests
         public static T Get<T>(object o, string field)
         {
             return (T)o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        /// <summary>The texts of the notifications at the bottom right, oldest first.</summary>
+        public static string[] Notifications(GameplayScreen screen)
+        {
+            return Get<IList>(screen, "notifications").Cast<object>().Select(n => Get<Label>(n, "label").Text).ToArray();
         }
 
         /// <summary>Leaves a game for the main menu, as the other tests expect to find it.</summary>

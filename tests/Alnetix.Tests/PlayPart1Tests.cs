@@ -1,7 +1,5 @@
-using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Alnetix.Persistence;
 using Alnetix.UI;
 using Alnetix.UI.Controls;
@@ -86,8 +84,7 @@ namespace Alnetix.Tests
             player.PlayerObject.Position = new Vector3(10, 20, -300);
             ConfigType dimension = GameWorld.Dimension.PrimaryType;
             Press(InputType.QUICK_SAVE);
-            IEnumerable notes = (IEnumerable)typeof(GameplayScreen).GetField("notifications", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Top);
-            Assert.Contains("Game saved!", notes.Cast<object>().Select(n => (string)n.GetType().GetProperty("NotificationString").GetValue(n)));
+            Assert.Contains("Game saved!", Notifications((GameplayScreen)Top));
 
             player.PlayerObject.Position = Vector3.Zero;
             Press(InputType.QUICK_LOAD);

@@ -1,12 +1,10 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Reflection;
 using Alnetix.UI;
 using Alnetix.UI.Controls;
 using Alnetix.UI.Screens;
 using Alnetix.World;
-using Alnetix.World.Controllers.AI;
 using Alnetix.World.GameObjects;
 using Alnetix.World.Inventories;
 using Alnetix.World.Particles;
@@ -44,32 +42,22 @@ namespace Alnetix.Tests
         private static GameplayScreen StartGame(bool lowestRolls = false)
         {
             GameFixture.Start();
-            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
-            object oldRandom = random.GetValue(null);
-            if (lowestRolls)
-                random.SetValue(null, new LowestRoll());
-            try
+            Action start = () =>
             {
                 UIEngine.RemoveAllScreens();
                 UIEngine.AddScreen(new GameplayScreen(DifficultyLevel.Easy, -1, null));
                 UIEngine.Draw();
                 GameFixture.Step(2);
-            }
-            finally
-            {
-                random.SetValue(null, oldRandom);
-            }
+            };
+            if (lowestRolls)
+                WithLowestRolls(start);
+            else
+                start();
             UIEngine.Screens.OfType<PromptScreen>().Single().ExitScreen();
             GameFixture.Step(2);
             GameWorld.AIManager.AIList.ForEach(ai => ai.Enabled = false);
             GameFixture.Step(25);
             return UIEngine.Screens.OfType<GameplayScreen>().Single();
-        }
-
-        /// <summary>The texts of the notifications at the bottom right, oldest first.</summary>
-        private static string[] Notifications(GameplayScreen screen)
-        {
-            return Get<IList>(screen, "notifications").Cast<object>().Select(n => Get<Label>(n, "label").Text).ToArray();
         }
 
         private static ControllerObject AddEnemy(ConfigType type, Vector3 position)
@@ -205,20 +193,13 @@ namespace Alnetix.Tests
             Assert.True(boss.AddConfig(player.Inventory.Get(0, 6).ClusterConfig));     // Alnetix Spark
             boss.Health = 1f;
             int particles = EnergyParticle.CurrEnergyParticleCount, atoms = GameWorld.PhysicsEngine.FreeAtomsCount;
-            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
-            object oldRandom = random.GetValue(null);
-            random.SetValue(null, new LowestRoll());
-            try
+            WithLowestRolls(() =>
             {
                 GameFixture.Step(20);
                 core.Fire(boss.Position - core.Position);
                 for (int i = 0; i < 30 && !boss.NeedRemoval; i++)
                     GameFixture.Step(1);
-            }
-            finally
-            {
-                random.SetValue(null, oldRandom);
-            }
+            });
             Assert.True(boss.NeedRemoval);
             Assert.Equal(1, player.KilledRecords[ConfigType.Attack]);
             Assert.True(player.BossKilledRecords[(int)ConfigType.Attack]);
@@ -360,11 +341,7 @@ namespace Alnetix.Tests
 
             // A face whose dimension is used up turns black at the next load and matches none.
             SetConsumed(ConfigType.Speed, dimension.MaxRemainingEnergy);
-            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
-            object oldRandom = random.GetValue(null);
-            random.SetValue(null, new LowestRoll());
-            dimension.LoadDimension((int)ConfigType.Attack);
-            random.SetValue(null, oldRandom);
+            WithLowestRolls(() => dimension.LoadDimension((int)ConfigType.Attack));
             Assert.Equal(-1, dimension.GetColor(-Vector3.UnitX));
             shift.Invoke(dimension, new object[] { -Vector3.UnitX });
             Assert.False(dimension.IsShiftingDimension);

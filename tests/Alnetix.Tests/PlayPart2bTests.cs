@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Alnetix.Persistence;
 using Alnetix.UI;
 using Alnetix.UI.Controls;
@@ -49,12 +48,6 @@ namespace Alnetix.Tests
                 typeof(PromptScreen).GetMethod(answer == DialogResult.Yes ? "btnYes_Click" : "btnNo_Click", Any)
                     .Invoke(prompt, new object[] { null, InputType.LEFT_BUTTON, InputSource.MOUSE });
             GameFixture.Step(2);
-        }
-
-        /// <summary>A new level holds only its boss; other enemies come later.</summary>
-        private static ControllerObject Enemy()
-        {
-            return GameWorld.Boss;
         }
 
         /// <summary>The cluster a configuration put on the core, which is what the player removes.</summary>
@@ -272,7 +265,7 @@ namespace Alnetix.Tests
             SavedGame saved = (SavedGame)Activator.CreateInstance(typeof(SavedGame), true);
             saved.TutorialState = TutorialState.Attacking;
             GameplayTutorial tutorial = new GameplayTutorial(saved);
-            ControllerObject player = GameWorld.Player.PlayerObject, enemy = Enemy();
+            ControllerObject player = GameWorld.Player.PlayerObject, enemy = GameWorld.Boss;
 
             enemy.BulletDamage(player, Shot(enemy, WeaponType.Basic));
             for (int i = 0; i < 300; i++) tutorial.Update();
@@ -292,40 +285,14 @@ namespace Alnetix.Tests
         #region Configurations
 
         [Fact]
-        public void ShieldOfVengenceReflectsAShotOntoTheAttacker()
-        {
-            StartGame(-1, DialogResult.Cancel);
-            ControllerObject player = GameWorld.Player.PlayerObject, enemy = Enemy();
-            Assert.True(GameWorld.Player.AddConfig(GameWorld.Player.Inventory.Get(5, 5).ClusterConfig));
-            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
-            object oldRandom = random.GetValue(null);
-            random.SetValue(null, new LowestRoll());
-            float playerHealth = player.Health, enemyHealth = enemy.Health;
-            try
-            {
-                enemy.BulletDamage(player, Shot(enemy, WeaponType.Basic));
-            }
-            finally
-            {
-                random.SetValue(null, oldRandom);
-            }
-            Assert.Equal(playerHealth, player.Health);
-            Assert.True(enemy.Health < enemyHealth);
-            EndGame();
-        }
-
-        [Fact]
-        public void OnShotShieldsHalveBackShotsTurnDamageIntoEnergyOrGambleIt()
+        public void OnShotShieldsHalveBackShotsTurnDamageIntoEnergyReflectOrGambleIt()
         {
             StartGame(-1, DialogResult.Cancel);
             World.Controllers.Player player = GameWorld.Player;
-            ControllerObject core = player.PlayerObject, enemy = Enemy();
+            ControllerObject core = player.PlayerObject, enemy = GameWorld.Boss;
             Inventory inventory = player.Inventory;
-            FieldInfo random = typeof(RandomHelper).GetField("gRandomizer", Any);
-            object oldRandom = random.GetValue(null);
-            random.SetValue(null, new LowestRoll());
             Vector3 fromBehind = -core.ForwardDirection, fromAhead = core.ForwardDirection;
-            try
+            WithLowestRolls(() =>
             {
                 player.AddConfig(inventory.Get(5, 1).ClusterConfig);                        // Rear Guard
                 Assert.Equal(15f, EffectsOf(core).OnShot(enemy, fromBehind, 30f));
@@ -336,13 +303,15 @@ namespace Alnetix.Tests
                 Assert.Equal(-30f, EffectsOf(core).OnShot(enemy, fromAhead, 30f));
                 player.RemoveClusterConfig(Attached(inventory.Get(5, 3).ClusterConfig));
 
+                player.AddConfig(inventory.Get(5, 5).ClusterConfig);                        // Shield Of Vengence
+                float enemyHealth = enemy.Health;
+                Assert.Equal(0f, EffectsOf(core).OnShot(enemy, fromAhead, 30f));
+                Assert.Equal(enemyHealth - 30f, enemy.Health);
+                player.RemoveClusterConfig(Attached(inventory.Get(5, 5).ClusterConfig));
+
                 player.AddConfig(inventory.Get(5, 6).ClusterConfig);                        // Shield Of Gamble
                 Assert.Equal(60f, EffectsOf(core).OnShot(enemy, fromAhead, 30f));
-            }
-            finally
-            {
-                random.SetValue(null, oldRandom);
-            }
+            });
             EndGame();
         }
 
@@ -356,7 +325,7 @@ namespace Alnetix.Tests
         {
             StartGame(-1, DialogResult.Cancel);
             World.Controllers.Player player = GameWorld.Player;
-            ControllerObject core = player.PlayerObject, enemy = Enemy();
+            ControllerObject core = player.PlayerObject, enemy = GameWorld.Boss;
             Inventory inventory = player.Inventory;
             float thrust = core.ForwardThrustCoefficient, side = core.SideThrustCoefficient, cost = core.WeaponCostCoeff;
             int[][] cells = { new[] { 1, 1 }, new[] { 2, 2 }, new[] { 2, 3 }, new[] { 3, 1 }, new[] { 4, 1 }, new[] { 3, 3 } };
@@ -389,7 +358,7 @@ namespace Alnetix.Tests
         public void MiracleResurrectsOnceAMinute()
         {
             StartGame(-1, DialogResult.Cancel);
-            ControllerObject core = GameWorld.Player.PlayerObject, enemy = Enemy();
+            ControllerObject core = GameWorld.Player.PlayerObject, enemy = GameWorld.Boss;
             Assert.True(GameWorld.Player.AddConfig(GameWorld.Player.Inventory.Get(4, 4).ClusterConfig));
 
             enemy.Damage(core, core.Health + 1);
@@ -406,7 +375,7 @@ namespace Alnetix.Tests
         {
             StartGame(-1, DialogResult.Cancel);
             World.Controllers.Player player = GameWorld.Player;
-            ControllerObject core = player.PlayerObject, enemy = Enemy();
+            ControllerObject core = player.PlayerObject, enemy = GameWorld.Boss;
             Inventory inventory = player.Inventory;
 
             // Overpower makes the shots 20% stronger.

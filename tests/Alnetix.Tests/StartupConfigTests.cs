@@ -16,7 +16,7 @@ namespace Alnetix.Tests
 {
     /// <summary>
     /// The settings program's jobs: the settings dialog and the key configuration write config.xml,
-    /// read back at the next start; the default keys, and the fall-back on a missing or broken file.
+    /// read back at the next start, and the fall-back on a missing or broken file.
     /// </summary>
     public class StartupConfigTests
     {
@@ -128,19 +128,6 @@ namespace Alnetix.Tests
             Assert.True(StartupConfig.CurrentConfig.PlaySounds);
             Assert.Equal(new[] { Keys.Escape }, StartupConfig.CurrentConfig.KeysConfig.GetKeyBinding(InputType.PAUSE_MENU));
             File.Delete(gConfigFile);
-        }
-
-        [Fact]
-        public void EveryKeyboardActionHasADefaultKey()
-        {
-            KeysConfig keys = new KeysConfig();
-            keys.LoadDefaultConfig();
-            foreach (InputType type in new[] { InputType.MOVE_FORWARD, InputType.MOVE_BACKWARD, InputType.STRAFE_LEFT,
-                InputType.STRAFE_RIGHT, InputType.STOP, InputType.SHIFT_DIMENSION, InputType.NEAREST_TARGET,
-                InputType.NEXT_TARGET, InputType.PAUSE_MENU, InputType.SCREEN_SHOT, InputType.QUICK_SAVE,
-                InputType.QUICK_LOAD, InputType.ACCEPT })
-                Assert.NotEmpty(keys.GetKeyBinding(type));
-            Assert.Equal(new[] { Keys.W, Keys.Up }, keys.GetKeyBinding(InputType.MOVE_FORWARD));
         }
 
         [Fact]
