@@ -125,7 +125,11 @@ namespace Alnetix
         public static void Uninitialize()
         {
             // Only the texture is disposed. The font and model references are just dropped.
-            defaultTexture.Dispose();
+            if (defaultTexture != null)
+                defaultTexture.Dispose();
+            if (logFile != null)
+                logFile.Close();
+            logFile = null;
             defaultTexture = null;
             defaultFont = null;
             defaultModel = null;

@@ -17,8 +17,9 @@ namespace Alnetix {
             object zenvariaPhysXPath;
 
             if((zenvariaPhysXPath = Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\Zenvaria\\Alnetix", "InstalledLocalPhysX", null)) != null) {
-                var physx = Registry.LocalMachine.CreateSubKey("SOFTWARE\\AGEIA Technologies");
-                var ourPath = (string)physx.GetValue("PhysXCore Path", "");
+                // Opened, not created, so a runtime key already gone is not made again.
+                var physx = Registry.LocalMachine.OpenSubKey("SOFTWARE\\AGEIA Technologies");
+                var ourPath = physx == null ? null : (string)physx.GetValue("PhysXCore Path", "");
                 // The runtime key is deleted only while its core path still matches the recorded
                 // one; a different path means another setup now owns it, so it stays.
                 if(ourPath == (string)zenvariaPhysXPath) { // Our input
@@ -27,7 +28,7 @@ namespace Alnetix {
                     physx = Registry.LocalMachine.CreateSubKey("SOFTWARE");
                     physx.DeleteSubKeyTree("AGEIA Technologies");
                 }
-                physx.Close();
+                if (physx != null) physx.Close();
 
                 // The marker tree is removed whether or not the runtime key was.
                 physx = Registry.LocalMachine.CreateSubKey("SOFTWARE");

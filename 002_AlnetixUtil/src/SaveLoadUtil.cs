@@ -20,7 +20,7 @@ namespace AlnetixUtil
         /// </summary>
         public SaveLoadUtil()
         {
-            // Empty until set; loading or saving with it fails inside the try and is swallowed.
+            // Empty until set; loading with it gives null and saving with it returns false.
             Filename = "";
         }
 
@@ -93,18 +93,19 @@ namespace AlnetixUtil
         /// Saves the specified object as an XML file.
         /// </summary>
         /// <param name="obj">The instance to be serialized</param>
-        public void Save(T obj)
+        /// <returns>False when the file could not be written; it may then be partly written.</returns>
+        public bool Save(T obj)
         {
             StreamWriter textFile = null;
             try
             {
                 textFile = new StreamWriter(Filename);
-                // Errors are swallowed, so a failed save leaves no sign and may leave a partly
-                // written file.
                 mSerializer.Serialize(textFile, obj);
+                return true;
             }
             catch
             {
+                return false;
             }
             finally
             {

@@ -87,10 +87,6 @@ namespace Inputs
             gMouseButtonMap.Add(MouseButton.MIDDLE_BUTTON, InputType.CORE_MENU);
             gMouseButtonMap.Add(MouseButton.RIGHT_BUTTON, InputType.RIGHT_BUTTON);
 
-            // Double-press detection hangs off the single-press event, so it is checked on each
-            // fresh press.
-            DiscreteInputPressed += new InputDetectedHandler(InputPressedTwiceEvent);
-
             gScreenCenter = screenCenter;
         }
 
@@ -195,7 +191,8 @@ namespace Inputs
         {
             if (source == InputSource.MOUSE)
             {
-                if (gCurrMouseButtonState[0] == true)
+                // Only the left button's last held time is kept, so only its press can double.
+                if (type == InputType.LEFT_BUTTON && gCurrMouseButtonState[0] == true)
                 {
                     // gPrevMouseLeftButtonDownTime is set only after the press events in
                     // UpdateMouse, so it still holds the last held frame before this press. The

@@ -16,7 +16,6 @@ namespace IrrKlang
 	[Flags]
 	public enum SoundEngineOptionFlag
 	{
-		MultiThreaded = 1,
 		MuteIfNotFocused = 2,
 		LoadPlugins = 4,
 		Use3DBuffers = 8
@@ -49,6 +48,8 @@ namespace IrrKlang
 		#endregion
 
 		public ISoundEngine(SoundOutputDriver driver, SoundEngineOptionFlag options) { }
+
+		public void Dispose() { }
 
 		public float Default3DSoundMinDistance { set { } }
 		public float SoundVolume { set { } }
@@ -176,12 +177,16 @@ namespace IrrKlang
 		}
 
 		/// <summary>
-		/// Releases the sound; it will not call its receiver any more.
+		/// Ends the sound; its receiver hears of it at the engine's next Update.
 		/// </summary>
-		public void Dispose()
+		public void Stop()
 		{
 			mStopped = true;
-			mReceiver = null;
 		}
+
+		/// <summary>
+		/// Releases this handle only: the sound plays on to its end.
+		/// </summary>
+		public void Dispose() { }
 	}
 }

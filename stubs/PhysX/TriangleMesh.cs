@@ -71,7 +71,7 @@ namespace StillDesign.PhysX
 		}
 	}
 
-	public class TriangleMesh
+	public class TriangleMesh : IDisposable
 	{
 		internal readonly Vector3 Centre;
 		internal readonly float Radius;
@@ -81,6 +81,8 @@ namespace StillDesign.PhysX
 			Centre = centre;
 			Radius = radius;
 		}
+
+		public void Dispose() { }
 	}
 
 	public class CCDSkeleton : IDisposable

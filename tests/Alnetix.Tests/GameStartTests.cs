@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Alnetix.UI;
+using Alnetix.UI.Controls;
 using Alnetix.UI.Screens;
 using AlnetixUtil;
 using Inputs;
@@ -28,6 +29,16 @@ namespace Alnetix.Tests
             GameFixture.Start();
             GameFixture.Step(2);
             Assert.IsType<MainMenu>(UIEngine.Screens.Last());
+
+            // Hovering a button lights its border; leaving it brings the normal border back.
+            Button credits = GameFixture.Get<Button>(UIEngine.Screens.Last(), "btnCredits");
+            FieldInfo drawnBorder = typeof(Label).GetField("borderColor", NonPublic);
+            GameFixture.MoveMouse(new Vector2(credits.Bounds.X + credits.Bounds.Width / 2, credits.Bounds.Y + credits.Bounds.Height / 2));
+            GameFixture.Step(1);
+            Assert.Equal(Color.Yellow, drawnBorder.GetValue(credits));
+            GameFixture.MoveMouse(new Vector2(5, 5));
+            GameFixture.Step(1);
+            Assert.Equal(Color.DarkBlue, drawnBorder.GetValue(credits));
         }
 
         /// <summary>Reads a log the game still holds open, and so locks for this process, with cat.</summary>

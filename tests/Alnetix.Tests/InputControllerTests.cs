@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Inputs;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using MouseButtons = System.Windows.Forms.MouseButtons;
 using Xunit;
 
 namespace Alnetix.Tests
 {
     /// <summary>
     /// The input library as the game maps and updates it: a key's held, pressed and released
-    /// events, and the double tap, from the keyboard's state at each Update.
+    /// events, and the double tap or click, from the keyboard's and mouse's state at each Update.
     /// </summary>
     public class InputControllerTests
     {
@@ -44,7 +47,7 @@ namespace Alnetix.Tests
                 update(false);
                 Assert.Equal(new[] { "held", "pressed", "held", "released" }, events);
                 update(true);
-                Assert.Contains("twice", events);
+                Assert.Single(events, "twice");
             }
             finally
             {
@@ -53,6 +56,38 @@ namespace Alnetix.Tests
                 InputController.DiscreteInputReleased -= released;
                 InputController.InputPressedTwice -= twice;
                 update(false);
+            }
+        }
+
+        [Fact]
+        public void ASecondLeftClickIsOneDoubleClickAndNoOtherButtonDoubles()
+        {
+            GameFixture.Start();
+            FieldInfo clicked = typeof(Mouse).GetField("gClicked", GameFixture.Any);
+            Action<MouseButtons> update = buttons =>
+            {
+                clicked.SetValue(null, buttons);
+                InputController.Update(GameFixture.Frame);
+            };
+            List<InputType> doubled = new List<InputType>();
+            InputDetectedHandler twice = (type, source) => doubled.Add(type);
+            InputController.SetMousePosition(new Vector2(5, 5));
+            InputController.InputPressedTwice += twice;
+            try
+            {
+                for (int i = 0; i < 12; i++)
+                    update(MouseButtons.None);
+                update(MouseButtons.Left);
+                update(MouseButtons.None);
+                update(MouseButtons.Left);
+                // The right button pressed while the left one is held is a single press.
+                update(MouseButtons.Left | MouseButtons.Right);
+                Assert.Equal(InputType.LEFT_BUTTON, Assert.Single(doubled));
+            }
+            finally
+            {
+                InputController.InputPressedTwice -= twice;
+                update(MouseButtons.None);
             }
         }
     }

@@ -102,8 +102,14 @@ namespace Alnetix.Tests
             Assert.Equal(ConfigType.Special, Assert.Single(player.Inventory.Profiles).ControllerCore.ConfigType);
             Assert.Equal(2, player.ActiveProfile.Clusters.Count);
 
-            BackToMainMenu();
+            // A save that cannot be written is not reported as saved.
             File.Delete(SlotFile(6));
+            Directory.CreateDirectory(SlotFile(6));
+            Press(InputType.QUICK_SAVE);
+            Directory.Delete(SlotFile(6));
+            Assert.DoesNotContain("Game saved!", Notifications((GameplayScreen)Top));
+
+            BackToMainMenu();
         }
 
         [Fact]
@@ -151,8 +157,12 @@ namespace Alnetix.Tests
             File.Delete(SlotFile(4));
 
             UIEngine.AddScreen(new LoadGameScreen());
+            MoveMouse(SLOT_AT[1]);
             Click(SLOT_AT[4].X, SLOT_AT[4].Y); // empty slot starts nothing
             Assert.IsType<LoadGameScreen>(Top);
+            // and shows no core, though a saved slot's core was shown just before.
+            SaveSlotSelector selector = Get<SaveSlotSelector>(Top, "saveSlotSelector");
+            Assert.Equal(0, Get<World.Particles.DynamicParticlesManager>(selector, "particlesManager").Count);
             StartupConfig.CurrentConfig.LastSaveSlot = 4;
             Click(SLOT_AT[1].X, SLOT_AT[1].Y);
             Frames(2);

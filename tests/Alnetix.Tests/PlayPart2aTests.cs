@@ -266,6 +266,22 @@ namespace Alnetix.Tests
             EndGame();
         }
 
+        [Fact]
+        public void AFarBossTurnsBackToTheCentre()
+        {
+            StartGame();
+            // A Speed boss far out and at rest, already facing the centre, heads back to it, as
+            // Gravity, Capacity, Defense and Stealth bosses do.
+            ControllerObject boss = new ControllerObject(ConfigType.Speed, new Vector3(600, 0, 800), 50, false, true);
+            ConfigTypeHelper.ForEachAtom(type => boss.SetBaseStat(type, 5));
+            boss.Orientation = GameEngine.RotateToVector(Vector3.UnitZ, -boss.Position);
+            GameWorld.PhysicsEngine.Add(boss);
+            GameWorld.AIManager.AddAI(boss);
+            GameFixture.Step(600);
+            Assert.True(boss.Position.Length() < 900f);
+            EndGame();
+        }
+
         #endregion
 
         #region Pickups (11)

@@ -103,6 +103,7 @@ namespace Alnetix.Tests
             StartGame(-1, DialogResult.Cancel);
             Inventory inventory = GameWorld.Player.Inventory;
             List<World.Clusters.AtomCluster> attached = GameWorld.Player.PlayerObject.AtomClusterList;
+            GameWorld.Player.PlayerObject.SetBaseStat(ConfigType.Agility, 14f);  // the Thruster fills the bar
             CustomizationScreen screen = new CustomizationScreen();
             UIEngine.AddScreen(screen);
             InventoryViewer viewer = Get<InventoryViewer>(screen, "inventoryViewer");
@@ -121,6 +122,12 @@ namespace Alnetix.Tests
             Assert.Equal(atoms - 1, inventory.GetAtomCount(ConfigType.Agility));
             Assert.Equal(GameWorld.Player.PlayerObject.GetStat(ConfigType.Agility), agilityBar.StatValue);
             Assert.Equal("Molecules Attached: 3/8", Get<Label>(screen, "lblAttachPointsRemaining").Text);
+
+            // Hovering it again previews its removal from the full bar.
+            MoveMouse(Vector2.Zero);
+            MoveMouse(Middle(cell));
+            Assert.Equal(StatBar.StatBarState.Removing, agilityBar.State);
+            Assert.True(Get<Rectangle>(agilityBar, "rAddRemove").Height > 0);
 
             Raise("DiscreteInputPressed", InputType.RIGHT_BUTTON, InputSource.MOUSE);
             Raise("DiscreteInputReleased", InputType.RIGHT_BUTTON, InputSource.MOUSE);
@@ -297,6 +304,11 @@ namespace Alnetix.Tests
                 player.AddConfig(inventory.Get(5, 1).ClusterConfig);                        // Rear Guard
                 Assert.Equal(15f, EffectsOf(core).OnShot(enemy, fromBehind, 30f));
                 Assert.Equal(30f, EffectsOf(core).OnShot(enemy, -fromBehind, 30f));
+                // The shield turns toward the nearest enemy.
+                enemy.Position = core.Position + 40f * core.RightDirection;
+                GameFixture.Step(40);
+                Vector3 aim = Get<Vector3>(Attached(inventory.Get(5, 1).ClusterConfig), "direction");
+                Assert.True(Vector3.Dot(Vector3.Normalize(aim), Vector3.Normalize(enemy.Position - core.Position)) > 0.9f);
                 player.RemoveClusterConfig(Attached(inventory.Get(5, 1).ClusterConfig));
 
                 player.AddConfig(inventory.Get(5, 3).ClusterConfig);                        // Shield Of Life

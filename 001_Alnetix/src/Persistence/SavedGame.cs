@@ -68,7 +68,7 @@ namespace Alnetix.Persistence
 
         #endregion
 
-        public static void Save(int slot)
+        public static bool Save(int slot)
         {
             SavedGame currGame = new SavedGame();
 
@@ -140,7 +140,7 @@ namespace Alnetix.Persistence
             {
                 Filename = savedGamePath
             };
-            game.Save(currGame);
+            return game.Save(currGame);
             #endregion
        }
 

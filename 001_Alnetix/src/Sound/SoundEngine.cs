@@ -67,8 +67,8 @@ namespace Alnetix.Sound
             // Uninitialize resets the flag so the engine can be set up again.
             if (initialized) return;
 
-            var flags = SoundEngineOptionFlag.MultiThreaded     |
-                        SoundEngineOptionFlag.MuteIfNotFocused  |
+            // Single-threaded, so stop events arrive in the engines' Update, on the game's thread.
+            var flags = SoundEngineOptionFlag.MuteIfNotFocused  |
                         SoundEngineOptionFlag.LoadPlugins       |
                         SoundEngineOptionFlag.Use3DBuffers;
 
@@ -124,10 +124,12 @@ namespace Alnetix.Sound
         {
             sfxEngine.StopAllSounds();
             sfxEngine.RemoveAllSoundSources();
+            sfxEngine.Dispose();
             sfxEngine = null;
 
             bgmEngine.StopAllSounds();
             bgmEngine.RemoveAllSoundSources();
+            bgmEngine.Dispose();
             bgmEngine = null;
 
             // Clearing is needed before a second Initialize, which uses Add and would throw on
@@ -185,6 +187,8 @@ namespace Alnetix.Sound
                         // Takes care of actual transitions
                         playingBgm.RemoveAt(i);
                         playingBgmTransitionAmounts.RemoveAt(i);
+                        // Disposing releases the sound but does not stop a faded-out track.
+                        sound.Stop();
                         sound.Dispose();
                     }
                     else if (i < playingBgm.Count - 1)
@@ -298,7 +302,8 @@ namespace Alnetix.Sound
                 sound = bgmEngine.Play2D(bgms[randomize]);
                 prevBgmIndex = randomize;
             }
-            // When this track stops, the receiver starts the next one.
+            if (sound == null) return;
+            // When this track ends, the receiver starts the next one.
             sound.setSoundStopEventReceiver(bgmRescheduler);
             // The new track goes last; the previous ones start fading on the next Update.
             playingBgm.Add(sound);
@@ -354,7 +359,9 @@ namespace Alnetix.Sound
         {
             public void OnSoundStopped(ISound sound, StopEventCause reason, object userData)
             {
-                SoundEngine.PlayNextBgm();
+                // A track stopped by the game (faded out, or every sound stopped) starts none.
+                if (reason == StopEventCause.SoundFinishedPlaying)
+                    SoundEngine.PlayNextBgm();
             }
         }
     }

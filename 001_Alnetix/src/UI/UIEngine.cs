@@ -73,6 +73,12 @@ namespace Alnetix.UI {
         /// and spritebatch.
         /// </summary>
         public static void Uninitialize() {
+            InputController.MousePositionChanged -= InputController_MousePositionChanged;
+            InputController.DiscreteInputPressed -= InputController_DiscreteInputPressed;
+            InputController.DiscreteInputReleased -= InputController_DiscreteInputReleased;
+            InputController.InputPressedTwice -= InputController_InputPressedTwice;
+            InputController.ContinuousInputPressed -= InputController_ContinuousInputPressed;
+            InputController.MouseScrollValueChanged -= InputController_MouseScrollValueChanged;
             // Screens are uninitialized topmost first.
             for (int i = screens.Count - 1; i >= 0; i--) {
                 screens[i].Uninitialize();

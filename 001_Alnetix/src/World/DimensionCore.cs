@@ -76,7 +76,7 @@ namespace Alnetix.World {
             
             for (int i = 0; i < FLARE_TYPES; i++) {
 
-                mFlareTextures[i] = AssetLoader.LoadTexture2D(GameWorld.ContentManager, @"Textures\Particles\" + Alnetix.World.Particles.ParticleType.Flare2);
+                mFlareTextures[i] = AssetLoader.LoadTexture2D(GameWorld.ContentManager, @"Textures\Particles\" + (Alnetix.World.Particles.ParticleType.Flare1 + i));
                 flareTextureCenters[i] = new Vector2(mFlareTextures[i].Width, mFlareTextures[i].Height) / 2;
             }
 
@@ -142,7 +142,7 @@ namespace Alnetix.World {
 
                 //when fading out, decrease the time offset scale
                 case FadeState.FadeOut:
-                    this.mTimeOffsetScale = Math.Min(this.mTimeOffsetScale - 0.1f, 1f);
+                    this.mTimeOffsetScale = Math.Max(this.mTimeOffsetScale - 0.1f, 0f);
                     break;
 
                     //when glowing, increase the time offset scale and fall to normal

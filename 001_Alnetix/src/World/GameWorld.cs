@@ -416,19 +416,22 @@ namespace Alnetix.World
             instance.gDimensionCore.EndShiftDimension();
         }
 
-        public static void SaveGame()
+        /// <returns>Whether the game was written.</returns>
+        public static bool SaveGame()
         {
             // A slot of -1, the field's default, means there is nowhere to save, and nothing is
             // written.
             if (instance.saveSlot > -1)
             {
                 // Save our game!
-                SavedGame.Save(instance.saveSlot);
+                bool saved = SavedGame.Save(instance.saveSlot);
 
                 // Setup the startup config
                 StartupConfig.CurrentConfig.LastSaveSlot = instance.saveSlot;
                 StartupConfig.CurrentConfig.Save();
+                return saved;
             }
+            return false;
         }
 
         public static void ActivateOmega13()
@@ -451,7 +454,7 @@ namespace Alnetix.World
             if (pauseUpdate || pauseDraw)
                 return;
 
-            this.elapsedUpdateTime = gt.ElapsedGameTime.Milliseconds;
+            this.elapsedUpdateTime = (int)gt.ElapsedGameTime.TotalMilliseconds;
             this.totalPlayTime += this.elapsedUpdateTime;
 
             this.gDimension.Update();

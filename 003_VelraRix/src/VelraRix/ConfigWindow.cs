@@ -84,6 +84,7 @@ namespace VelraRix
             KeyConfigWindow ccw = new KeyConfigWindow();
             // This blocks until the key setup window is closed.
             ccw.ShowDialog();
+            ccw.Dispose();
         }
 
     }

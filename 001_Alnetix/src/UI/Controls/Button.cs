@@ -119,13 +119,13 @@ namespace Alnetix.UI.Controls
             {
                 if (isPressed)
                 {
-                    BorderColor = pressedBorderColor;
+                    base.BorderColor = pressedBorderColor;
                     BackgroundColor = pressedBackgroundColor;
                     Style = STYLE_PRESSED;
                 }
                 else
                 {
-                    BorderColor = hotBorderColor;
+                    base.BorderColor = hotBorderColor;
                     BackgroundColor = hotBackgroundColor;
                     Style = STYLE_HOT;
                 }
@@ -137,7 +137,7 @@ namespace Alnetix.UI.Controls
             }
             else
             {
-                BorderColor = normalBorderColor;
+                base.BorderColor = normalBorderColor;
                 BackgroundColor = normalBackgroundColor;
                 Style = STYLE_NORMAL;
             }

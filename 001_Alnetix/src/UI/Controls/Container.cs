@@ -141,6 +141,9 @@ namespace Alnetix.UI.Controls
 					if (c.MousePositionChanged(currPos, posDelta) || mIsDisposed)
 					{
 						c.HasFocus = flag = true;
+						// A handler that disposed this container leaves no children to visit.
+						if (mIsDisposed)
+							break;
 					}
 				}
 				else
@@ -171,7 +174,7 @@ namespace Alnetix.UI.Controls
 		public bool BorderIsPadding
 		{
 			get { return borderIsPadding; }
-			set { borderIsPadding = value; OnPositionChanged(); }
+			set { borderIsPadding = value; RecalculateControl(); OnPositionChanged(); }
 		}
 
 		/// <summary>

@@ -54,7 +54,7 @@ namespace Alnetix.UI.Controls
         public Control(float x, float y, float w, float h, ControlStyle style)
         {
             // Save parameters to member variables
-            this.style = style;
+            this.styleOrig = style;
             this.position = new Vector2(x, y);
             this.size = new Vector2(w, h);
             RecalculateBounds();

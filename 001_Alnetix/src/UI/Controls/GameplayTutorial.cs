@@ -96,7 +96,7 @@ namespace Alnetix.UI.Controls
             // Setting State also queues that step's message.
             State = mNewState;
 
-            GameWorld.TutorialState = mNewState;
+            GameWorld.TutorialState = mState;
 
             font = AssetLoader.LoadSpriteFont(GameEngine.ContentManager, @"Fonts\NotificationFont");
 
@@ -107,6 +107,15 @@ namespace Alnetix.UI.Controls
             po.Damaged   += new ControllerObjectDamagedEventHandler(playerObject_Damaged);
             po.EnergyPickedUp += new EnergyPickedUpEventHandler(playerObject_EnergyPickedUp);
             po.ItemPickedUp += new ItemPickedUpEventHandler(PlayerObject_ItemPickedUp);
+        }
+
+        /// <summary>
+        /// Stops the reactions to input when the game ends.
+        /// </summary>
+        public void Uninitialize()
+        {
+            InputController.DiscreteInputPressed  -= new InputDetectedHandler(DiscreteInputPressed);
+            InputController.DiscreteInputReleased -= new InputDetectedHandler(DiscreteInputReleased);
         }
 
         /// <summary>

@@ -386,7 +386,7 @@ namespace Alnetix.UI.Controls
 			// The side bars are 37px tall to span the 3px top and bottom bars.
 			selectionLeft.Height = selectionRight.Height = CELL_HEIGHT + 6;
 			selectionTop.Width = selectionBottom.Width = CELL_WIDTH;
-			UpdateSelectionIndicator(0, 0);
+			UpdateSelectionIndicator(selectedCell.X, selectedCell.Y);
 		}
 
 		private void UpdateSelectionIndicator(int row, int col)

@@ -165,10 +165,15 @@ namespace Alnetix.UI.Controls
             }
             set
             {
+                // A change after construction (the camera is made after the first set) needs the
+                // render target or translation of the new mode.
+                bool recalculate = this.camera != null && this.needContinuousRedraw != value;
                 this.needContinuousRedraw = value;
                 // Turning continuous redraw on forces a redraw. Turning it off keeps any redraw
                 // that is already pending.
                 this.needRedraw = this.needRedraw || this.needContinuousRedraw;
+                if (recalculate)
+                    this.RecalculateControl();
             }
         }
 

@@ -285,7 +285,7 @@ namespace Alnetix.UI.Controls
             if (controllerCore != null)
             {
                 // The old core is disposed before a new one replaces it, and on an empty slot it
-                // is also set to null so it is not disposed again.
+                // is also set to null so it is not disposed again, and its particles are cleared.
                 controllerCore.Dispose();
             }
 
@@ -293,6 +293,7 @@ namespace Alnetix.UI.Controls
             if (slot < 0 || !slots [slot].HasSavedGame)
             {
                 controllerCore = null;
+                particlesManager.Clear ();
                 return;
             }
             // The third argument matches the threefold scale described at the field.

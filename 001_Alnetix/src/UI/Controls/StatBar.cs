@@ -90,8 +90,10 @@ namespace Alnetix.UI.Controls
             int width = (int)this.Size.X;
 
             //Calculates the proportion of added/removed stat and base stat value to the max stat value
+            // A gain is capped by the room left above the stat, a loss by the stat itself.
+            float room = state == StatBarState.Adding ? maxStatValue - statValue : statValue;
             float ratio1 = state != StatBarState.Neither ?
-                (addRemoveStatValue > (maxStatValue - statValue) ? (maxStatValue - statValue) : addRemoveStatValue) / maxStatValue
+                (addRemoveStatValue > room ? room : addRemoveStatValue) / maxStatValue
                 : 0;
             // When removing, the pending part is taken off the base bar so the darker segment
             // takes its place instead of growing past it.

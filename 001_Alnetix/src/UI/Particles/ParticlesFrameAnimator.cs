@@ -98,7 +98,7 @@ namespace Alnetix.UI.Particles {
         public void AddFrame(string typesetFile, Vector2 offset, float scale, Color color) {
             List<Vector2> typeSet = new List<Vector2>();
 
-            TypeSetParser.Parse(typesetFile, typeSet, offset, 2.5f);
+            TypeSetParser.Parse(typesetFile, typeSet, offset, scale);
 
             this.mNumPositions = Math.Max(mNumPositions, typeSet.Count);
 

@@ -113,13 +113,13 @@ namespace Alnetix.UI.Screens
         {
             // first draw a copy of the last frame
             UIEngine.Begin(SpriteBlendMode.None);
-            // The screenshot is drawn opaque first. The additive pass below fades it and draws the
+            // The screenshot is drawn opaque first. The blended pass below fades it and draws the
             // page on top.
             UIEngine.DrawTexture(this.renderTarget.GetTexture(), this.screenshotRect, Color.White);
             UIEngine.End();
 
             // now go on to draw the actual tutorial
-            UIEngine.Begin(SpriteBlendMode.Additive);
+            UIEngine.Begin(SpriteBlendMode.AlphaBlend);
             UIEngine.FadeBackBufferToBlack(90);
 
             // Only page index 2 shows the question mark and the unavailable-item overlay.

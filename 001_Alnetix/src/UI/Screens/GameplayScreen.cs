@@ -279,6 +279,8 @@ namespace Alnetix.UI.Screens
 
         public sealed override void Uninitialize()
         {
+            if (tutorialManager != null)
+                tutorialManager.Uninitialize();
             gameWorld.Uninitialize();
         }
 
@@ -323,7 +325,10 @@ namespace Alnetix.UI.Screens
                 }
             }
             if (notifications.Count == MAX_NOTIFICATIONS)
+            {
+                notifications[0].Dispose();
                 notifications.RemoveAt(0);
+            }
             notifications.Add(new Notification(text, null));
         }
 
@@ -343,7 +348,10 @@ namespace Alnetix.UI.Screens
                 }
             }
             if (notifications.Count == MAX_NOTIFICATIONS)
+            {
+                notifications[0].Dispose();
                 notifications.RemoveAt(0);
+            }
             notifications.Add(new Notification(text, atomCollected));
         }
 
@@ -401,8 +409,8 @@ namespace Alnetix.UI.Screens
                 return;
             if (type == InputType.QUICK_SAVE)
             {
-                GameWorld.SaveGame();
-                ShowNotification("Game saved!");
+                if (GameWorld.SaveGame())
+                    ShowNotification("Game saved!");
             }
             else if (type == InputType.QUICK_LOAD)
             {

@@ -71,7 +71,7 @@ namespace Alnetix.World.Clusters
             //stop when there is no aim target
             if (aimTarget != null && !aimTarget.NeedRemoval)
             {
-                relPos = Position - parentPos;
+                relPos = aimTarget.Position - parentPos;
                 // relPos.X != relPos.X is true only for NaN; in that case the absolute position is
                 // used.
                 if (relPos.X != relPos.X)

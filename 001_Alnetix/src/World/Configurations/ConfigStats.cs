@@ -21,7 +21,10 @@ namespace Alnetix.World.Configurations
 
         public sealed override int GetHashCode()
         {
-            return base.GetHashCode();
+            // From the values, as Equals compares them.
+            int hash = 0;
+            foreach (float stat in stats) hash = hash * 31 + stat.GetHashCode();
+            return hash;
         }
 
         public sealed override bool Equals(object obj)

@@ -243,8 +243,9 @@ namespace Alnetix.World.GameObjects {
             {
                 mController = null;
 
-                // The null check makes a second Dispose skip the particle cleanup.
-                if (mCoreParticles != null)
+                // The null check makes a second Dispose skip the particle cleanup, which the
+                // finalizer leaves alone.
+                if (isDisposing && mCoreParticles != null)
                 {
                     mCoreParticles.ForEach(particle => particle.Dispose());
                     mCoreParticles.Clear();

@@ -531,8 +531,8 @@ namespace Alnetix.World.GameObjects
         /// </summary>
         public Vector3 NewPosition
         {
-            // A point 5 units ahead along the current velocity.
-            get { return Position + Vector3.Normalize(LinearVelocity) * 5f; }
+            // A point 5 units ahead along the current velocity; a still molecule stays where it is.
+            get { return LinearVelocity == Vector3.Zero ? Position : Position + Vector3.Normalize(LinearVelocity) * 5f; }
         }
 
         public Vector3 UpDirection

@@ -180,7 +180,7 @@ namespace Alnetix.World.GameObjects
             mCore.RefreshVisibleCores();
             // Applies the current alpha to the new core, since its particles were created without
             // it.
-            SetAlpha((float)mAlpha / 255f);
+            mCore.SetAlpha(mAlpha);
 
             return ret;
         }
@@ -216,7 +216,9 @@ namespace Alnetix.World.GameObjects
         {
             mEngineAtoms.Remove(atom);
             // All engine particles are rebuilt from the remaining atoms, so the particle list
-            // stays index-aligned with mEngineAtoms.
+            // stays index-aligned with mEngineAtoms. The trail positions start again from each
+            // atom's own.
+            mPrevEnginePos.Clear();
             mEngineParticles.ForEach(particle => particle.NeedRemoval = true);
             mEngineParticles.Clear();
 

@@ -375,7 +375,7 @@ namespace Alnetix.World.GameObjects
             // and after.
             float prevValue = mStats[(int)type].Value;
             mStats[(int)type].Base = value;
-            UpdateStat(type, prevValue, value);
+            UpdateStat(type, prevValue, mStats[(int)type].Value);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace Alnetix.World.GameObjects
         {
             float prevValue = mStats[(int)type].Value;
             mStats[(int)type].Coeff = value;
-            UpdateStat(type, prevValue, value);
+            UpdateStat(type, prevValue, mStats[(int)type].Value);
         }
 
         /// <summary>

@@ -22,8 +22,8 @@ namespace Alnetix.World.GameObjects
 
         /// <summary>
         /// Shared by every instance and filled only from the player's inventory grid, so OnHit
-        /// applies the player's hit effects whatever mParent is. Dictionary.Add throws on a
-        /// repeated key, so Initialize must not run again before Uninitialize.
+        /// applies the player's hit effects whatever mParent is. Of two guns of one type, the
+        /// later one's hit effect is kept.
         /// </summary>
         static Dictionary<AlnetixUtil.WeaponType, Configurations.Effects.HasHitEffect> mHitEffects =
             new Dictionary<AlnetixUtil.WeaponType, Configurations.Effects.HasHitEffect>();
@@ -79,8 +79,8 @@ namespace Alnetix.World.GameObjects
                     HasHitEffect hitEffect = clusterConfig as HasHitEffect;
                     if (hitEffect != null) // is influenced gun
                     {
-                        mHitEffects.Add((clusterConfig as GunConfig)
-                            .GunType, hitEffect);
+                        mHitEffects[(clusterConfig as GunConfig)
+                            .GunType] = hitEffect;
                     }
                 }
             }

@@ -79,6 +79,7 @@ namespace Alnetix.World.GameObjects
             gUnknownConfigModel = null;
             // The CCD skeleton is disposed on its own before the shape description.
             gBulletShapeDesc.CCDSkeleton.Dispose(); 
+            ((TriangleMeshShapeDescription)gBulletShapeDesc).TriangleMesh.Dispose();
             gBulletShapeDesc.Dispose();
             gBulletShapeDesc = null;
         }

@@ -68,7 +68,7 @@ namespace Alnetix.World.Generators
         {
             //Check whether there are too many energy particles on the level or
             //whether player has not travelled far enough for a regeneration
-            if (EnergyParticle.CurrEnergyParticleCount > MAX_ENERGY_PARTICLES || !HasTravelledFarEnough())
+            if (EnergyParticle.CurrEnergyParticleCount >= MAX_ENERGY_PARTICLES || !HasTravelledFarEnough())
                 return;
 
             float maxGenerateRange = GameWorld.PlayerVisibleRange + RANDOM_GEN_RANGE / 2;

@@ -221,6 +221,10 @@ namespace Alnetix.World.Inventories
                 {
                     lInventoryItem.ClusterConfig.Dispose();
                 }
+                foreach (InventoryItem lInventoryItem in mSpecialItems)
+                {
+                    lInventoryItem.ClusterConfig.Dispose();
+                }
 
                 mAtoms.ForEach(delegate(Atom atom) { atom.Dispose(); });
                 mProfiles.ForEach(delegate(Profile profile) { profile.Dispose(); });

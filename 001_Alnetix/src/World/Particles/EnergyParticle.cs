@@ -99,7 +99,8 @@ namespace Alnetix.World.Particles
         protected sealed override void Dispose(bool isDisposing)
         {
             if (isDisposing) mActor.Dispose();
-            if (GameWorld.IsInitialized)
+            // The counts and the world are the game thread's, so the finalizer leaves them.
+            if (isDisposing && GameWorld.IsInitialized)
             {
                 // Only a crash into the player counts as consumed. Any other end returns the
                 // energy to the remaining pool.
@@ -113,7 +114,7 @@ namespace Alnetix.World.Particles
                     GameWorld.Dimension.RemainingEnergy++;
                 }
             }
-            gCurrParticleCount--;
+            if (isDisposing) gCurrParticleCount--;
             mActor = null;
             target = null;
             base.Dispose(isDisposing);

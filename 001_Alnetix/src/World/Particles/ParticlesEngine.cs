@@ -105,6 +105,9 @@ namespace Alnetix.World.Particles
             // Clearing the map lets Initialize run again; its Dictionary.Add would throw on a
             // duplicate type otherwise.
             gParticlesTextureMap.Clear();
+            gBasicVertexDeclaration.Dispose();
+            gDynamicVertexDeclaration.Dispose();
+            gBillboardVertexDeclaration.Dispose();
         }
 
         /// <summary>

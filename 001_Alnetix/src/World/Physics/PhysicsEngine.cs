@@ -434,7 +434,7 @@ namespace Alnetix.World.Physics
 			// This blend state is set once for all ships and atoms drawn below.
 			rs.AlphaBlendEnable = true;
 			rs.SourceBlend = Blend.SourceAlpha;
-			rs.DestinationBlend = Blend.DestinationAlpha;
+			rs.DestinationBlend = Blend.InverseSourceAlpha;
 
 			ModelEffect effect = EffectsFactory.ModelEffect;
 			effect.ViewProjection = GameWorld.Camera.ViewProjection;

@@ -747,9 +747,9 @@ namespace Alnetix.World.Controllers.AI
             if (boss && Molecule.Position.LengthSquared() > 87500)
             {
                 // Turning toward -Position faces the origin. Forward motion is applied only while
-                // the origin is outside the front half.
+                // the origin is inside the front half.
                 Molecule.TurnTowardDirection(-Molecule.Position);
-                if (!WithinConeOfAngle(MathHelper.PiOver2, Vector3.Zero))
+                if (WithinConeOfAngle(MathHelper.PiOver2, Vector3.Zero))
                     Molecule.MoveForward();
             }
             else
@@ -774,7 +774,7 @@ namespace Alnetix.World.Controllers.AI
             if (boss && Molecule.Position.LengthSquared() > 87500)
             {
                 Molecule.TurnTowardDirection(-Molecule.Position);
-                if (!WithinConeOfAngle(MathHelper.PiOver2, Vector3.Zero))
+                if (WithinConeOfAngle(MathHelper.PiOver2, Vector3.Zero))
                     Molecule.MoveForward();
             }
             else

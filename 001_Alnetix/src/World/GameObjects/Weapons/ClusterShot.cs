@@ -31,7 +31,7 @@ namespace Alnetix.World.GameObjects.Weapons {
             // The pre-decrement reaches zero exactly once, so the split happens a single time.
             if (--lifeTimer == 0) {
                 NeedRemoval = true;
-                Sound.SoundEngine.Play(WeaponType.ClusterShot, ParentController.Position, Actor.LinearVelocity);
+                Sound.SoundEngine.Play(WeaponType.ClusterShot, this.Position, Actor.LinearVelocity);
                 // The children use the base property for this weapon type.
                 WeaponProperty wp = Weapon.GetWeaponProperty(WeaponProperty.WeaponType);
                 for (int i = 0; i < 4; i++) {
