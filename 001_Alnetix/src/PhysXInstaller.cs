@@ -28,7 +28,7 @@ namespace Alnetix {
                     physx = Registry.LocalMachine.CreateSubKey("SOFTWARE");
                     physx.DeleteSubKeyTree("AGEIA Technologies");
                 }
-                if (physx != null) physx.Close();
+                if(physx != null) physx.Close();
 
                 // The marker tree is removed whether or not the runtime key was.
                 physx = Registry.LocalMachine.CreateSubKey("SOFTWARE");
