@@ -63,8 +63,7 @@ namespace Inputs
         /// </summary>
         private static bool[] gPrevKeyState = new bool[Enum.GetValues(typeof(InputType)).Length];
         /// <summary>
-        /// Indices 0, 1 and 2 follow the MouseButton order. UpdateMouse fills them by those fixed
-        /// indices.
+        /// Indexed by the integer value of MouseButton, as UpdateMouse fills them.
         /// </summary>
         private static bool[] gPrevMouseButtonState = new bool[Enum.GetValues(typeof(MouseButton)).Length];
         private static bool[] gCurrMouseButtonState = new bool[Enum.GetValues(typeof(MouseButton)).Length];
@@ -100,7 +99,7 @@ namespace Inputs
         {
             get
             {
-                return new Vector2((Single)gCurrMouseState.X, (Single)gCurrMouseState.Y);
+                return new Vector2(gCurrMouseState.X, gCurrMouseState.Y);
             }
         }
 
@@ -110,8 +109,8 @@ namespace Inputs
             {
                 // Y is taken as previous minus current, so moving the mouse up gives a positive Y.
                 // For example, Y going from 300 to 290 gives +10. X keeps screen direction.
-                return new Vector2((Single)(gCurrMouseState.X - gPrevMouseState.X),
-                                   (Single)(gPrevMouseState.Y - gCurrMouseState.Y));
+                return new Vector2(gCurrMouseState.X - gPrevMouseState.X,
+                                   gPrevMouseState.Y - gCurrMouseState.Y);
             }
         }
 
@@ -192,7 +191,7 @@ namespace Inputs
             if (source == InputSource.MOUSE)
             {
                 // Only the left button's last held time is kept, so only its press can double.
-                if (type == InputType.LEFT_BUTTON && gCurrMouseButtonState[0] == true)
+                if (type == InputType.LEFT_BUTTON && gCurrMouseButtonState[(Int32)MouseButton.LEFT_BUTTON] == true)
                 {
                     // gPrevMouseLeftButtonDownTime is set only after the press events in
                     // UpdateMouse, so it still holds the last held frame before this press. The
@@ -378,9 +377,9 @@ namespace Inputs
             // and release edges compare consecutive samples.
             gCurrMouseButtonState.CopyTo(gPrevMouseButtonState, 0);
             gCurrMouseState = Mouse.GetState();
-            gCurrMouseButtonState[0] = gCurrMouseState.LeftButton == ButtonState.Pressed;
-            gCurrMouseButtonState[1] = gCurrMouseState.MiddleButton == ButtonState.Pressed;
-            gCurrMouseButtonState[2] = gCurrMouseState.RightButton == ButtonState.Pressed;
+            gCurrMouseButtonState[(Int32)MouseButton.LEFT_BUTTON] = gCurrMouseState.LeftButton == ButtonState.Pressed;
+            gCurrMouseButtonState[(Int32)MouseButton.MIDDLE_BUTTON] = gCurrMouseState.MiddleButton == ButtonState.Pressed;
+            gCurrMouseButtonState[(Int32)MouseButton.RIGHT_BUTTON] = gCurrMouseState.RightButton == ButtonState.Pressed;
 
             foreach (MouseButton mouseButton in gMouseButtonMap.Keys)
             {
