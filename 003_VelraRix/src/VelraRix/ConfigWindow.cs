@@ -81,10 +81,10 @@ namespace VelraRix
 
         private void mKeyConfig_btn_Click(object sender, EventArgs e)
         {
-            KeyConfigWindow ccw = new KeyConfigWindow();
+            KeyConfigWindow keyConfigWindow = new KeyConfigWindow();
             // This blocks until the key setup window is closed.
-            ccw.ShowDialog();
-            ccw.Dispose();
+            keyConfigWindow.ShowDialog();
+            keyConfigWindow.Dispose();
         }
 
     }

@@ -30,7 +30,7 @@ namespace VelraRix
       // struct would have a null button there.
       mListeningButtonInfo = mKeysBindings[Inputs.InputType.PAUSE_MENU];
 
-      Height = (Enum.GetValues(typeof(Inputs.InputType)).Length - 1) * 22 + 80;
+      Height = (NumInputType - 1) * 22 + 80;
       mSave_btn.Top = Height - 60;
       mCancel_btn.Top = Height - 60;
 
