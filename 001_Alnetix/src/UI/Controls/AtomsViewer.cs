@@ -167,13 +167,13 @@ namespace Alnetix.UI.Controls {
                 Label label;
                 // X = 47 + (i - 1) * 47 = i * 47, so cell 0 starts at 0 and cell 3 at 141. Names
                 // sit at y 58 and counts at y 81, below the 55 px model.
-                lblPrimitiveNames[i] = label=(Label) this.Add(new Label((float)((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX)), 58f, 44f, 28f, ATOM_NAMES[i]));
+                lblPrimitiveNames[i] = label=this.Add(new Label((float)((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX)), 58f, 44f, 28f, ATOM_NAMES[i]));
                 label.TextAlignment = ContentAlignment.MiddleCenter;
                 label.Font = primitiveLabelFont;
                 
                 // The cell index is also used as the ConfigType value, so ATOM_NAMES must follow
                 // the ConfigType order.
-                lblPrimitiveCounts[i] = label = (Label)this.Add(new Label((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX), 81f, 44f, 28f, playerInventory.GetAtomCount((AlnetixUtil.ConfigType)i).ToString()));
+                lblPrimitiveCounts[i] = label = this.Add(new Label((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX), 81f, 44f, 28f, playerInventory.GetAtomCount((AlnetixUtil.ConfigType)i).ToString()));
                 label.TextAlignment = ContentAlignment.MiddleCenter;
                 label.Font = primitiveLabelFont;                
             }

@@ -377,7 +377,7 @@ namespace Alnetix.UI.Controls
 						inventoryModels[i, j] = null;
 					}
 					if (inventory.Get(i, j).Enabled)
-						inventoryModels[i, j] = (SimpleModelViewer)Add(new SimpleModelViewer((j * 47), (i * 34), CELL_WIDTH, CELL_HEIGHT, inventory.Get(i, j).ClusterConfig.AtomCluster));
+						inventoryModels[i, j] = Add(new SimpleModelViewer((j * 47), (i * 34), CELL_WIDTH, CELL_HEIGHT, inventory.Get(i, j).ClusterConfig.AtomCluster));
 				}
 			}
 

@@ -22,15 +22,15 @@ namespace Alnetix.UI.Screens
 			transitionOnTime = transitionOffTime = TimeSpan.FromMilliseconds(250);
 			container.Size = new Vector2(200, 180);
 			container.Style = ControlStyle.CreateFromFolder(@"Textures\UI\Dialogs");
-			ControlLabel headerLabel = (ControlLabel) container.Add(new ControlLabel(float.NegativeInfinity, -80, 200, 47));
+			ControlLabel headerLabel = container.Add(new ControlLabel(float.NegativeInfinity, -80, 200, 47));
 			headerLabel.ImageAlignment = ContentAlignment.MiddleCenter;
 			headerLabel.Image = AssetLoader.LoadTexture2D(GameEngine.ContentManager, @"Textures\UI\GameOverHeader");
 			ControlButton button;
-			button = (ControlButton)container.Add(new ControlButton(float.NegativeInfinity, 10, 150, 40, "Options"));
+			button = container.Add(new ControlButton(float.NegativeInfinity, 10, 150, 40, "Options"));
 			button.Click += btnOptions_Click;
-			button = (ControlButton)container.Add(new ControlButton(float.NegativeInfinity, 65, 150, 40, "Main Menu"));
+			button = container.Add(new ControlButton(float.NegativeInfinity, 65, 150, 40, "Main Menu"));
 			button.Click += btnMainScreen_Click;
-			button = (ControlButton)container.Add(new ControlButton(float.NegativeInfinity, 120, 150, 40, "Exit Game"));
+			button = container.Add(new ControlButton(float.NegativeInfinity, 120, 150, 40, "Exit Game"));
 			button.Click += btnExitGame_Click;
 		}
 

@@ -241,7 +241,7 @@ namespace Alnetix.UI.Screens
 
             freeFlightIndicatorColor = new Color(Color.White, 0.75f);
 
-            pieMenu = (PieMenu)container.Add(new PieMenu(0, 0, 800, 600));
+            pieMenu = container.Add(new PieMenu(0, 0, 800, 600));
             pieMenu.AlignmentWithinContainer = ContentAlignment.MiddleCenter;
             pieMenu.Visible = false;
 

@@ -26,9 +26,9 @@ namespace Alnetix.UI.Screens
             this.screenToLoad = screenToLoad;
             this.cursorType = CursorType.None;
             //Create loading text
-            Container c = (Container)container.Add(new Container(float.NegativeInfinity, float.NegativeInfinity, 160, 50));
+            Container c = container.Add(new Container(float.NegativeInfinity, float.NegativeInfinity, 160, 50));
             c.Style = ControlStyle.CreateFromFolder(@"Textures\UI\Dialogs");
-            Label l = (Label)c.Add(new Label(float.NegativeInfinity, float.NegativeInfinity, 100, 50, "Now Loading..."));
+            Label l = c.Add(new Label(float.NegativeInfinity, float.NegativeInfinity, 100, 50, "Now Loading..."));
             l.TextColor = Color.White;
             l.TextAlignment = ContentAlignment.MiddleCenter;
         }

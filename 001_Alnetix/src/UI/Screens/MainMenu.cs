@@ -68,14 +68,14 @@ namespace Alnetix.UI.Screens
             Button btn;
             // The menu column is 165 x 298. Six 40-pixel buttons spaced 50 apart end at y = 290,
             // inside that height.
-            Container mainCtrl = (Container)this.container.Add(new Container(0, 0, 165, 298));
+            Container mainCtrl = this.container.Add(new Container(0, 0, 165, 298));
             mainCtrl.AlignmentWithinContainer = ContentAlignment.MiddleCenter;
             // The alignment is applied and then cleared before the position is shifted 60 pixels
             // down. Keep this order so the shift starts from the aligned position.
             mainCtrl.AlignmentWithinContainer = ContentAlignment.None;
             mainCtrl.Position = new Vector2(mainCtrl.Position.X, mainCtrl.Position.Y + 60);
 
-            btn = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 0, 150, 40, "Resume"));
+            btn = mainCtrl.Add(new Button(float.NegativeInfinity, 0, 150, 40, "Resume"));
             btn.Click += new Button.InputEventHandler(btnResumeGame_Click);
             // Resume is shown only when the slot recorded as the last save still holds a saved
             // game.
@@ -89,30 +89,30 @@ namespace Alnetix.UI.Screens
                 StartupConfig.CurrentConfig.Save();
             }
 
-            btn = btnNewGame = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 50, 150, 40, "New"));
+            btn = btnNewGame = mainCtrl.Add(new Button(float.NegativeInfinity, 50, 150, 40, "New"));
             btn.Click += new Button.InputEventHandler(btnNewGame_Click);
 
-            btn = btnLoadGame = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 100, 150, 40, "Load"));
+            btn = btnLoadGame = mainCtrl.Add(new Button(float.NegativeInfinity, 100, 150, 40, "Load"));
             btn.Click += new Button.InputEventHandler(btnLoadGame_Click);
 
-            btn = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 150, 150, 40, "Options"));
+            btn = mainCtrl.Add(new Button(float.NegativeInfinity, 150, 150, 40, "Options"));
             btn.Click += new Button.InputEventHandler(btnOptions_Click);
 
-            btn = btnCredits = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 200, 150, 40, "Credits"));
+            btn = btnCredits = mainCtrl.Add(new Button(float.NegativeInfinity, 200, 150, 40, "Credits"));
             btn.Click += new Button.InputEventHandler(btnCredits_Click);
 
-            btn = (Button)mainCtrl.Add(new Button(float.NegativeInfinity, 250, 150, 40, "Exit"));
+            btn = mainCtrl.Add(new Button(float.NegativeInfinity, 250, 150, 40, "Exit"));
             btn.Click += new Button.InputEventHandler(btnExit_Click);
 
 
-            difficultyLevels = (Container)this.container.Add(new Container(0, 0, 50, 50));
+            difficultyLevels = this.container.Add(new Container(0, 0, 50, 50));
 
             int c = 0;
             foreach (DifficultyLevel level in Enum.GetValues(typeof(DifficultyLevel)))
             {
                 // c is never negative here, so each level button sits at y = 50 * c: a 40-pixel
                 // button plus a 10-pixel gap. For example, the third level (c = 2) is at y = 100.
-                btn = (Button)difficultyLevels.Add(new Button(0, c * 40 + (c >= 0 ? c : 0) * 10, 150, 40, level.ToString()));
+                btn = difficultyLevels.Add(new Button(0, c * 40 + (c >= 0 ? c : 0) * 10, 150, 40, level.ToString()));
                 btn.Tag = level;
                 btn.Click += new Button.InputEventHandler(btnDifficultyLevel_Click);
                 c++;

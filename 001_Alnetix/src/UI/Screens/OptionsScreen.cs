@@ -19,26 +19,26 @@ namespace Alnetix.UI.Screens {
 			// step with the OK button's Y of 140 against 110.
 			container.Size = new Vector2(225.0f, VelraRix.Configs.StartupConfig.CurrentConfig.ImpossibleModeUnlocked ? 200.0f : 170.0f);
 
-			Label header = (Label)container.Add(new Label(float.NegativeInfinity, -80.0f, 225.0f, 50.0f));
+			Label header = container.Add(new Label(float.NegativeInfinity, -80.0f, 225.0f, 50.0f));
 			header.ImageAlignment = ContentAlignment.MiddleCenter;
 			header.Image = AssetLoader.LoadTexture2D(GameEngine.ContentManager, @"Textures\UI\OptionsHeader");
 
 			// The checkbox rows are spaced 30 px apart, starting at Y 10.
-			Checkbox botDialogue = (Checkbox)container.Add(new Checkbox(float.NegativeInfinity, 10.0f, 200.0f, 24f, "Play Sound Effects", StartupConfig.CurrentConfig.PlaySounds));
+			Checkbox botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 10.0f, 200.0f, 24f, "Play Sound Effects", StartupConfig.CurrentConfig.PlaySounds));
 			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlaySoundEffects_CheckedChanged);
 
-			botDialogue = (Checkbox)container.Add(new Checkbox(float.NegativeInfinity, 40.0f, 200.0f, 24f, "Play Music", StartupConfig.CurrentConfig.PlayBGM));
+			botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 40.0f, 200.0f, 24f, "Play Music", StartupConfig.CurrentConfig.PlayBGM));
 			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlayMusic_CheckedChanged);
 
-			botDialogue = (Checkbox)container.Add(new Checkbox(float.NegativeInfinity, 70.0f, 200.0f, 24f, "Show Config Dialog", StartupConfig.CurrentConfig.ShowDialog));
+			botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 70.0f, 200.0f, 24f, "Show Config Dialog", StartupConfig.CurrentConfig.ShowDialog));
 			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkShowConfigDialog_CheckedChanged);
 
 			if (StartupConfig.CurrentConfig.ImpossibleModeUnlocked) {
-				botDialogue = (Checkbox)container.Add(new Checkbox(float.NegativeInfinity, 100.0f, 200.0f, 24f, "Impossible Mode", StartupConfig.CurrentConfig.ImpossibleMode));
+				botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 100.0f, 200.0f, 24f, "Impossible Mode", StartupConfig.CurrentConfig.ImpossibleMode));
 				botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkImpossibleMode_CheckedChanged);
 			}
 
-			Button button = (Button)container.Add(new Button(float.NegativeInfinity, VelraRix.Configs.StartupConfig.CurrentConfig.ImpossibleModeUnlocked ? 140.0f : 110.0f, 150.0f, 40.0f, "OK"));
+			Button button = container.Add(new Button(float.NegativeInfinity, VelraRix.Configs.StartupConfig.CurrentConfig.ImpossibleModeUnlocked ? 140.0f : 110.0f, 150.0f, 40.0f, "OK"));
 			button.Click += new Button.InputEventHandler(this.btnOK_Click);
 
 			// Records the mode on opening, so OK can tell whether it changed and restart the

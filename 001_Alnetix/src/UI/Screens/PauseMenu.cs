@@ -28,25 +28,25 @@ namespace Alnetix.UI.Screens
 		    container.Size = new Vector2(200f, 290f);
 		    container.Style = ControlStyle.CreateFromFolder(@"Textures\UI\Dialogs");
 
-		    Label pausedHeader = (Label)(container.Add(new Label(float.NegativeInfinity, -80f, 200f, 46f)));
+		    Label pausedHeader = container.Add(new Label(float.NegativeInfinity, -80f, 200f, 46f));
 		    pausedHeader.ImageAlignment = ContentAlignment.MiddleCenter;
 		    pausedHeader.Image = AssetLoader.LoadTexture2D(GameEngine.ContentManager, @"Textures\UI\PauseHeader");
 
 		    // Buttons are stacked 55 units apart, 40 high plus a 15 gap, at 10, 65, 120, 175 and
 		    // 230.
-		    Button resumeButton = (Button)(container.Add(new Button(float.NegativeInfinity, 10f, 150f, 40f, "Resume")));
+		    Button resumeButton = container.Add(new Button(float.NegativeInfinity, 10f, 150f, 40f, "Resume"));
 		    resumeButton.Click += btnResumeGame_Click;
 
-		    Button optionsButton = (Button)(container.Add(new Button(float.NegativeInfinity, 65f, 150f, 40f, "Options")));
+		    Button optionsButton = container.Add(new Button(float.NegativeInfinity, 65f, 150f, 40f, "Options"));
 		    optionsButton.Click += btnOptions_Click;
 
-		    Button saveGameButton = (Button)(container.Add(new Button(float.NegativeInfinity, 120f, 150f, 40f, "Save")));
+		    Button saveGameButton = container.Add(new Button(float.NegativeInfinity, 120f, 150f, 40f, "Save"));
 		    saveGameButton.Click += btnSaveGame_Click;
 
-		    Button leaveWorldButton = (Button)(container.Add(new Button(float.NegativeInfinity, 175f, 150f, 40f, "Main Menu")));
+		    Button leaveWorldButton = container.Add(new Button(float.NegativeInfinity, 175f, 150f, 40f, "Main Menu"));
 		    leaveWorldButton.Click += btnMainScreen_Click;
 
-		    Button exitGameButton = (Button)(container.Add(new Button(float.NegativeInfinity, 230f, 150f, 40f, "Exit")));
+		    Button exitGameButton = container.Add(new Button(float.NegativeInfinity, 230f, 150f, 40f, "Exit"));
 		    exitGameButton.Click += btnExitGame_Click;
 
 		    SoundEngine.Play(UISoundEffect.ScreenShown);

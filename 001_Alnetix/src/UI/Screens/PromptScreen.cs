@@ -24,25 +24,25 @@
               this.transitionOnTime = TimeSpan.FromMilliseconds(150);
               this.style = style;
 
-              Container mainContainer = container.Add(new Container(float.NegativeInfinity, float.NegativeInfinity, w, h)) as Container;
+              Container mainContainer = container.Add(new Container(float.NegativeInfinity, float.NegativeInfinity, w, h));
               mainContainer.Style = ControlStyle.CreateFromFolder(@"Textures\UI\Dialogs");
 
-              Label lblPrompt = mainContainer.Add(new Label(float.NegativeInfinity, 0, w, 50, prompt)) as Label;
+              Label lblPrompt = mainContainer.Add(new Label(float.NegativeInfinity, 0, w, 50, prompt));
               lblPrompt.TextAlignment = ContentAlignment.MiddleCenter;
 
               // Container containing choice buttons
-              mainContainer = mainContainer.Add(new Container(0, 120, style == DialogStyle.YesNo ? 210 : 320, 50)) as Container;
+              mainContainer = mainContainer.Add(new Container(0, 120, style == DialogStyle.YesNo ? 210 : 320, 50));
               // The row width fits the buttons: 100 + 10 + 100 gives 210 for Yes/No, and another
               // 10 + 100 gives 320 with Cancel. The local mainContainer now refers to this row.
               mainContainer.AlignmentWithinContainer = ContentAlignment.BottomCenter;
-              Button btnYes = mainContainer.Add(new Button(0, 0, 100, 40, "Yes")) as Button;
+              Button btnYes = mainContainer.Add(new Button(0, 0, 100, 40, "Yes"));
               btnYes.Click += btnYes_Click;
 
-              Button btnNo = mainContainer.Add(new Button(110, 0, 100, 40, "No")) as Button;
+              Button btnNo = mainContainer.Add(new Button(110, 0, 100, 40, "No"));
               btnNo.Click += btnNo_Click;
 
               if (style == DialogStyle.YesNoCancel) {
-                  Button btnCancel = mainContainer.Add(new Button(220, 0, 100, 40, "Cancel")) as Button;
+                  Button btnCancel = mainContainer.Add(new Button(220, 0, 100, 40, "Cancel"));
                   btnCancel.Click += btnCancel_Click;
               }
           }

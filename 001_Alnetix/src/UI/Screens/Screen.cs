@@ -44,7 +44,7 @@
               this.mainContainer = new Container(0, 0, UIEngine.ViewportWidth, UIEngine.ViewportHeight);
               // Subclasses add their controls to this centered UI_SCREEN_RECT container. The outer
               // container spans the whole viewport and receives all input, draw and update calls.
-              this.container = mainContainer.Add(new Container(UIEngine.UI_SCREEN_RECT)) as Container;
+              this.container = mainContainer.Add(new Container(UIEngine.UI_SCREEN_RECT));
               container.AlignmentWithinContainer = ContentAlignment.MiddleCenter;
           }
 
