@@ -291,10 +291,10 @@ namespace Alnetix
         /// <param name="dest"></param>
         public static Quaternion RotateToVector(Vector3 start, Vector3 dest)
         {
-            Vector3 start_normalized = Vector3.Normalize(dest);
-            Vector3 rot_axis = Vector3.Normalize(Vector3.Cross(start_normalized, start));
+            Vector3 dest_normalized = Vector3.Normalize(dest);
+            Vector3 rot_axis = Vector3.Normalize(Vector3.Cross(dest_normalized, start));
 
-            float rot_angle = -GameEngine.Acos(Vector3.Dot(start, start_normalized));
+            float rot_angle = -GameEngine.Acos(Vector3.Dot(start, dest_normalized));
             return Quaternion.CreateFromAxisAngle(rot_axis, rot_angle);
         }
         #endregion

@@ -85,8 +85,7 @@ namespace Alnetix
                 up = RandomNormalizedVector3();
             // Subtracting the projection onto axis leaves up perpendicular to the orbit axis.
             up = Vector3.Normalize(up - axis * Vector3.Dot(up, axis));
-            World.Clusters.Orbit toReturn = new World.Clusters.Orbit(cluster, ctr, up, r);
-            return toReturn;
+            return new World.Clusters.Orbit(cluster, ctr, up, r);
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace Alnetix.Graphics
         {
             // This writes slot 43 of xRotations, so the shader array must have at least 44
             // elements.
-            SetRotations(43, Matrix.Identity);
+            SetRotations(VertexDynamicPointSprite.DEFAULT_CONTROLLER_ID, Matrix.Identity);
 
             //What is the ration of the current resolution to a resolution of 800x600 (aka the minimum supported resolution)
             SizeRatio = ((UIEngine.ViewportWidthF / 800f) + (UIEngine.ViewportHeightF / 600f)) / 2f;

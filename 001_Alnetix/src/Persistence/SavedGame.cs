@@ -216,7 +216,6 @@ namespace Alnetix.Persistence
             // apply primitives
             ConfigTypeHelper.ForEachAtom((configType) =>
             {
-                int configTypeInt = (int)configType;
                 inventory.PrimitivesCollected[configType] = AtomsCollected[(int)configType];
             });
         }
