@@ -24,9 +24,9 @@ namespace Alnetix.UI.Controls {
         public event AtomEventHandler AtomSelected;       
 
       
-        SimpleModelViewer[] primitiveModels=new SimpleModelViewer[7];
-        Label[] lblPrimitiveCounts = new Label[7];
-        Label[] lblPrimitiveNames = new Label[7];
+        SimpleModelViewer[] primitiveModels=new SimpleModelViewer[AlnetixUtil.ConfigTypeHelper.NumAtoms];
+        Label[] lblPrimitiveCounts = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms];
+        Label[] lblPrimitiveNames = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms];
         int selectedAtom = -1;
 
         SpriteFont primitiveLabelFont;
@@ -144,7 +144,7 @@ namespace Alnetix.UI.Controls {
         /// filled.
         /// </summary>
         void Graphics_DeviceReset(object sender, EventArgs e) {
-            for (int i = 0; i < 7; i++) {
+            for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++) {
                 primitiveModels[i].Redraw();
             }
         }
@@ -156,7 +156,7 @@ namespace Alnetix.UI.Controls {
 
             // Old labels are removed before new ones are added, so recalculating never stacks
             // duplicate labels in the container.
-            for (int i = 0; i < 7; i++) {
+            for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++) {
                 if (lblPrimitiveNames[i] != null) {
                     Delete(lblPrimitiveNames[i]);
                 }
@@ -167,13 +167,13 @@ namespace Alnetix.UI.Controls {
                 Label label;
                 // X = 47 + (i - 1) * 47 = i * 47, so cell 0 starts at 0 and cell 3 at 141. Names
                 // sit at y 58 and counts at y 81, below the 55 px model.
-                lblPrimitiveNames[i] = label=this.Add(new Label((float)((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX)), 58f, 44f, 28f, ATOM_NAMES[i]));
+                lblPrimitiveNames[i] = label=this.Add(new Label((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX), 58f, cellWidth, 28f, ATOM_NAMES[i]));
                 label.TextAlignment = ContentAlignment.MiddleCenter;
                 label.Font = primitiveLabelFont;
                 
                 // The cell index is also used as the ConfigType value, so ATOM_NAMES must follow
                 // the ConfigType order.
-                lblPrimitiveCounts[i] = label = this.Add(new Label((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX), 81f, 44f, 28f, playerInventory.GetAtomCount((AlnetixUtil.ConfigType)i).ToString()));
+                lblPrimitiveCounts[i] = label = this.Add(new Label((cellWidth + cellSpacingX) + (i - 1) * (cellWidth + cellSpacingX), 81f, cellWidth, 28f, playerInventory.GetAtomCount((AlnetixUtil.ConfigType)i).ToString()));
                 label.TextAlignment = ContentAlignment.MiddleCenter;
                 label.Font = primitiveLabelFont;                
             }
@@ -189,7 +189,7 @@ namespace Alnetix.UI.Controls {
                     primitiveModels[primitiveCount] = null;
                 }
 
-                Add(primitiveModels[primitiveCount] = new SimpleModelViewer(1 + primitiveCount * (cellWidth + cellSpacingX), 0, 44, 55, atom, new Vector3(0, 2f, -4f), false));
+                Add(primitiveModels[primitiveCount] = new SimpleModelViewer(1 + primitiveCount * (cellWidth + cellSpacingX), 0, cellWidth, cellHeight, atom, new Vector3(0, 2f, -4f), false));
 
                 primitiveCount++;
             });

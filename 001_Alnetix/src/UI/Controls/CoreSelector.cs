@@ -62,9 +62,9 @@ namespace Alnetix.UI.Controls
 
             // Eight slots, one per ConfigType value 0 to 7, cast directly below.
             // ConfigType.Special must fall in that range as well.
-            cameras = new Camera[8];
-            profiles = new Profile[8];
-            particleManagers = new DynamicParticlesManager[8];
+            cameras = new Camera[ConfigTypeHelper.NumTypes];
+            profiles = new Profile[ConfigTypeHelper.NumTypes];
+            particleManagers = new DynamicParticlesManager[ConfigTypeHelper.NumTypes];
 
             // Used when the current active profile is trying to show itself
             Profile defaultCore = profileList.Find(delegate(Profile profile)
@@ -72,7 +72,7 @@ namespace Alnetix.UI.Controls
                 return profile.ControllerCore.ConfigType == AlnetixUtil.ConfigType.Special;
             });
 
-            for (int i = 0; i < 8; i ++)
+            for (int i = 0; i < ConfigTypeHelper.NumTypes; i ++)
             {
                 // The whole list is scanned for every slot. If two profiles share a type, the
                 // later one takes the slot and the earlier particles manager is cleared.
@@ -279,7 +279,7 @@ namespace Alnetix.UI.Controls
                 1f - (Bounds.Y + Bounds.Height / 2f)
                 / UIEngine.ViewportHeightOverTwoF, 0f);
 
-            for (int i = 0; i < 8; i ++)
+            for (int i = 0; i < ConfigTypeHelper.NumTypes; i ++)
             {
                 // Only if the profile isn't null
                 if(profiles[i] != null)

@@ -124,15 +124,15 @@ namespace Alnetix.UI.Controls
         /// </summary>
         public static void Initialize()
         {
-            TUTORIAL_MESSAGES[0] = string.Format(TUTORIAL_MESSAGES[0],
+            TUTORIAL_MESSAGES[(int)TutorialState.ForwardBackward] = string.Format(TUTORIAL_MESSAGES[(int)TutorialState.ForwardBackward],
                 InputController.GetMappedKey(InputType.MOVE_FORWARD), InputController.GetMappedKey(InputType.MOVE_BACKWARD));
-            TUTORIAL_MESSAGES[1] = string.Format(TUTORIAL_MESSAGES[1],
+            TUTORIAL_MESSAGES[(int)TutorialState.SideStrafe] = string.Format(TUTORIAL_MESSAGES[(int)TutorialState.SideStrafe],
                 InputController.GetMappedKey(InputType.STRAFE_LEFT), InputController.GetMappedKey(InputType.STRAFE_RIGHT));
-            TUTORIAL_MESSAGES[3] = string.Format(TUTORIAL_MESSAGES[3],
+            TUTORIAL_MESSAGES[(int)TutorialState.Stopping] = string.Format(TUTORIAL_MESSAGES[(int)TutorialState.Stopping],
                 InputController.GetMappedKey(InputType.STOP));
-            TUTORIAL_MESSAGES[6] = string.Format(TUTORIAL_MESSAGES[6],
+            TUTORIAL_MESSAGES[(int)TutorialState.Targeting] = string.Format(TUTORIAL_MESSAGES[(int)TutorialState.Targeting],
                 InputController.GetMappedKey(InputType.NEXT_TARGET));
-            TUTORIAL_MESSAGES[13] = string.Format(TUTORIAL_MESSAGES[13],
+            TUTORIAL_MESSAGES[(int)TutorialState.ShiftDimension] = string.Format(TUTORIAL_MESSAGES[(int)TutorialState.ShiftDimension],
                 InputController.GetMappedKey(InputType.SHIFT_DIMENSION));
         }
 

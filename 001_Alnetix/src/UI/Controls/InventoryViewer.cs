@@ -33,14 +33,14 @@ namespace Alnetix.UI.Controls
 		private static readonly Color SELECTION_UNAVAILABLE = new Color(Color.Red, 120);
 
 		// The bounds of the items
-		private Rectangle[,] inventoryBounds = new Rectangle[7, 7];
+		private Rectangle[,] inventoryBounds = new Rectangle[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
 		/// <summary>
 		/// Indexes 0-5 hold horizontal lines and 6-11 vertical ones.
 		/// </summary>
 		private Rectangle[] cellLineBounds = new Rectangle[12];
 
-		private SimpleModelViewer[,] inventoryModels = new SimpleModelViewer[7, 7];
-		private Label[,] inventoryImages = new Label[7, 7];
+		private SimpleModelViewer[,] inventoryModels = new SimpleModelViewer[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
+		private Label[,] inventoryImages = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
 		private Point mousePos = new Point();
 		private bool triggeredDragStart;
 		private bool trackingMouseDown;
@@ -154,8 +154,8 @@ namespace Alnetix.UI.Controls
 			// Special clusters are skipped. Only the first cluster at this row and column is
 			// reported.
 			System.Collections.Generic.List<AtomCluster> acs = GameWorld.Player.PlayerObject.AtomClusterList;
-			int plusCount = acs.Count;
-			for (int i = 0; i < plusCount; i++)
+			int numClusters = acs.Count;
+			for (int i = 0; i < numClusters; i++)
 			{
 				AtomCluster ac = acs[i];
 				if (ac.ClusterConfig.IsSpecial)
@@ -197,9 +197,9 @@ namespace Alnetix.UI.Controls
 			{
 				if (mousePos.X >= Bounds.Left && mousePos.X <= Bounds.Right && mousePos.Y >= Bounds.Top && mousePos.Y <= Bounds.Bottom)
 				{
-					for (int i = 0; i < 7; i++)
+					for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
 					{
-						for (int j = 0; j < 7; j++)
+						for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 						{
 							if (inventoryBounds[i, j].Contains(mousePos))
 							{
@@ -233,9 +233,9 @@ namespace Alnetix.UI.Controls
 			{
 				if (mousePos.X >= Bounds.Left && mousePos.X <= Bounds.Right && mousePos.Y >= Bounds.Top && mousePos.Y <= Bounds.Bottom)
 				{
-					for (int i = 0; i < 7; i++)
+					for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
 					{
-						for (int j = 0; j < 7; j++)
+						for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 						{
 							if (inventoryBounds[i, j].Contains(mousePos))
 							{
@@ -296,9 +296,9 @@ namespace Alnetix.UI.Controls
 
 			base.Draw();
 			Inventory inventory = GameWorld.Player.Inventory;
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < 7; j++)
+				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 				{
 					if (!inventory.IsEnabled(i, j))
 						UIEngine.DrawTexture(itemNotDiscoveredTexture, inventoryBounds[i, j], Color.White);
@@ -328,8 +328,8 @@ namespace Alnetix.UI.Controls
 
 		private void Graphics_DeviceReset(object sender, EventArgs e)
 		{
-			for (int i = 0; i < 7; i++)
-				for (int j = 0; j < 7; j++)
+			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 					if (inventoryModels[i, j] != null)
 						inventoryModels[i, j].Redraw();
 		}
@@ -339,14 +339,14 @@ namespace Alnetix.UI.Controls
 			int xPos = Bounds.X - 2;
 			int yPos = Bounds.Y;
 
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < 7; j++)
+				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 				{
 					// Reduces to xPos + j*47 and yPos + i*34, so i runs down and j across. Row 1,
 					// column 2 sits at (xPos+94, yPos+34).
-					inventoryBounds[i, j] = new Rectangle(xPos + (CELL_WIDTH + 3) + ((j - 1) * (CELL_WIDTH + 3)),
-						yPos + (CELL_HEIGHT + 3) + ((i - 1) * (CELL_HEIGHT + 3)), CELL_WIDTH, CELL_HEIGHT);
+					inventoryBounds[i, j] = new Rectangle(xPos + (CELL_WIDTH + CELL_SPACING_X) + ((j - 1) * (CELL_WIDTH + CELL_SPACING_X)),
+						yPos + (CELL_HEIGHT + CELL_SPACING_Y) + ((i - 1) * (CELL_HEIGHT + CELL_SPACING_Y)), CELL_WIDTH, CELL_HEIGHT);
 				}
 			}
 
@@ -365,9 +365,9 @@ namespace Alnetix.UI.Controls
 			}
 
 			Inventory inventory = GameWorld.Player.Inventory;
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < 7; j++)
+				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
 				{
 					// Models are rebuilt on each recalculation, and the old ones are deleted and
 					// disposed first.
@@ -400,7 +400,7 @@ namespace Alnetix.UI.Controls
 			// For a cell at (100,50): left bar x 97, top and bottom bars x 100, right bar x 144,
 			// top y 47, bottom bar y 81, framing the 44x31 cell.
 			selectionTop.X = selectionBottom.X = (selectionLeft.X = bounds.X - 3) + 3;
-			selectionRight.X = selectionLeft.X + (CELL_WIDTH + 3);
+			selectionRight.X = selectionLeft.X + (CELL_WIDTH + CELL_SPACING_X);
 			selectionTop.Y = selectionLeft.Y = selectionRight.Y = bounds.Top - 3;
 			selectionBottom.Y = selectionLeft.Bottom - 3;
 		}

@@ -65,7 +65,7 @@ namespace Alnetix.UI.Controls
         { }
 
         public Label(Rectangle bounds, string text)
-            : this((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height, text)
+            : this(bounds.X, bounds.Y, bounds.Width, bounds.Height, text)
         { }
 
         public Label(float x, float y, float w, float h) : this(x, y, w, h, "", 0)

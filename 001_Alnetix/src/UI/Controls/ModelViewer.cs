@@ -295,7 +295,6 @@ namespace Alnetix.UI.Controls
             }
             else
             {
-                Viewport vp = device.Viewport;
                 // Converts the control's centre from pixels to normalised device coordinates. On
                 // an 800x600 viewport, a centre of (600,150) gives x = 600/400 - 1 = 0.5 and y = 1
                 // - 150/300 = 0.5.

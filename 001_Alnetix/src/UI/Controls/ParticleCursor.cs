@@ -104,7 +104,7 @@ namespace Alnetix.UI.Controls
             else
             {
                 // Rotation advances 0.01 radians per draw and wraps at 2π.
-                mRotation = (mRotation + 0.01f) % (float)MathHelper.TwoPi;
+                mRotation = (mRotation + 0.01f) % MathHelper.TwoPi;
 
                 UIEngine.DrawTexture(cursorTextures[CursorType], InputController.MousePos, Color.White,
                         mRotation, cursorOrigins[CursorType], 1f);

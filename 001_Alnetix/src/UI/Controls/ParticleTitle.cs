@@ -47,7 +47,6 @@ namespace Alnetix.UI.Controls
             this.mToPositions = new List<Vector2>();
             this.mTransitionTime = TRANSITION_TIME;
 
-            Viewport vp = GameEngine.Graphics.Viewport;
             Vector2 offset = new Vector2(UIEngine.ViewportWidthOverTwoF - 256, UIEngine.ViewportHeightOverTwoF - 280);
             TypeSetParser.Parse("Alnetix_title.dat", this.mToPositions, offset, 4);
             // Every dot starts at the same point: horizontally centred, at the title's top edge.

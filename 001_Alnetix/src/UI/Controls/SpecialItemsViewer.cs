@@ -27,8 +27,8 @@ namespace Alnetix.UI.Controls {
 		const int CELL_LEFT_OFFSET = 28;
 		const int CELL_TOP_OFFSET = 11;
 
-		private SimpleModelViewer[] specialItemModels = new SimpleModelViewer[7];
-		private Rectangle[] specialItemBounds = new Rectangle[7];
+		private SimpleModelViewer[] specialItemModels = new SimpleModelViewer[ConfigTypeHelper.NumAtoms];
+		private Rectangle[] specialItemBounds = new Rectangle[ConfigTypeHelper.NumAtoms];
 		/// <summary>
 		/// -1 means nothing is selected. Every event raiser and the selection frame check for it.
 		/// </summary>
@@ -125,7 +125,7 @@ namespace Alnetix.UI.Controls {
 					triggeredDragStart = false;
 					int prev = selectedItem;
 					// Clamped to 0..6 so the specialItemBounds lookup stays in range.
-					selectedItem = (int) ( ( (float) mousePos.X - itemBounds.X ) / selectionWidth );
+					selectedItem = (int) ( ( mousePos.X - itemBounds.X ) / selectionWidth );
 					if ( selectedItem > 6 )
 						selectedItem = 6;
 					if ( selectedItem < 0 )
@@ -235,7 +235,7 @@ namespace Alnetix.UI.Controls {
 			UIEngine.DrawTexture ( linesTexture, Bounds, Color.White );
 
 			Inventory playerInventory = GameWorld.Player.Inventory;
-			for ( int i = 0; i < 7; i++ ) {
+			for ( int i = 0; i < ConfigTypeHelper.NumAtoms; i++ ) {
 				// Undiscovered specials show the question mark, and equipped ones show a check
 				// over a dark cell. Other cells darken when the special cannot be created or when
 				// the player's cluster list already holds 7 + Profiles.Count entries.
@@ -269,7 +269,7 @@ namespace Alnetix.UI.Controls {
 
 		protected sealed override void RecalculateControl ( ) {
 			Inventory playerInventory = GameWorld.Player.Inventory;
-			for ( int i = 0; i < 7; i++ ) {
+			for ( int i = 0; i < ConfigTypeHelper.NumAtoms; i++ ) {
 				// Viewers are rebuilt from scratch. Slots for undiscovered specials stay null.
 				if ( specialItemModels[i] != null ) {
 					Delete ( specialItemModels[i] );

@@ -27,8 +27,7 @@ namespace Alnetix.UI.Screens
         #region Fields
 
         /// <summary>
-        /// One direction per cube face. The constructor places one cloud along each, so its loop
-        /// bound of 6 must match this length.
+        /// One direction per cube face. The constructor places one cloud along each.
         /// </summary>
         private static readonly Vector3[] FACES_DIR = new Vector3[] 
         {
@@ -154,7 +153,7 @@ namespace Alnetix.UI.Screens
             particlesEngine = new ParticlesEngine();
 
             Vector3 dir;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < FACES_DIR.Length; i++)
             {
                 // The cloud colour is the last saved game's current dimension colour, or the
                 // empty-slot colour when there is none. Hover and screen-close handlers fall back
@@ -267,8 +266,7 @@ namespace Alnetix.UI.Screens
                 return;
             }
 
-            Color color = ColorMap.GetModelColor(savedGame.CurrDimensionConfigType);
-            particlesEngine.NewCloudColor = color;
+            particlesEngine.NewCloudColor = ColorMap.GetModelColor(savedGame.CurrDimensionConfigType);
         }
 
         public sealed override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

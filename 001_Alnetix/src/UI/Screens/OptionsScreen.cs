@@ -24,18 +24,18 @@ namespace Alnetix.UI.Screens {
 			header.Image = AssetLoader.LoadTexture2D(GameEngine.ContentManager, @"Textures\UI\OptionsHeader");
 
 			// The checkbox rows are spaced 30 px apart, starting at Y 10.
-			Checkbox botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 10.0f, 200.0f, 24f, "Play Sound Effects", StartupConfig.CurrentConfig.PlaySounds));
-			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlaySoundEffects_CheckedChanged);
+			Checkbox checkbox = container.Add(new Checkbox(float.NegativeInfinity, 10.0f, 200.0f, 24f, "Play Sound Effects", StartupConfig.CurrentConfig.PlaySounds));
+			checkbox.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlaySoundEffects_CheckedChanged);
 
-			botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 40.0f, 200.0f, 24f, "Play Music", StartupConfig.CurrentConfig.PlayBGM));
-			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlayMusic_CheckedChanged);
+			checkbox = container.Add(new Checkbox(float.NegativeInfinity, 40.0f, 200.0f, 24f, "Play Music", StartupConfig.CurrentConfig.PlayBGM));
+			checkbox.CheckedChanged += new Checkbox.CheckedEventHandler(chkPlayMusic_CheckedChanged);
 
-			botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 70.0f, 200.0f, 24f, "Show Config Dialog", StartupConfig.CurrentConfig.ShowDialog));
-			botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkShowConfigDialog_CheckedChanged);
+			checkbox = container.Add(new Checkbox(float.NegativeInfinity, 70.0f, 200.0f, 24f, "Show Config Dialog", StartupConfig.CurrentConfig.ShowDialog));
+			checkbox.CheckedChanged += new Checkbox.CheckedEventHandler(chkShowConfigDialog_CheckedChanged);
 
 			if (StartupConfig.CurrentConfig.ImpossibleModeUnlocked) {
-				botDialogue = container.Add(new Checkbox(float.NegativeInfinity, 100.0f, 200.0f, 24f, "Impossible Mode", StartupConfig.CurrentConfig.ImpossibleMode));
-				botDialogue.CheckedChanged += new Checkbox.CheckedEventHandler(chkImpossibleMode_CheckedChanged);
+				checkbox = container.Add(new Checkbox(float.NegativeInfinity, 100.0f, 200.0f, 24f, "Impossible Mode", StartupConfig.CurrentConfig.ImpossibleMode));
+				checkbox.CheckedChanged += new Checkbox.CheckedEventHandler(chkImpossibleMode_CheckedChanged);
 			}
 
 			Button button = container.Add(new Button(float.NegativeInfinity, VelraRix.Configs.StartupConfig.CurrentConfig.ImpossibleModeUnlocked ? 140.0f : 110.0f, 150.0f, 40.0f, "OK"));

@@ -29,9 +29,9 @@
           /// kind, 0 to 6.
           /// </summary>
           protected Persistence.SavedGame[] savedGames = new Persistence.SavedGame[8];
-          private Label[] lblAtomsCollected = new Label[7];
-          private Label[] lblEnemiesKilled = new Label[7];
-          private Label[] lblBossesKilled = new Label[7];
+          private Label[] lblAtomsCollected = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms];
+          private Label[] lblEnemiesKilled = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms];
+          private Label[] lblBossesKilled = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms];
 
           protected SaveSlotSelector saveSlotSelector;
           protected Label lblTitle;
@@ -304,7 +304,7 @@
               lblDifficulty.Text = game.DifficultyLevel.ToString();
 
               // Atom and enemies killed stats
-              for (int i = 0; i < 7; i++) {
+              for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++) {
                   // All three arrays of the save are read at indexes 0 to 6, matching the seven
                   // labels per stat group.
                   lblAtomsCollected[i].Text = game.AtomsCollected[i].ToString();
