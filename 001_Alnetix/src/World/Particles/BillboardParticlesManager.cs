@@ -48,15 +48,15 @@ namespace Alnetix.World.Particles
 
             for (int i = 0; i < numParticleTypes; i++)
             {
-                if (i >= 2 && i <= 11)
+                if (i >= (int)ParticleType.Cloud1 && i <= (int)ParticleType.Cloud10)
                 {
                     gPassIndicesMap[i] = 3;
                 }
-                else if ((i >= 14 && i <= 19) || (i >= 31 && i <= 34))
+                else if ((i >= (int)ParticleType.Explosion1 && i <= (int)ParticleType.Explosion6) || (i >= (int)ParticleType.NonAdditiveAnimated1 && i <= (int)ParticleType.NonAdditiveAnimated4))
                 {
                     gPassIndicesMap[i] = 1;
                 }
-                else if (i >= 23 && i <= 24)
+                else if (i >= (int)ParticleType.Glow1 && i <= (int)ParticleType.Glow2)
                 {
                     gPassIndicesMap[i] = 2;
                 }

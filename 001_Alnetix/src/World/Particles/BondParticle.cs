@@ -13,7 +13,7 @@ namespace Alnetix.World.Particles {
 			this.mController = controller;
 			this.mCluster = cluster;
 			// Both endpoints start at zero and only take real positions on the first Update.
-			this.PointSprite = new VertexDynamicPointSprite(Vector3.Zero, color, 100f, Vector3.Zero, offset, 1f, 0);
+			this.PointSprite = new VertexDynamicPointSprite(Vector3.Zero, color, 100f, Vector3.Zero, offset, 1f, (int)DynamicParticleType.SimpleLerp);
 		}
 
 		protected sealed override void Dispose(bool isDisposing) {

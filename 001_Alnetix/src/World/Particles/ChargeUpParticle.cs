@@ -9,7 +9,7 @@ namespace Alnetix.World.Particles {
 
 		public ChargeUpParticle(ControllerObject controller, Color color, float size, Vector3 offset, float lifeOffset, float life) {
 			mController = controller;
-			this.PointSprite = new VertexDynamicPointSprite(controller.Position, color, size, offset, lifeOffset, life, 12);
+			this.PointSprite = new VertexDynamicPointSprite(controller.Position, color, size, offset, lifeOffset, life, (int)DynamicParticleType.ChargeUp);
 		}
 
 		public sealed override void Update() {

@@ -25,45 +25,45 @@ namespace Alnetix.World.Particles
 
         public static CoreParticle CreateAstroidalCoreParticle(ControllerObject controller, Vector3 ellipseData, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, ellipseData, 0, 3, 11);
+            return new CoreParticle(controller, color, size, ellipseData, 0, 3, (int)DynamicParticleType.AstroidalEllipse);
         }
 
         public static CoreParticle CreateDefaultCoreParticle(ControllerObject controller, Vector3 offsetPosition, Color color, float size)
         {
             // Only this factory draws a random time offset, which gives each default particle its
             // own phase. The others use 0 or a caller-supplied offset.
-            return new CoreParticle(controller, color, size, offsetPosition, RandomHelper.Random(1000) / 1000.0f, 3, 3);
+            return new CoreParticle(controller, color, size, offsetPosition, RandomHelper.Random(1000) / 1000.0f, 3, (int)DynamicParticleType.Pulsing);
         }
 
         public static CoreParticle CreateRevolvingCoreParticle(ControllerObject controller, Vector3 revolvingData, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, revolvingData, 0, 0.7f, 5);
+            return new CoreParticle(controller, color, size, revolvingData, 0, 0.7f, (int)DynamicParticleType.RotatingCircles);
         }
 
         public static CoreParticle CreateStrandCoreParticle(ControllerObject controller, Vector3 positionOffset,
             float timeOffset, float speed, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, positionOffset, timeOffset, speed, 1);
+            return new CoreParticle(controller, color, size, positionOffset, timeOffset, speed, (int)DynamicParticleType.Strand);
         }
 
         public static CoreParticle CreateRipplingCoreParticle(ControllerObject controller, Vector3 ripplingData, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, ripplingData, 0, 3, 10);
+            return new CoreParticle(controller, color, size, ripplingData, 0, 3, (int)DynamicParticleType.RipplingSphere);
         }
 
         public static CoreParticle CreateTriangularCoreParticle(ControllerObject controller, Vector3 offsetData, float timeOffset, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, offsetData, timeOffset, 2, 6);
+            return new CoreParticle(controller, color, size, offsetData, timeOffset, 2, (int)DynamicParticleType.TriangularPyramid);
         }
 
         public static CoreParticle CreateHyperbolicCoreParticle(ControllerObject controller, Vector3 hyperbolicData, Color color, float size)
         {
-            return new CoreParticle(controller, color,size, hyperbolicData, 0, 3, 8);
+            return new CoreParticle(controller, color,size, hyperbolicData, 0, 3, (int)DynamicParticleType.Hyperbola);
         }
 
         public static CoreParticle CreateRoseCoreParticle(ControllerObject controller, Vector3 roseData, Color color, float size)
         {
-            return new CoreParticle(controller, color, size, roseData, 0, 3, 9);
+            return new CoreParticle(controller, color, size, roseData, 0, 3, (int)DynamicParticleType.PolarRose);
         }
 
         public ControllerObject Controller

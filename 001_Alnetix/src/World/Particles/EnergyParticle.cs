@@ -69,8 +69,8 @@ namespace Alnetix.World.Particles
             mActor.GlobalPosition = initPos;
             // For example, a vel of (1,0,0) gives an impulse of 20 along X.
             mActor.AddLocalForce(vel * 20, ForceMode.Impulse);
-            PhysicsEngine.SetActorCollisionGroup(mActor, 3);
-            mActor.Group = (short)3;
+            PhysicsEngine.SetActorCollisionGroup(mActor, PhysicsEngine.FREE_GROUP);
+            mActor.Group = PhysicsEngine.FREE_GROUP;
             // Contacts are still reported but there is no collision response, so particles pass
             // through what they hit.
             mActor.RaiseActorFlag(ActorFlag.DisableResponse);

@@ -12,7 +12,7 @@ namespace Alnetix.World.Particles
     {
         public OmegaParticle(Vector3 initPosition, Vector3 destPosition, Color color, float speed)
         {
-            PointSprite = new VertexDynamicPointSprite(initPosition, color, 1700.0f, destPosition, 0.0f, speed, 7.0f);
+            PointSprite = new VertexDynamicPointSprite(initPosition, color, 1700.0f, destPosition, 0.0f, speed, (int)DynamicParticleType.Omega13);
         }
 
         public sealed override void Update() 

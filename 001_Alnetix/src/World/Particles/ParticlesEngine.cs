@@ -69,9 +69,9 @@ namespace Alnetix.World.Particles
                 // Indexes follow the numeric ParticleType values: 2 to 11 are clouds, 25 to 34 are
                 // non-additive billboards, and everything else goes to additive billboards.
                 // Reordering the enum changes which map and which draw pass a type gets.
-                if (i >= 2 && i <= 11)
+                if (i >= (int)ParticleType.Cloud1 && i <= (int)ParticleType.Cloud10)
                     mBillboardManagerMap[i] = mCloudParticlesManager;
-                else if (i >= 25 && i <= 34)
+                else if (i >= (int)ParticleType.NonAdditive1 && i <= (int)ParticleType.NonAdditiveAnimated4)
                     mBillboardManagerMap[i] = mNonAdditiveParticlesManager;
                 else
                     mBillboardManagerMap[i] = mBillboardParticlesManager;

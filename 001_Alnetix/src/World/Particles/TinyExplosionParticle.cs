@@ -33,7 +33,7 @@ namespace Alnetix.World.Particles
 			{
 				// For indices 0..3 this gives texture corners (0,0), (1,0), (0,1) and (1,1).
 				Vertices[i] = new VertexBillboard(mController.Position + mOffset,
-													new Vector2((float) (i % 2), (float) (i / 2)),
+													new Vector2(i % 2, i / 2),
 													Color.White, size, 0, MAX_LIFE);
 			}
 		}

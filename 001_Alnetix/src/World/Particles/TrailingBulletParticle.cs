@@ -13,7 +13,7 @@ namespace Alnetix.World.Particles {
 			mBullet = bullet;
 			// Update does nothing: the bullet moves the sprite with it each update and flags its
 			// removal.
-			this.PointSprite = new VertexDynamicPointSprite(bullet.Position, color, size, mBullet.LinearVelocity, offset, -1f, 2);
+			this.PointSprite = new VertexDynamicPointSprite(bullet.Position, color, size, mBullet.LinearVelocity, offset, -1f, (int)DynamicParticleType.BulletTrail);
 		}
 
 		public sealed override void Update() {
