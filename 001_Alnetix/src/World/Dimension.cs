@@ -304,7 +304,7 @@ namespace Alnetix.World
             if (color < 0)
                 return;
 
-            if (GetConsumedEnergy(DIMENSION_DATA[(int)color].ConfigType) >= this.MaxRemainingEnergy)
+            if (GetConsumedEnergy(DIMENSION_DATA[color].ConfigType) >= this.MaxRemainingEnergy)
                 return;
 
             this.LoadDimension(color);

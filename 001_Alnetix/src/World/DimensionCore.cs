@@ -101,7 +101,7 @@ namespace Alnetix.World {
             // At full energy the rate is 0, meaning no flicker. Otherwise the rate is (1 - ratio)
             // * 200, with a minimum of 3. A ratio of 0.75 gives 50, and a ratio of 0.99 gives 2,
             // which is raised to 3.
-            mBrinkingRate = energyRatio == 1f ? 0 : (int)Math.Max(3, (1f - energyRatio) * DIMENSION_CORE_SIZE_1);
+            mBrinkingRate = energyRatio == 1f ? 0 : (int)Math.Max(3, (1f - energyRatio) * 200);
             this.mFadeState = FadeState.Normal;
         }
 
@@ -261,21 +261,21 @@ namespace Alnetix.World {
                 return;
             }
 
-            Vector3 max = GameWorld.Player.PlayerObject.Position;
+            Vector3 playerPos = GameWorld.Player.PlayerObject.Position;
             
            
 
-            float distance = max.Length();
+            float distance = playerPos.Length();
             // The core sits at the world origin unless the player is more than 900 units away. In
             // that case it sits 900 units from the player toward the origin. A player at
             // (0,0,1500) gives (0,0,600).
-            Vector3 pos = (distance > 900f) ? max - (max / distance) * (900f) : Vector3.Zero;
+            Vector3 pos = (distance > 900f) ? playerPos - (playerPos / distance) * (900f) : Vector3.Zero;
 
 
 
             bool inRange;
-            int x;
-            Vector2 dimensionCorePos = GameWorld.Camera.GetScreenPos(pos,false,out inRange,out x);
+            int depth;
+            Vector2 dimensionCorePos = GameWorld.Camera.GetScreenPos(pos,false,out inRange,out depth);
 
             if (!inRange) {
 

@@ -58,8 +58,7 @@ namespace Alnetix.World.Clusters {
                 // match the enum order. A zero count adds no atoms.
                 int[] atomCounts = col.Atoms;
                 for (int i = 0; i < atomCounts.Length; ++i) {
-                    ConfigType type = (ConfigType)i;
-                    AddAtoms(atomCounts[i], type);
+                    AddAtoms(atomCounts[i], (ConfigType)i);
                 }
             }
         }
@@ -201,7 +200,7 @@ namespace Alnetix.World.Clusters {
             // applied the same way to all children.
             a.SetScale(0.09f);
             a.Actor.RaiseActorFlag(ActorFlag.DisableCollision);
-            PhysicsEngine.SetActorCollisionGroup(a.Actor, 2);
+            PhysicsEngine.SetActorCollisionGroup(a.Actor, PhysicsEngine.ATOM_GROUP);
         }
 
         /// <summary>

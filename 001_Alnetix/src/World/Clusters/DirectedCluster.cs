@@ -88,7 +88,7 @@ namespace Alnetix.World.Clusters {
                 // The orbit circle is built in the XZ plane, whose normal is UnitY. This rotation
                 // turns that plane so the circle lies perpendicular to direction.
                 var rotation = GameEngine.RotateToVector(Vector3.UnitY, direction);
-                var rot = GameEngine.RotateToVector(frontAxis, direction);
+                var atomOrientation = GameEngine.RotateToVector(frontAxis, direction);
                 int i = 0;
                 // Spreads the atoms evenly, for example four atoms sit π/2 apart. With no atoms
                 // the ForEach does nothing.
@@ -97,14 +97,14 @@ namespace Alnetix.World.Clusters {
                 if (children.Count == 1) {
                     children[0].Position = Position;
                     children[0].Actor.SetCenterOfMassOffsetGlobalPosition(Position);
-                    children[0].Orientation = rot;
+                    children[0].Orientation = atomOrientation;
                 }
                 else children.ForEach((child) => {
                     float angle = i * thetaOffset + rotationAngle;
                     float x = orbitDist * GameEngine.Cos(angle), z = orbitDist * GameEngine.Sin(angle);
                     Vector3 rotated_atom_pos = new Vector3(x, 0, z);
                     child.Position = Position + Vector3.Transform(rotated_atom_pos, rotation);
-                    child.Orientation = rot;
+                    child.Orientation = atomOrientation;
                     child.Actor.SetCenterOfMassOffsetGlobalPosition(Position);
                     ++i;
                 });

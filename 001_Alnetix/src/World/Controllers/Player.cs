@@ -120,7 +120,7 @@ namespace Alnetix.World.Controllers
 			}
 
 			// The egg unlocks only when exactly seven distinct boss types have been killed.
-			if (!StartupConfig.CurrentConfig.GetEasterEggEnabled(3) && count == 7)
+			if (!StartupConfig.CurrentConfig.GetEasterEggEnabled(3) && count == ConfigTypeHelper.NumAtoms)
 			{
 				StartupConfig.CurrentConfig.SetEasterEggEnabled(3, true);
 			}
@@ -172,9 +172,8 @@ namespace Alnetix.World.Controllers
 
 				// The spin is applied on top of the orientation captured when the scene began.
 				// Each axis gains 0.01 radians per Update.
-				Quaternion q = mCameraOrigRotation *
+				mCamera.Orientation = mCameraOrigRotation *
 					Quaternion.CreateFromYawPitchRoll(mRotation.X, mRotation.Y, mRotation.Z);
-				mCamera.Orientation = q;
 				mCamera.ShiftTargetDown = MathHelper.Lerp(mCamera.ShiftTargetDown, 0.0f, 0.01f);
 				mCamera.Offset = Vector3.Lerp(mCamera.Offset, new Vector3(0, 0, 0.5f), 0.01f);
 				// Skybox light rises 0.003 per Update and is capped at 1. Starting from zero, it

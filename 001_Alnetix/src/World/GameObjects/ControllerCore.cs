@@ -139,7 +139,7 @@ namespace Alnetix.World.GameObjects {
 				Color modelColor = ColorMap.GetModelColor(ConfigType.Capacity);
 				// Stepping 0.05 up to 2pi gives about 126 particles.
 				for(float theta = 0f; theta < 2 * (float)Math.PI; theta += 0.05f) {
-					coreParticles.Add(CoreParticle.CreateRevolvingCoreParticle(controller, new Vector3(3.0f * (float)theta,8.0f * (float)theta,2), modelColor, 250));
+					coreParticles.Add(CoreParticle.CreateRevolvingCoreParticle(controller, new Vector3(3.0f * theta,8.0f * theta,2), modelColor, 250));
 				}
 			}
 

@@ -177,7 +177,7 @@ namespace Alnetix.World.GameObjects
             mMainActor.UserData = this;
             mMainActor.AngularDamping = AngularDamping;
             mMainActor.LinearDamping = 5f;
-            mMainActor.Group = 0;
+            mMainActor.Group = PhysicsEngine.PLAYER_GROUP;
             #endregion
 
             this.mPosition = mMainActor.GlobalPosition;
@@ -209,7 +209,7 @@ namespace Alnetix.World.GameObjects
                 gGravityDescription[i] = new ActorDescription()
                 {
                     BodyDescription = new BodyDescription(0.001f),
-                    Group = 5
+                    Group = PhysicsEngine.LIMIT_GROUP
                 };
                 gGravityDescription[i].Shapes.Add(new SphereShapeDescription(
                     i * 30f + 10f)
@@ -798,7 +798,7 @@ namespace Alnetix.World.GameObjects
             mGravityLimit = GameWorld.PhysicsEngine.CreateActor(
                 gGravityDescription[(int)Gravity]);
             mGravityLimit.RaiseActorFlag(ActorFlag.DisableResponse);
-            PhysicsEngine.SetActorCollisionGroup(mGravityLimit, 5);
+            PhysicsEngine.SetActorCollisionGroup(mGravityLimit, PhysicsEngine.LIMIT_GROUP);
             // The gravity sphere never reports contact with its own molecule.
             GameWorld.PhysicsEngine.SetActorPairFlags(mGravityLimit,
                 mMainActor,
@@ -1075,16 +1075,16 @@ namespace Alnetix.World.GameObjects
 
             GameWorld.AIManager.AIList.ForEach(delegate(AI ai)
             {
-                ControllerObject player = ai.Molecule;
-                if (player.NeedRemoval || player == this)
+                ControllerObject molecule = ai.Molecule;
+                if (molecule.NeedRemoval || molecule == this)
                     return;
 
-                Vector3 diff = player.Position - mPosition;
+                Vector3 diff = molecule.Position - mPosition;
                 float distSquared = diff.LengthSquared();
 
                 if (target == null || distSquared < closestDistSquared)
                 {
-                    target = player;
+                    target = molecule;
                     closestDistSquared = distSquared;
                 }
             });

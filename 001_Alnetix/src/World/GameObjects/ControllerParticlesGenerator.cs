@@ -102,7 +102,6 @@ namespace Alnetix.World.GameObjects
                     i++;
                 }
 
-                var particlesEngine = GameWorld.ParticlesEngine;
                 i = 0;
                 foreach (var particle in mBondParticles)
                 {
@@ -188,7 +187,6 @@ namespace Alnetix.World.GameObjects
         public void LoadBossParticles()
         {
             mBossParticles = new List<CoreParticle>();
-            var particleEngine = GameWorld.ParticlesEngine;
 
             for (int i = 0; i < 5; ++i)
             {
@@ -196,7 +194,7 @@ namespace Alnetix.World.GameObjects
                 {                    
                     // The angle is a random step of 1/100 of a full turn. This yields 15 particles
                     // in total, and j runs over 0 to 2.
-                    var particle = CoreParticle.CreateRevolvingCoreParticle(mController, new Vector3((float)Math.PI * 2f * (float)RandomHelper.Random(100)/100f, 3f, j), Color.White, 600f);
+                    var particle = CoreParticle.CreateRevolvingCoreParticle(mController, new Vector3((float)Math.PI * 2f * RandomHelper.Random(100)/100f, 3f, j), Color.White, 600f);
                     mBossParticles.Add(particle);
                     GameWorld.ParticlesEngine.Add(particle);
                 }
@@ -228,13 +226,13 @@ namespace Alnetix.World.GameObjects
 
         public void Update()
         {
-            var velocity = mController.LinearVelocity.LengthSquared();
-            // velocity holds the squared speed. Engine glow reaches full alpha at a squared speed
-            // of 100 (speed 10); a squared speed of 50 gives 127.
-            var engineAlpha = (byte)Math.Min(255f, velocity * 255f / 100f);
+            var speedSquared = mController.LinearVelocity.LengthSquared();
+            // Engine glow reaches full alpha at a squared speed of 100 (speed 10); a squared speed
+            // of 50 gives 127.
+            var engineAlpha = (byte)Math.Min(255f, speedSquared * 255f / 100f);
             mEngineParticles.ForEach(particle => particle.Alpha = engineAlpha);
 
-            if (velocity > 1f)
+            if (speedSquared > 1f)
             {
                 mNewEnginePos.Clear();
                 var index = 0;

@@ -70,7 +70,7 @@ namespace Alnetix.World.GameObjects
                 // fraction is health over max, so 500 of 2000 shows 0.25.
                 if (mHealth != prevHealth)
                 {
-                    mParent.ParticlesManager.SetVisibleParticles(mHealth / (float)MaxHealth);
+                    mParent.ParticlesManager.SetVisibleParticles(mHealth / MaxHealth);
                 }
             }
         }

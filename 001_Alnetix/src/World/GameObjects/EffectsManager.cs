@@ -70,9 +70,9 @@ namespace Alnetix.World.GameObjects
         public static void Initialize()
         {
             Inventory playerInv = GameWorld.Player.Inventory;
-            for (int row = 0; row < 7; row++)
+            for (int row = 0; row < ConfigTypeHelper.NumAtoms; row++)
             {
-                for (int col = 0; col < 7; col++)
+                for (int col = 0; col < ConfigTypeHelper.NumAtoms; col++)
                 {
                     ClusterConfiguration clusterConfig = playerInv.Get(row, col).ClusterConfig;
                     // get all guns with influenced panels

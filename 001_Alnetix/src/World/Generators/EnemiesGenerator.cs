@@ -109,8 +109,8 @@ namespace Alnetix.World.Generators
             for (int i = 0; i < 5; i++)
             {
                 boss.AddConfig(GameWorld.Player.Inventory.Get(
-                                RandomHelper.Random(7),
-                                RandomHelper.Random(7)
+                                RandomHelper.Random(ConfigTypeHelper.NumAtoms),
+                                RandomHelper.Random(ConfigTypeHelper.NumAtoms)
                             ).ClusterConfig);
             }
 
@@ -133,7 +133,7 @@ namespace Alnetix.World.Generators
         {
             // The range runs from value/10 up to (value/5) times difficulty, each kept at least 1.
             // For example, 100 at difficulty 3 gives Random(10, 60).
-            return RandomHelper.Random(Math.Max(1, value / MAX_ENEMIES), Math.Max(1, value / 5) * (int)mDifficulty);
+            return RandomHelper.Random(Math.Max(1, value / 10), Math.Max(1, value / 5) * (int)mDifficulty);
         }
 
         /// <summary>
@@ -180,13 +180,13 @@ namespace Alnetix.World.Generators
             controllerObj.AddConfig(GameWorld.Player.Inventory.Get(2, 0).ClusterConfig);
 
             //Move through and add some more configs to the controller object.
-            int childCount = (int)Math.Min(1 + (int)(mDifficulty), GetRandom(energyFactor));
+            int childCount = Math.Min(1 + (int)(mDifficulty), GetRandom(energyFactor));
             // The same type and inputs are used as for energyFactor above, so this normally gives
             // the same value.
             int childEnergyFactor = GetEnergyFactor(type);
             // The factor is divided by 3 and clamped to 1..7, e.g. 12 gives 4 and 30 gives 7. The
             // lower bound of 1 keeps the modulo in GenerateChild from dividing by zero.
-            int childEnergyFactorClamp = (int)MathHelper.Clamp(childEnergyFactor / (STAT_SCALE - 2), 1, 7);
+            int childEnergyFactorClamp = (int)MathHelper.Clamp(childEnergyFactor / 3, 1, 7);
 
             for (int childCounter = 0; childCounter < childCount; ++childCounter)
             {

@@ -23,7 +23,7 @@ namespace Alnetix.World.Generators
         /// </summary>
         private float mDesiredRegenDist;
 
-        protected static readonly int NUM_CONFIG_TYPES = 7;
+        protected static readonly int NUM_CONFIG_TYPES = ConfigTypeHelper.NumAtoms;
         protected static int RANDOM_GEN_RANGE = 300;
         #endregion
 
@@ -91,18 +91,18 @@ namespace Alnetix.World.Generators
         /// </summary>
         protected static Vector3 RandomVectorOutsideRange(int visibleRange, int removalRange)
         {
-            float xoff = RandomRangeOffset(removalRange - visibleRange, visibleRange);
-            float yOffX = RandomHelper.Random(-removalRange, removalRange);
-            float zOffX = RandomHelper.Random(-removalRange, removalRange);
+            float outsideOffset = RandomRangeOffset(removalRange - visibleRange, visibleRange);
+            float otherOffset1 = RandomHelper.Random(-removalRange, removalRange);
+            float otherOffset2 = RandomHelper.Random(-removalRange, removalRange);
 
             switch (RandomHelper.Random(3))
             {
                 case 0:
-                    return new Vector3(xoff, yOffX, zOffX);
+                    return new Vector3(outsideOffset, otherOffset1, otherOffset2);
                 case 1:
-                    return new Vector3(zOffX, xoff, yOffX);
+                    return new Vector3(otherOffset2, outsideOffset, otherOffset1);
                 default:
-                    return new Vector3(yOffX, zOffX, xoff);
+                    return new Vector3(otherOffset1, otherOffset2, outsideOffset);
             }
         }
 
@@ -128,7 +128,7 @@ namespace Alnetix.World.Generators
         protected static Vector3 GetNewPosition()
         {
             // With the defaults this is 600 + 300 / 2 = 750, using integer division.
-            return GetNewPosition((float)(GameWorld.PlayerVisibleRange + RANDOM_GEN_RANGE / 2));
+            return GetNewPosition(GameWorld.PlayerVisibleRange + RANDOM_GEN_RANGE / 2);
         }
 
         protected static Vector3 GetNewPosition(float generationRange)

@@ -33,13 +33,13 @@ namespace Alnetix.World.Inventories
         public Inventory()
         {
             #region xml load code
-            SaveLoadUtil<InventoryDescription> lFind = new SaveLoadUtil<InventoryDescription>();
+            SaveLoadUtil<InventoryDescription> lLoader = new SaveLoadUtil<InventoryDescription>();
             InventoryDescription lXML;
             #endregion
 
             // If the embedded description fails to load, the failure is logged and an empty
             // description is used instead of throwing.
-            if ((lXML = lFind.Load(new MemoryStream(new ASCIIEncoding().GetBytes(DefaultContent.Inventory)))) == null)
+            if ((lXML = lLoader.Load(new MemoryStream(new ASCIIEncoding().GetBytes(DefaultContent.Inventory)))) == null)
             {
                 GenericExceptions.LogException(new InvalidDataException("Incorrect Inventory Description"));
                 lXML = new InventoryDescription();
@@ -72,7 +72,7 @@ namespace Alnetix.World.Inventories
 
             #region xml load code
             // Only row 0 of the special item description is read, with one item per atom type.
-            if ((lXML = lFind.Load(new MemoryStream(new ASCIIEncoding().GetBytes(DefaultContent.EasterEggs)))) == null)
+            if ((lXML = lLoader.Load(new MemoryStream(new ASCIIEncoding().GetBytes(DefaultContent.EasterEggs)))) == null)
             {
                 GenericExceptions.LogException(new InvalidDataException("Incorrect Special Items Inventory Description"));
                 lXML = new InventoryDescription();

@@ -9,7 +9,7 @@ namespace Alnetix.World.Inventories
 		// Config for this item
         private ClusterConfiguration mClusterConfig;
 
-		// If the item is mEnabled for the player
+		// If the item is enabled for the player
         private bool mEnabled;
 
 		// If the item is currently equipped
@@ -65,7 +65,7 @@ namespace Alnetix.World.Inventories
             }
         }
 		
-		// A gettable property of the mEnabled state of this item
+		// A gettable property of the enabled state of this item
         public bool Enabled
         {
             get

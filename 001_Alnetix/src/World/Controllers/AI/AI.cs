@@ -206,9 +206,9 @@ namespace Alnetix.World.Controllers.AI
             // FindTargets has just reset currentObjective to the shared IDLE, so every pick starts
             // from IDLE's 0.1. The comparison is strict, so on a tie the earlier objective in the
             // list wins, and IDLE comes first.
-            foreach (Objective i in this.objectives)
-                if (this.RerateObjective(i) > currentObjective.Importance)
-                    currentObjective = i;
+            foreach (Objective objective in this.objectives)
+                if (this.RerateObjective(objective) > currentObjective.Importance)
+                    currentObjective = objective;
 
             // SameAs compares type and enemy, not instance. A freshly built objective for the same
             // enemy therefore keeps the running sub-action and its store instead of restarting
@@ -366,8 +366,8 @@ namespace Alnetix.World.Controllers.AI
             this.objectives.Clear();
             objectives.Add(currentObjective = Objective.IDLE);
 
-            ControllerObject[] experiments = new ControllerObject[]{ GameWorld.Player.PlayerObject };
-            foreach (ControllerObject c in experiments)
+            ControllerObject[] potentialTargets = new ControllerObject[]{ GameWorld.Player.PlayerObject };
+            foreach (ControllerObject c in potentialTargets)
             {
                 // && binds tighter than ||, so a boss always sees the player. Other units need the
                 // player within 300 units, in their front half, and a roll weighted by 1 -
@@ -402,8 +402,7 @@ namespace Alnetix.World.Controllers.AI
                     // from dividing by zero. Attack grows as the enemy weakens and Retreat as this
                     // unit weakens. For example, an enemy at 50/100 gives 2 and self at 25/100
                     // gives 4, so Retreat wins.
-                    float importance = enemy.MaxHealth / (enemy.Health + 1e-9f);
-                    objective.Importance = importance;
+                    objective.Importance = enemy.MaxHealth / (enemy.Health + 1e-9f);
                     break;
                 case Objective.ObjectiveType.Retreat:
                     if (boss)

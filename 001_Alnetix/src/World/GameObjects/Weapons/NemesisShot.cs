@@ -66,7 +66,7 @@ namespace Alnetix.World.GameObjects.Weapons
             Position += 5.0f * Vector3.Normalize(direction);
             mRotationSpeed = rotationSpeed;
 
-            GameWorld.ParticlesEngine.Add(particleType, (BillboardParticle)mBillboardParticle);
+            GameWorld.ParticlesEngine.Add(particleType, mBillboardParticle);
         }
 
         protected override void Dispose(bool isDisposing)

@@ -771,8 +771,6 @@ namespace Alnetix.World.GameObjects.Weapons
 
             Vector3 m = (p[3] + p[0]) / 2;
 
-            Vector3 dr = mParent.RightDirection;
-            Vector3 dup = mParent.UpDirection;
 
             // each middle point is randomly placed around the middle of the segment
             p[1] = m - RandomHelper.RandomNormalizedVector3(50);
@@ -850,9 +848,9 @@ namespace Alnetix.World.GameObjects.Weapons
 
             // The direction is fixed at the moment of launch. After that, this plain Bullet does
             // not follow the target.
-            Vector3 speed = Vector3.Normalize(target.Position - mParent.Position);
+            Vector3 direction = Vector3.Normalize(target.Position - mParent.Position);
 
-            Bullet bullet = new Bullet(mParent, CurrentProperty, 80 * speed);
+            Bullet bullet = new Bullet(mParent, CurrentProperty, 80 * direction);
             Fire(bullet);
 
             Alnetix.Sound.SoundEngine.Play(AlnetixUtil.WeaponType.SeekShot, mParent.Position, mParent.LinearVelocity);
