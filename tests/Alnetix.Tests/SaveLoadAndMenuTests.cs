@@ -15,10 +15,10 @@ using static Alnetix.Tests.GameFixture;
 namespace Alnetix.Tests
 {
     /// <summary>
-    /// Playing, part 1: a new game and its save slot, loading and resuming, quick save and load,
+    /// A new game and its save slot, loading and resuming, quick save and load,
     /// the tutorial prompt, the pause menu and game over, driven through the screens' inputs.
     /// </summary>
-    public class PlayPart1Tests
+    public class SaveLoadAndMenuTests
     {
         /// <summary>Frames as the engine runs them; the loading screen hands over after a draw.</summary>
         private static void Frames(int n)

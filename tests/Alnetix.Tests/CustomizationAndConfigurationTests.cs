@@ -20,10 +20,10 @@ using static Alnetix.Tests.GameFixture;
 namespace Alnetix.Tests
 {
     /// <summary>
-    /// Playing jobs, second half: the pie menu, customization and its help pages, the gameplay
+    /// The pie menu, customization and its help pages, the gameplay
     /// tutorial, and the configurations' effects once their clusters are attached.
     /// </summary>
-    public class PlayPart2bTests
+    public class CustomizationAndConfigurationTests
     {
         private static Vector2 Middle(Rectangle r)
         {

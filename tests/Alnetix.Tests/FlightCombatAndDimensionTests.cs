@@ -18,10 +18,10 @@ using static Alnetix.Tests.GameFixture;
 namespace Alnetix.Tests
 {
     /// <summary>
-    /// Playing jobs, first half: flying the core, firing and targeting, collecting energy and
+    /// Flying the core, firing and targeting, collecting energy and
     /// atoms, shifting dimension, and the end game with the unlocks and easter eggs.
     /// </summary>
-    public class PlayPart2aTests
+    public class FlightCombatAndDimensionTests
     {
         private static void Hold(InputType type, int frames = 1)
         {
