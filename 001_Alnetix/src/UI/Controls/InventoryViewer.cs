@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Inputs;
+using AlnetixUtil;
 using Alnetix.World.Inventories;
 using Alnetix.World.Clusters;
 using Alnetix.World;
@@ -33,14 +34,14 @@ namespace Alnetix.UI.Controls
 		private static readonly Color SELECTION_UNAVAILABLE = new Color(Color.Red, 120);
 
 		// The bounds of the items
-		private Rectangle[,] inventoryBounds = new Rectangle[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
+		private Rectangle[,] inventoryBounds = new Rectangle[ConfigTypeHelper.NumAtoms, ConfigTypeHelper.NumAtoms];
 		/// <summary>
 		/// Indexes 0-5 hold horizontal lines and 6-11 vertical ones.
 		/// </summary>
 		private Rectangle[] cellLineBounds = new Rectangle[12];
 
-		private SimpleModelViewer[,] inventoryModels = new SimpleModelViewer[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
-		private Label[,] inventoryImages = new Label[AlnetixUtil.ConfigTypeHelper.NumAtoms, AlnetixUtil.ConfigTypeHelper.NumAtoms];
+		private SimpleModelViewer[,] inventoryModels = new SimpleModelViewer[ConfigTypeHelper.NumAtoms, ConfigTypeHelper.NumAtoms];
+		private Label[,] inventoryImages = new Label[ConfigTypeHelper.NumAtoms, ConfigTypeHelper.NumAtoms];
 		private Point mousePos = new Point();
 		private bool triggeredDragStart;
 		private bool trackingMouseDown;
@@ -197,9 +198,9 @@ namespace Alnetix.UI.Controls
 			{
 				if (mousePos.X >= Bounds.Left && mousePos.X <= Bounds.Right && mousePos.Y >= Bounds.Top && mousePos.Y <= Bounds.Bottom)
 				{
-					for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+					for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
 					{
-						for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+						for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 						{
 							if (inventoryBounds[i, j].Contains(mousePos))
 							{
@@ -233,9 +234,9 @@ namespace Alnetix.UI.Controls
 			{
 				if (mousePos.X >= Bounds.Left && mousePos.X <= Bounds.Right && mousePos.Y >= Bounds.Top && mousePos.Y <= Bounds.Bottom)
 				{
-					for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+					for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
 					{
-						for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+						for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 						{
 							if (inventoryBounds[i, j].Contains(mousePos))
 							{
@@ -296,9 +297,9 @@ namespace Alnetix.UI.Controls
 
 			base.Draw();
 			Inventory inventory = GameWorld.Player.Inventory;
-			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+			for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+				for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 				{
 					if (!inventory.IsEnabled(i, j))
 						UIEngine.DrawTexture(itemNotDiscoveredTexture, inventoryBounds[i, j], Color.White);
@@ -328,8 +329,8 @@ namespace Alnetix.UI.Controls
 
 		private void Graphics_DeviceReset(object sender, EventArgs e)
 		{
-			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
-				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+			for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
+				for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 					if (inventoryModels[i, j] != null)
 						inventoryModels[i, j].Redraw();
 		}
@@ -339,9 +340,9 @@ namespace Alnetix.UI.Controls
 			int xPos = Bounds.X - 2;
 			int yPos = Bounds.Y;
 
-			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+			for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+				for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 				{
 					// Reduces to xPos + j*47 and yPos + i*34, so i runs down and j across. Row 1,
 					// column 2 sits at (xPos+94, yPos+34).
@@ -365,9 +366,9 @@ namespace Alnetix.UI.Controls
 			}
 
 			Inventory inventory = GameWorld.Player.Inventory;
-			for (int i = 0; i < AlnetixUtil.ConfigTypeHelper.NumAtoms; i++)
+			for (int i = 0; i < ConfigTypeHelper.NumAtoms; i++)
 			{
-				for (int j = 0; j < AlnetixUtil.ConfigTypeHelper.NumAtoms; j++)
+				for (int j = 0; j < ConfigTypeHelper.NumAtoms; j++)
 				{
 					// Models are rebuilt on each recalculation, and the old ones are deleted and
 					// disposed first.
